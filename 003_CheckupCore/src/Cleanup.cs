@@ -1,0 +1,11 @@
+namespace Checkup.Core;
+
+// Каталог мусорных папок: путь и возраст, с которого содержимое считается
+// мусором
+public sealed record JunkFolder(string Path, TimeSpan MinAge,
+    IReadOnlyList<string>? SkipDirs = null);
+
+// Итог сканирования одного пункта: размер, число файлов и причина,
+// если обход был заблокирован
+public sealed record CleanupScan(CleanupArea Area, long Bytes, int Files,
+    string? Blocked = null);

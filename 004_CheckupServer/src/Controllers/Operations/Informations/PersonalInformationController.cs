@@ -1,0 +1,15 @@
+using Checkup.Core.Dtos;
+using Checkup.Core.Entities.Operations.Informations;
+using Checkup.Server.Adapters.Operations;
+using Checkup.Server.Controllers.Operations.Abstract;
+
+namespace Checkup.Server.Controllers.Operations.Informations
+{
+    public class PersonalInformationController :
+        CheckUpChildrenControllerBase<PersonalInformation, PersonalInformationDto>
+    {
+        public PersonalInformationController(IVisitChildEntityAdapterFactory factory) : base(factory)
+        {
+        }
+    }
+}

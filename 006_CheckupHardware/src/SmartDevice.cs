@@ -1,0 +1,4 @@
+namespace Checkup.Hardware;
+
+/// <summary>Диск: имя, тип и сведения.</summary>
+public sealed record SmartDevice(string Name, string Type, string Info);
