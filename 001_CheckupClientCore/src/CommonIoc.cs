@@ -129,6 +129,7 @@ namespace Checkup.Client.Core
 
             // hospital information services
             Locator.CurrentMutable.RegisterLazySingleton(() => new HospitalInformationService(Locator.Current.GetService<NetworkClient>()));
+            Locator.CurrentMutable.RegisterLazySingleton(() => new SettingService(Locator.Current.GetService<Microsoft.Extensions.Configuration.IConfiguration>()));
 
             // Registered as IBindingTypeConverter so that ReactiveUI bindings can find this
             // converter. The registration is a constant, so one shared instance serves every

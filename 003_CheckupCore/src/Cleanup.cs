@@ -1,8 +1,8 @@
 namespace Checkup.Core;
 
 // Каталог мусорных папок: путь и возраст, с которого содержимое считается
-// мусором
-public sealed record JunkFolder(string Path, TimeSpan MinAge,
+// мусором; без возраста — всё содержимое (кэш закрытого браузера)
+public sealed record JunkFolder(string Path, TimeSpan MinAge = default,
     IReadOnlyList<string>? SkipDirs = null);
 
 // Итог сканирования одного пункта: размер, число файлов и причина,

@@ -3,7 +3,7 @@ namespace Checkup.Core;
 /// <summary>
 /// Unknown comes first, so a default DiskKind means the type was not detected.
 /// </summary>
-public enum DiskKind { Unknown, Ssd, Hdd }
+public enum DiskKind { Unknown, Ssd, Hdd, Nvme }
 
 /// <summary>
 /// Состояние диска.

@@ -44,7 +44,7 @@ public sealed class MemoryWatchdog : IDisposable
     {
         _sensors = sensors;
         // Falls back to 95 °C when the reported TjMax fails the range check.
-        TjMax = TjMaxRange.Check(sensors.TjMax).Value ?? 95;
+        TjMax = TjMaxRange.Check(sensors.TjMax).Temp ?? 95;
         _guard = new MemoryHeatGuard(TjMax, margin);
         _tick = tick ?? TimeSpan.FromSeconds(1);
         _readTimeout = readTimeout ?? StressRunner.ReadTimeout;
@@ -60,6 +60,36 @@ public sealed class MemoryWatchdog : IDisposable
     public MemoryStopCause Cause { get { lock (_lock) return _cause; } }
 
     public double? StopTemp { get { lock (_lock) return _stopTemp; } }
+
+    /// <summary>Дольше этого процессор не ждут: проверка начинается, и за нагревом следит сторож.</summary>
+    public static readonly TimeSpan CoolLimit = TimeSpan.FromMinutes(2);
+
+    /// <summary>
+    /// Даёт процессору остыть перед проверкой: сразу после стресс-теста он ещё у порога, и сторож
+    /// остановил бы проверку на первых же замерах. Ждёт, пока температура не опустится ниже
+    /// <see cref="Limit"/>, но не дольше <see cref="CoolLimit"/>; датчик молчит — не ждёт.
+    /// </summary>
+    public async Task CoolLonger()
+    {
+        var waited = System.Diagnostics.Stopwatch.StartNew();
+        while (waited.Elapsed < CoolLimit)
+        {
+            // Как и в Loop: пока чтение висит, датчики не закрываются.
+            _readPending = true;
+            var read = Task.Run(() =>
+            {
+                try { return Read(waited.Elapsed); }
+                finally { _readPending = false; }
+            });
+            if (await Task.WhenAny(read, Task.Delay(_readTimeout)) != read || read.Result is not { } t || t < Limit)
+                return;
+            Log.Info($"Проверка памяти: процессор {t:0} °C, порог {Limit:0} °C — жду, пока остынет");
+            await Task.Delay(_tick);
+        }
+    }
+
+    /// <summary>Проверка кончилась: сторож больше не нужен.</summary>
+    public void OnStop() => Dispose();
 
     public void Start(Action onStop)
     {

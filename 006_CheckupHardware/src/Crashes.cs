@@ -9,6 +9,9 @@ public sealed record CrashInfo(
     int MinidumpsTotal,
     string? MinidumpError);
 
+/// <summary>One System log event: 1001 (BugCheck, with its stop code when it parses) or 41 (Kernel-Power).</summary>
+public sealed record CrashEvent(DateTime Time, int EventId, uint? BugCheck, string? Message);
+
 public static class CrashReader
 {
     // 1001 — WER (BugCheck), 41 — Kernel-Power (резкое выключение).

@@ -107,7 +107,7 @@ public sealed partial class InventoryScanner : IInventorySource {
     var crashesInfo = SlowSources.ResultOrNull(crashes);
     var snapshot = new InventorySnapshot(
       Taken: now,
-      ScanElapsed: timer.Elapsed,
+      ScanTime: timer.Elapsed,
       Machine: ToMachine(SlowSources.ResultOrNull(system), mem?.TotalBytes ?? 0),
       Battery: SlowSources.ResultOrNull(battery),
       Crashes: crashesInfo is { } c ? ToCrashes(c) : null,

@@ -9,7 +9,7 @@ public sealed class LiveSensorSource : ISensorSource
 
     public LiveSensorSource()
     {
-        _hub = new SensorHub(computeSensors: true);
+        _hub = new SensorHub(includeGpu: true);
         // Первое обновление — пустое, значения появляются со второго.
         _hub.Update();
         // The constructor blocks for about half a second to get a second reading.

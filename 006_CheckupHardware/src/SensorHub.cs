@@ -54,11 +54,11 @@ public sealed class SensorHub : IDisposable
 
         return new CpuReading(
             Name: cpu.Name,
-            Tctl: cpuTemp?.Value, TctlName: cpuTemp?.Name,
-            TjMax: tjmax, TjMaxNote: tjNote,
-            ClockMHz: clock, ClockNote: clockNote,
-            TotalLoad: load?.Value, PackagePower: package?.Value,
-            TjMaxFromSensor: tjFromSensor);
+            TempC: cpuTemp?.Value, TempSensor: cpuTemp?.Name,
+            TjMaxC: tjmax, TjMaxSource: tjNote,
+            ClockMhz: clock, ClockSensor: clockNote,
+            LoadPct: load?.Value, PowerW: package?.Value,
+            TjMaxMeasured: tjFromSensor);
     }
 
     public IReadOnlyList<GpuReading> ReadGpus() =>

@@ -174,7 +174,7 @@ public static class StorageScanner
             var dev = DeviceName(index);
             try
             {
-                var info = reader.Read(new SmartDevice(dev, "auto"));
+                var info = reader.Read(new SmartDevice(dev, "auto", $"PhysicalDrive{index}"));
                 // Младшие два бита — диск не открылся; остальные биты —
                 // проблемы состояния, данные при этом есть
                 if ((info.ExitCode & 0b11) != 0)

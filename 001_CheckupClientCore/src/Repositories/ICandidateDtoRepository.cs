@@ -12,17 +12,17 @@ namespace Checkup.Client.Core.Repositories
     /// </summary>
     public interface ICandidateDtoRepository
     {
-        IObservable<(Response response, IEnumerable<CandidateDto> value)> SearchAsync(string nameOrSurname);
-        IObservable<(Response response, CandidateDto value)> GetByHospitaNumberAsync(string nameOrSurname);
-        IObservable<(Response response, IEnumerable<CheckUpInfo> value)> GetCorrespondingCheckUpInfos(Guid candidateId);
+        IObservable<(Response Response, IEnumerable<CandidateDto> Result)> SearchAsync(string nameOrSurname);
+        IObservable<(Response Response, CandidateDto Result)> GetByHospitaNumberAsync(string nameOrSurname);
+        IObservable<(Response Response, IEnumerable<CheckUpInfo> Result)> GetCorrespondingCheckUpInfos(Guid candidateId);
      
-        IObservable<(Response response, CandidateDto value)> GetByIdAsync(Guid id);
-        IObservable<(Response response, CandidateDto value)> AddOrUpdateAsync(CandidateDto entity);
+        IObservable<(Response Response, CandidateDto Result)> GetByIdAsync(Guid id);
+        IObservable<(Response Response, CandidateDto Result)> AddOrUpdateAsync(CandidateDto entity);
         IObservable<Response> DeleteAsync(Guid id);
         /// <summary>
         /// When to is null the range is open-ended at the upper bound.
         /// </summary>
-        IObservable<(Response response, IEnumerable<CheckUpSummary> value)> GetCandidateSummaryInDateRangeAsync(DateTime from, DateTime? to = null);
-        IObservable<(Response response, IEnumerable<CandidateInfo> value)> GetCandidatesInDateRangeAsync(DateTime from, DateTime? to = null);
+        IObservable<(Response Response, IEnumerable<CheckUpSummary> Result)> GetCandidateSummaryInDateRangeAsync(DateTime from, DateTime? to = null);
+        IObservable<(Response Response, IEnumerable<CandidateInfo> Result)> GetCandidatesInDateRangeAsync(DateTime from, DateTime? to = null);
     }
 }

@@ -14,8 +14,8 @@ namespace Checkup.Client.Core.Repositories
         /// </summary>
         string UrlWithId(int id);
      
-        IObservable<(Response response, VisitDto value)> GetByIdAsync(int id);
-        IObservable<(Response response, VisitDto value)> AddOrUpdateAsync(VisitDto entity);
+        IObservable<(Response Response, VisitDto Result)> GetByIdAsync(int id);
+        IObservable<(Response Response, VisitDto Result)> AddOrUpdateAsync(VisitDto entity);
         IObservable<Response> DeleteAsync(int id);
     }
 }

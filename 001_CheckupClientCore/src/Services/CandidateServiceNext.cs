@@ -40,7 +40,7 @@ namespace Checkup.Client.Core.Services
                 .Adapt<IEnumerable<CandidateDto>>().To<IEnumerable<Candidate>>();
         }
 
-        public IObservable<(Response response, Candidate newCandidate)> AddUpdateCandidateAsync( Candidate newCandidate )
+        public IObservable<(Response response, Candidate candidate)> AddUpdateCandidateAsync( Candidate newCandidate )
         {
             // Item1 is the response and Item2 the saved DTO; that DTO is mapped back so callers
             // get the repository's copy, including any fields set on save.

@@ -77,7 +77,7 @@ namespace Checkup.Client.Core.Services
                     Surname = r.LASTNAME.Substring(1),
                     HospitalNumber = r.HN,
                     BirthDate = r.BIRTHDATETIME,
-                    Gender = r.SEX == PATIENT_INFO_GENDER.MALE ? Gender.Man : Gender.Female
+                    Gender = r.SEX == PATIENT_INFO_GENDER.Male ? Gender.Male : Gender.Female
                 };
 
                 VNMST_Entity vnmst = new()

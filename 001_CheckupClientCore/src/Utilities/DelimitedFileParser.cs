@@ -1,4 +1,3 @@
-using Checkup.Client.Core.Models;
 using DynamicData;
 using Mapster;
 using Microsoft.Extensions.Configuration;
@@ -145,10 +144,15 @@ namespace Checkup.Client.Core.Utilities
                     default:
                         {
                             fieldNameToAdd.Append(c);
-                            // At line end, unquoted text is carried in previousField and is only
-                            // prepended when a later closing quote flushes it.
+                            // At line end, quoted text is carried in previousField until its
+                            // closing quote on a later line; unquoted text ends the last field.
                             if ((i + 1) == readOnlySpan.Length)
-                                previousField += fieldNameToAdd.ToString();
+                            {
+                                if (isInQuoteArea)
+                                    previousField += fieldNameToAdd.ToString();
+                                else
+                                    extractedField.Add(fieldNameToAdd.ToString());
+                            }
                             break;
                         }
                 }

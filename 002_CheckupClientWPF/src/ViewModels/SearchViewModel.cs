@@ -17,6 +17,7 @@ using DynamicData;
 using DynamicData.Binding;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 namespace Checkup.Client.WPF.ViewModels
 {
@@ -32,19 +33,30 @@ namespace Checkup.Client.WPF.ViewModels
 
         private IDialogService _dialogService;
 
-        public SearchViewModel(ICandidateService candidateService,
-                               InstanceService instance,
-                               ICheckUpService checkUpService,
-                               HospitalInformationService hospitalInformationService,
-                               INavigationService nav)
+        public SearchViewModel(ICandidateService candidateService = null,
+                               InstanceService instance = null,
+                               ICheckUpService checkUpService = null,
+                               HospitalInformationService hospitalInformationService = null,
+                               INavigationService nav = null,
+                               IDialogService dialogService = null)
         {
             Activator = new ViewModelActivator();
             _searchResult = new SourceList<(Candidate, VNMST_Entity)>();
-            this.candidateService = candidateService;
-            this.instance = instance;
-            this._checkUpService = checkUpService;
-            this._hospitalInformationService = hospitalInformationService;
-            this.nav = nav;
+            // Services not given are taken from the Splat locator.
+            this.candidateService = candidateService ?? Locator.Current.GetService<ICandidateService>();
+            this.instance = instance ?? Locator.Current.GetService<InstanceService>();
+            this._checkUpService = checkUpService ?? Locator.Current.GetService<ICheckUpService>();
+            this._hospitalInformationService = hospitalInformationService ?? Locator.Current.GetService<HospitalInformationService>();
+            this.nav = nav ?? Locator.Current.GetService<INavigationService>();
+            _dialogService = dialogService ?? Locator.Current.GetService<IDialogService>();
+
+            // The bound result list follows the source list that the search command fills.
+            SearchResult = new ObservableCollectionExtended<(Candidate, VNMST_Entity)>();
+            _searchResult.Connect().Bind(SearchResult).Subscribe();
+
+            // The select command is made first: the search command invokes it on a single match.
+            SetUpSelectCommand();
+            SetUpSearchCommand();
 
             this.WhenActivated((System.Reactive.Disposables.CompositeDisposable cleanup) =>
             {

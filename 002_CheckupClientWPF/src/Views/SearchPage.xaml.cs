@@ -99,7 +99,7 @@ namespace Checkup.Client.WPF.Views
                 this.OneWayBind(ViewModel, vm => vm.CanNewCheckUp, v => v.NewCheckUp.Visibility).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CanNewCheckUp, v => v.CurrentCheckUpBorder.Visibility, true).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CurrentCheckup.VisitDate, v => v.CurrentCheckUpDate.Text, "datetime").DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.CurrentCheckup.VisitType, v => v.CurrentVisitedType.Text, GetEnumDescription).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.CurrentCheckup.VisitType, v => v.CurrentVisitedType.Text, Checkup.Core.Helper.ConversionHelperCore.GetEnumDescription).DisposeWith(cleanup);
                 
                 // The previous-checkup list and its load button are shown or hidden together. The
                 // heading switches between two texts on the same flag.
@@ -113,7 +113,7 @@ namespace Checkup.Client.WPF.Views
 
                 this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.Name, v => v.Candidate_Name.Text).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.Surname, v => v.Surname.Text).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.Gender, v => v.Gender.Text, GetEnumDescription).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.Gender, v => v.Gender.Text, Checkup.Core.Helper.ConversionHelperCore.GetEnumDescription).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.BirthDate, v => v.BirthDate.Text, "date").DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CurrentCandidate.Age, v => v.Age.Text, TruncateYear).DisposeWith(cleanup);
 

@@ -22,16 +22,16 @@ namespace Checkup.Core.Helper
             return int.TryParse(text, out int value) ? value : 0;
         }
 
-        public static string ToDate(DateTime dateTime) => dateTime.ToString("dd MMM yyyy");
+        public static string ToDate(this DateTime dateTime) => dateTime.ToString("dd MMM yyyy");
 
         /// <summary>
         /// Drops the fraction toward zero, so 34.9 gives "34" and -1.5 gives "-1".
         /// </summary>
         public static string TruncateYear(double number) => Math.Truncate(number).ToString();
 
-        public static string ToDateTime(DateTime dateTime) => dateTime.ToString("dd MMM yyyy HH:mm:ss");
+        public static string ToDateTime(this DateTime dateTime) => dateTime.ToString("dd MMM yyyy HH:mm:ss");
 
-        public static string GetEnumDescription<TEnum>(TEnum value) where TEnum : Enum
+        public static string GetEnumDescription<TEnum>(this TEnum value) where TEnum : Enum
         {
             if (value == null)
             {

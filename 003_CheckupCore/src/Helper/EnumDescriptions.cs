@@ -34,7 +34,8 @@ namespace Checkup.Core.Helper
                     "ปอดอุดกั้น (Obstruction)",
                     "ปอดจำกัดการขยายตัว (Restriction)",
                     "ปอดอุดกั้นร่วมกับจำกัดการขยายตัว (Mixed obstruction and restriction)",
-                    "หลอดลมขนาดเล็กอุดกั้น (Small airway disease)"
+                    "หลอดลมขนาดเล็กอุดกั้น (Small airway disease)",
+                    "แปลผลไม่ได้"
                 }
             },
             { "JobClassification", new[]
@@ -73,7 +74,7 @@ namespace Checkup.Core.Helper
         /// </summary>
         public static string GetEnumValueName(Type enumType, int value) => _enumDecriptions[enumType.Name][value];
         public static string GetEnumValueName(Type enumType, byte value) => _enumDecriptions[enumType.Name][value];
-        public static string GetEnumValueName<TEnum>(TEnum value) => Enum.GetUnderlyingType(typeof(TEnum)) == typeof(byte)
+        public static string GetEnumValueName<TEnum>(this TEnum value) => Enum.GetUnderlyingType(typeof(TEnum)) == typeof(byte)
                     ? _enumDecriptions[typeof(TEnum).Name][(byte)(object)value]
                     : _enumDecriptions[typeof(TEnum).Name][(int)(object)value];
 

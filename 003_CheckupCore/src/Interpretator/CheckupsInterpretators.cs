@@ -38,18 +38,18 @@ namespace Checkup.Core.Interpretator
         /// </summary>
         static readonly Dictionary<string, string> SingularInterpretationKey = new Dictionary<string, string>()
         {
-            { nameof(BloodTestsData.HDL_C), "HDL" },
-            { nameof(BloodTestsData.LDL_C), "LDL" },
-            { nameof(BloodTestsData.Triglyceride), "TG" },
-            { nameof(BloodTestsData.Cholesterol), "TC" },
-            { nameof(BloodTestsData.BloodSugar), "FBS" },
-            { nameof(BloodTestsData.HbA1C), "HbA1C" },
-            { nameof(BloodTestsData.UricAcid), "Uric" },
-            { nameof(BloodTestsData.WBCCount), "WBC" },
-            { nameof(BloodTestsData.Eosinophils), "Eosinophil" },
-            { nameof(BloodTestsData.PlateletCount), "Platelet" },
-            { nameof(ChemistryData.BUN), "BUN" },
-            { nameof(ChemistryData.AlkalinePhosphatase), "ALP" }
+            { nameof(ChemistryModel.HDL_C), "HDL" },
+            { nameof(ChemistryModel.LDL_C), "LDL" },
+            { nameof(ChemistryModel.Triglyceride), "TG" },
+            { nameof(ChemistryModel.Cholesterol), "TC" },
+            { nameof(ChemistryModel.BloodSugar), "FBS" },
+            { nameof(ChemistryModel.HbA1C), "HbA1C" },
+            { nameof(ChemistryModel.UricAcid), "Uric" },
+            { nameof(HematologyModel.WBCCount), "WBC" },
+            { nameof(HematologyModel.Eosinophils), "Eosinophil" },
+            { nameof(HematologyModel.PlateletCount), "Platelet" },
+            { nameof(ChemistryModel.BUN), "BUN" },
+            { nameof(ChemistryModel.AlkalinePhosphatase), "ALP" }
         };
         /// <summary>
         /// Items handled outside the generic pass: BMI also drives Weight, and the two kidney
@@ -57,9 +57,9 @@ namespace Checkup.Core.Interpretator
         /// </summary>
         static readonly Dictionary<string, string> MultiInterpretationKey = new Dictionary<string, string>()
         {
-            { nameof(ExaminationData.BMI), "BMI" },
-            { nameof(ChemistryData.SerumCreatinine), "Cr" },
-            { nameof(ChemistryData.GFR), "eGFR" }
+            { nameof(ExaminationModel.BMI), "BMI" },
+            { nameof(ChemistryModel.SerumCreatinine), "Cr" },
+            { nameof(ChemistryModel.GFR), "eGFR" }
         };
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Checkup.Core.Interpretator
                         // Each enumerated item is expected to be a PropertyInfo; any other type
                         // makes this cast throw.
                         var ii = (System.Reflection.PropertyInfo) j;
-                        if (participant[i.Name][ii.Name] is DoubleData d &&
+                        if (m[ii.Name] is DoubleData d &&
                             SingularInterpretationKey.TryGetValue(ii.Name, out var key))
                         {
                             ParticipantInterpretator(participant, d, key);
@@ -96,7 +96,7 @@ namespace Checkup.Core.Interpretator
             {
                 // x is null when the BMI value is null or has no matching range, and the next
                 // lines then throw NullReferenceException.
-                var x = ParticipantInterpretator(participant, bmi, MultiInterpretationKey[nameof(ExaminationData.BMI)]);
+                var x = ParticipantInterpretator(participant, bmi, MultiInterpretationKey[nameof(ExaminationModel.BMI)]);
                 if (participant.ExaminationData?.Weight is {} w)
                 {
                     w.IsNormal = x.IsNormal;
@@ -108,11 +108,11 @@ namespace Checkup.Core.Interpretator
             // so a participant never gets two kidney suggestions.
             if (participant.ChemistryData?.GFR is {} gfr)
             {
-                ParticipantInterpretator(participant, gfr, MultiInterpretationKey[nameof(ChemistryData.GFR)]);
+                ParticipantInterpretator(participant, gfr, MultiInterpretationKey[nameof(ChemistryModel.GFR)]);
             } 
             else if (participant.ChemistryData?.SerumCreatinine is {} cr)
             {
-                ParticipantInterpretator(participant, cr, MultiInterpretationKey[nameof(ChemistryData.SerumCreatinine)]);
+                ParticipantInterpretator(participant, cr, MultiInterpretationKey[nameof(ChemistryModel.SerumCreatinine)]);
             }
         }
 

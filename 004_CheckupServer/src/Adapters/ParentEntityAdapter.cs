@@ -54,6 +54,8 @@ namespace Checkup.Server.Adapters
                     // Uses the client's RowVersion as the original value, so the concurrency check
                     // compares against what the client last read, not the row just loaded.
                     _checkUpDbContext.Entry(updatedEntity).OriginalValues["RowVersion"] = entity.RowVersion;
+                    // The tracked row gets the new RowVersion on save, so it is the one handed back.
+                    entity = updatedEntity;
                 }
             }
             try
@@ -82,7 +84,7 @@ namespace Checkup.Server.Adapters
             return (AdapterOperationResult.Succeed, entity, null);
         }
 
-        public async Task<(AdapterOperationResult dataOperationResult, Exception exception)> DeleteById(int id)
+        public async Task<(AdapterOperationResult dataOperationResult, Exception exception)> DeleteById(TPrimaryKey id)
         {
             var entity = await _checkUpDbContext.Set<TEntity>().FindAsync(id);
             if (entity is not null)

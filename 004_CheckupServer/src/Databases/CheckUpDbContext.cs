@@ -38,6 +38,12 @@ namespace Checkup.Server.Databases
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
+            // "DatabaseProvider": "PostgreSQL" points the context at PostgreSQL instead.
+            if (configuration["DatabaseProvider"] == "PostgreSQL")
+            {
+                optionsBuilder.UseNpgsql(ConnectionString);
+                return;
+            }
             // When no "CheckupDatabase" connection string is configured, falls back to a local
             // database named Visit.
             optionsBuilder.UseSqlServer(ConnectionString ?? "Server=(localdb)\\mssqllocaldb;Database=Visit;Integrated Security=True;MultipleActiveResultSets=True");
@@ -60,21 +66,21 @@ namespace Checkup.Server.Databases
                 .HasForeignKey(cp => cp.ParticipantId);
             //PersonalInformation
             modelBuilder.Entity<CheckupSessionParticipant>()
-               .HasOne<CheckupPersonalInformation>()
+               .HasOne(cp => cp.PersonalInformation)
                .WithOne()
                .HasForeignKey<CheckupPersonalInformation>("CheckupSessionId", "ParticipantId")
                .HasPrincipalKey<CheckupSessionParticipant>(p => new { p.CheckupSessionId, p.ParticipantId });
 
             //HealthInformation
             modelBuilder.Entity<CheckupSessionParticipant>()
-               .HasOne<CheckupPhysicalExamination>()
+               .HasOne(cp => cp.PhysicalExamination)
                .WithOne()
                .HasForeignKey<CheckupPhysicalExamination>("CheckupSessionId", "ParticipantId")
                .HasPrincipalKey<CheckupSessionParticipant>(p => new { p.CheckupSessionId, p.ParticipantId });
 
             //OccupationalInformation
             modelBuilder.Entity<CheckupSessionParticipant>()
-               .HasOne<CheckupOccupationalInformation>()
+               .HasOne(cp => cp.OccupationalInformation)
                .WithOne()
                .HasForeignKey<CheckupOccupationalInformation>("CheckupSessionId", "ParticipantId")
                .HasPrincipalKey<CheckupSessionParticipant>(p => new { p.CheckupSessionId, p.ParticipantId });

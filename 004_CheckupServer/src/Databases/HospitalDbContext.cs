@@ -33,6 +33,12 @@ namespace Checkup.Server.Databases
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
+            // "DatabaseProvider": "PostgreSQL" points the context at PostgreSQL instead.
+            if (configuration["DatabaseProvider"] == "PostgreSQL")
+            {
+                optionsBuilder.UseNpgsql(ConnectionString);
+                return;
+            }
             // When "HospitalDatabase" is missing, falls back to a local database named Hospital.
             optionsBuilder.UseSqlServer(ConnectionString ?? "Server=(localdb)\\mssqllocaldb;Database=Hospital;Integrated Security=True;MultipleActiveResultSets=True");
         }

@@ -6,8 +6,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace Checkup.Server.Migrations
 {
-    [Migration("20190618031250_Initial")]
-    [DbContext(typeof(CheckUpDbContext))]
     public partial class Initial : Migration
     {
         /// <summary>

@@ -17,10 +17,10 @@ public static class Icons
         BlockKind.Battery      => Battery,
         BlockKind.Crashes      => Crashes,
         BlockKind.Memory       => Memory,
-        BlockKind.DriveSpace   => DriveSpace,
-        BlockKind.Temperatures => Thermometer,
-        BlockKind.DiskHealth   => Disk,
-        BlockKind.Power        => Power,
+        BlockKind.SystemDrive  => DriveSpace,
+        BlockKind.Cooling      => Thermometer,
+        BlockKind.Storage      => Disk,
+        BlockKind.Startup      => Power,
         _                      => Gear,
     };
 

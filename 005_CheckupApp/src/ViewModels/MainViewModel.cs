@@ -266,7 +266,7 @@ public sealed partial class MainViewModel : ObservableObject
 
         var note = ToolRejectionNote();
         if (_record.Problem != MachineFileProblem.None)
-            ShowMessage(Loc.Get(_record.Problem == MachineFileProblem.Broken
+            ShowMessage(Loc.Get(_record.Problem == MachineFileProblem.MovedAside
                 ? "Machine_FileBroken" : "Machine_FileBusy") + note);
         else if (note.Length > 0)
             ShowMessage(note.TrimStart());
@@ -385,8 +385,8 @@ public sealed partial class MainViewModel : ObservableObject
 
         // Used only in the log text below.
         const double gpuThreshold = 90;
-        var loadsCpu = source is TestSource.CpuStress or TestSource.CpuAndGpu;
-        var loadsGpu = source is TestSource.CpuAndGpu or TestSource.GpuStress;
+        var loadsCpu = source is TestSource.BuiltIn or TestSource.CpuGpu;
+        var loadsGpu = source is TestSource.CpuGpu or TestSource.Gpu;
         if (loadsCpu && StressBlock() != null) return;
 
         // Set before the first await. TestRunning stays false until the test screen starts, and
@@ -404,7 +404,7 @@ public sealed partial class MainViewModel : ObservableObject
             {
                 // Demo CPU runs with no prior test, or an incomplete one, get Normal. A GPU-only
                 // run, or any run after a finished test, gets SustainedAtLimit.
-                var profile = source != TestSource.GpuStress && _record.LastTest?.Incomplete != false
+                var profile = source != TestSource.Gpu && _record.LastTest?.Incomplete != false
                     ? DemoProfile.Normal : DemoProfile.SustainedAtLimit;
                 _sensors = new DemoSensorSource(profile, loadsGpu, loadsCpu);
             }
@@ -442,9 +442,9 @@ public sealed partial class MainViewModel : ObservableObject
                 // load generator.
                 _load = source switch
                 {
-                    TestSource.CpuAndGpu => new CombinedLoad(new ILoadGenerator[] { new CpuLoad(), gpu! }),
-                    TestSource.GpuStress => gpu,
-                    TestSource.CpuStress => new CpuLoad(),
+                    TestSource.CpuGpu => new CombinedLoad(new ILoadGenerator[] { new CpuLoad(), gpu! }),
+                    TestSource.Gpu => gpu,
+                    TestSource.BuiltIn => new CpuLoad(),
                     _ => null,
                 };
                 // _sensors is assigned before anything else that EndTestHardware undoes. The catch
@@ -459,7 +459,7 @@ public sealed partial class MainViewModel : ObservableObject
             var runner = new StressRunner(_sensors, _load, new StressOptions(
                 TimeSpan.FromMinutes(minutes),
                 IsDemo ? DemoTick : TimeSpan.FromSeconds(1),
-                source != TestSource.WatchOnly,
+                source != TestSource.RecordOnly,
                 _settings.AutostopMarginC, loadsGpu, loadsCpu));
             var stock = TestHistory.For(_record.LastTest, source);
             _test = new TestViewModel(source, runner, TimeSpan.FromMinutes(minutes), Tabs[StressTab],
@@ -470,9 +470,9 @@ public sealed partial class MainViewModel : ObservableObject
                 () => RepeatTest(source, minutes));
             string gpuNote = source switch
             {
-                TestSource.CpuStress => "нагрузка процессора",
-                TestSource.CpuAndGpu => $"нагрузка процессора и видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
-                TestSource.GpuStress => $"нагрузка видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
+                TestSource.BuiltIn => "нагрузка процессора",
+                TestSource.CpuGpu => $"нагрузка процессора и видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
+                TestSource.Gpu => $"нагрузка видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
                 _ => "только запись",
             };
             // Autostop is the limit minus the margin, e.g. a limit of 100 °C with a margin of 5
@@ -523,7 +523,7 @@ public sealed partial class MainViewModel : ObservableObject
 
         // Completed, Aborted and NearLimit become the final result for this run and the saved last
         // test. Other stops save nothing, except ProgramClosed with samples.
-        if (outcome.Stop is StressStop.Completed or StressStop.Aborted or StressStop.NearLimit)
+        if (outcome.Stop is StressStop.Completed or StressStop.SensorLost or StressStop.Autostop)
         {
             var complete = TestRecord.From(samples, outcome.Verdict, minutes,
                 source, DateTime.Now, _testScheme?.Id, _testScheme?.Name, outcome.GpuVerdict);
@@ -535,7 +535,7 @@ public sealed partial class MainViewModel : ObservableObject
             // to show it.
             if (CurrentTab == DiagnosticsTab) OpenTab(DiagnosticsTab);
         }
-        else if (outcome.Stop == StressStop.ProgramClosed && samples.Count > 0 && !_closing)
+        else if (outcome.Stop == StressStop.User && samples.Count > 0 && !_closing)
         {
             var incomplete = TestRecord.From(samples, outcome.Verdict, minutes,
                 source, DateTime.Now, _testScheme?.Id, _testScheme?.Name, outcome.GpuVerdict, incomplete: true);
@@ -591,7 +591,7 @@ public sealed partial class MainViewModel : ObservableObject
         if (_starting || _busy || TestRunning) return;
         // Parsed as (source is CpuStress or CpuAndGpu or Memory) && StressBlock() != null. Without
         // sensors, the user lands on the setup page with its notice instead of a silent no-op.
-        if (source is TestSource.CpuStress or TestSource.CpuAndGpu or TestSource.Memory && StressBlock() != null)
+        if (source is TestSource.BuiltIn or TestSource.CpuGpu or TestSource.Memory && StressBlock() != null)
         {
             NewTest(); return;
         }

@@ -88,10 +88,15 @@ public sealed partial class MemoryTestViewModel : ObservableObject
         try
         {
             await _watchdog.CoolLonger();
+            // On heat or a silent sensor the watchdog cancels the sweep, which then returns what
+            // it has checked so far.
+            _watchdog.Start(_cancel.Cancel);
             // Progress<T> posts reports to the synchronization context it captures here, so
             // OnProgress runs on the thread that called Start.
             var progress = new Progress<MemoryCheck>(OnProgress);
-            result = await _test.SweepAsync(_duration, progress, _cancel.Token);
+            result = await _test.RunAsync(_duration, progress, _cancel.Token);
+            if (_watchdog.Cause != MemoryStopCause.None)
+                result = result with { Cause = _watchdog.Cause, CauseTemp = _watchdog.StopTemp, CauseLimit = _watchdog.Limit };
         }
         catch (OperationCanceledException)
         {
@@ -100,7 +105,7 @@ public sealed partial class MemoryTestViewModel : ObservableObject
         }
         catch (Exception exception)
         {
-            result = _last with { Errors = 1, Cause = MemoryStopCause.SensorHot };
+            result = _last with { Errors = 1, Cause = MemoryStopCause.Overheat };
             StatusLine = Loc.Format("Mem_FailedNote");
             StatusDot = Palette.Bad;
             VerdictText = Loc.Get("Mem_Stopped") + " " + exception.Message;
@@ -175,8 +180,8 @@ public sealed partial class MemoryTestViewModel : ObservableObject
 
             var statusLineKey = check.Cause switch
             {
-                MemoryStopCause.SensorHot => "Mem_StoppedHot",
-                MemoryStopCause.SensorUnavailable => "Mem_StoppedSensor",
+                MemoryStopCause.Overheat => "Mem_StoppedHot",
+                MemoryStopCause.SensorLost => "Mem_StoppedSensor",
                 _ => _stopped ? "Mem_Stopped" : "Mem_Done",
             };
             StatusLine = Loc.Get(statusLineKey);
@@ -223,7 +228,7 @@ public sealed partial class MemoryTestViewModel : ObservableObject
         {
             // Both the temperature and the limit are needed. Otherwise the sensor message is
             // shown. The "0" format rounds, e.g. 84.6 gives "85".
-            VerdictText = check.Cause == MemoryStopCause.SensorHot && check.CauseTemp is { } temp && check.CauseLimit is { } limit
+            VerdictText = check.Cause == MemoryStopCause.Overheat && check.CauseTemp is { } temp && check.CauseLimit is { } limit
                 ? Loc.Format("Mem_StoppedHotVerdict", temp.ToString("0", Loc.Culture), limit.ToString("0", Loc.Culture))
                 : Loc.Get("Mem_StoppedSensorVerdict");
             VerdictBrush = Palette.Bad;

@@ -174,11 +174,11 @@ public sealed partial class TweakViewModel : ObservableObject
         Text = Loc.Get($"Tweak_{tweak}Text");
         Icon = tweak switch
         {
-            Tweak.ExplorerHome => Icons.Desktop,
-            Tweak.PowerMode => Icons.Bolt,
-            Tweak.Advertising => Icons.Megaphone,
-            Tweak.HiddenFiles => Icons.Folder,
-            Tweak.FastRestart => Icons.Restart,
+            Tweak.ExplorerThisPc => Icons.Desktop,
+            Tweak.HighPerformance => Icons.Bolt,
+            Tweak.NoAds => Icons.Megaphone,
+            Tweak.DesktopIcons => Icons.Folder,
+            Tweak.NoFastStartup => Icons.Restart,
             _ => Icons.FileExtension,
         };
         State = TweakState.Unavailable;
@@ -199,7 +199,7 @@ public sealed partial class TweakViewModel : ObservableObject
 
     public string StateText => State switch
     {
-        TweakState.AlreadyDone => Loc.Get("Tweak_AlreadyOn"),
+        TweakState.AlreadyOn => Loc.Get("Tweak_AlreadyOn"),
         TweakState.Unavailable => Loc.Get("Tweak_Unavailable"),
         _ => "",
     };
@@ -215,7 +215,7 @@ public sealed partial class TweakViewModel : ObservableObject
         {
             TweakState.Off => Loc.Get("Tweak_HintOff"),
             TweakState.On => Loc.Get("Tweak_HintOn"),
-            TweakState.AlreadyDone => Loc.Get("Tweak_HintAlready"),
+            TweakState.AlreadyOn => Loc.Get("Tweak_HintAlready"),
             _ => reason ?? Loc.Get("Tweak_ReadFailed"),
         };
         // An empty name tells bindings that every property changed, since State, Hint and the

@@ -114,7 +114,7 @@ public sealed partial class TestViewModel : ObservableObject
             Log.Error("Стресс-тест: сбой", e);
             // A failed run is finished as Stopped, so the tab still leaves the running state and
             // clears its timer.
-            stop = StressStop.Stopped;
+            stop = StressStop.User;
         }
         Finish(stop);
     }
@@ -148,11 +148,11 @@ public sealed partial class TestViewModel : ObservableObject
         Samples.Add(sample);
         _sampled(sample);
 
-        DropMoment = Source != TestSource.Endurance
+        DropMoment = Source != TestSource.Gpu
             ? TestMath.FrequencyDropMoment(Samples)
             : null;
 
-        IsAlarm = Source == TestSource.Stress && atLimit;
+        IsAlarm = Source == TestSource.RecordOnly && atLimit;
         if (IsAlarm)
         {
             // Каждую третью секунду: на каждую вряд ли выдержишь. Только на стресс-тесте:
@@ -178,7 +178,7 @@ public sealed partial class TestViewModel : ObservableObject
         OnPropertyChanged(nameof(VerdictTitle));
         IsAlarm = false;
 
-        if (stop is StressStop.Autostopped or StressStop.GpuAutostopped) Sound.Alarm();
+        if (stop is StressStop.Autostop or StressStop.GpuAutostop) Sound.Alarm();
 
         var verdict = Verdict();
         Refresh();
@@ -194,12 +194,12 @@ public sealed partial class TestViewModel : ObservableObject
 
     private TestVerdict? CpuVerdict()
     {
-        if (Source == TestSource.Endurance) return null;
+        if (Source == TestSource.Gpu) return null;
 
         if (_stop is { } stop)
         {
             // Остановленный автостопом тест состоялся (мы сами остановили: упёрся либо догрелся).
-            if (stop is not (StressStop.Autostopped or StressStop.SensorLost) && Samples.Count < VerdictAfterSeconds)
+            if (stop is not (StressStop.Autostop or StressStop.SensorLost) && Samples.Count < VerdictAfterSeconds)
                 return null;
             return TestVerdicts.Evaluate(Samples, TjMax, stop, _atLimitByDesign);
         }
@@ -208,7 +208,7 @@ public sealed partial class TestViewModel : ObservableObject
         if (Samples.Count < VerdictAfterSeconds) return null;
         // While running, the samples are judged as if the run had ended normally, without the
         // by-design limit allowance.
-        return TestVerdicts.Evaluate(Samples, TjMax, StressStop.Done, false);
+        return TestVerdicts.Evaluate(Samples, TjMax, StressStop.Completed, false);
     }
 
     /// <summary>GPU — свой вердикт; <c>null</c> там, где видеокарту не трогали.</summary>
@@ -216,13 +216,13 @@ public sealed partial class TestViewModel : ObservableObject
     {
         // A Stress run never gets a GPU verdict. An Endurance run gets only this one, because
         // CpuVerdict returns null for it.
-        if (Source is not (TestSource.Stability or TestSource.Endurance)) return null;
+        if (Source is not (TestSource.CpuGpu or TestSource.Gpu)) return null;
 
-        var stop = _stop ?? StressStop.Done;
+        var stop = _stop ?? StressStop.Completed;
         var loadFailed = _runner.LoadFailed;
 
         // GPU — короткий тест: закончился иль упал — результат есть; иначе ждём минуту, как и CPU.
-        if (stop != StressStop.GpuAutostopped && !loadFailed && Samples.Count < VerdictAfterSeconds) return null;
+        if (stop != StressStop.GpuAutostop && !loadFailed && Samples.Count < VerdictAfterSeconds) return null;
         return GpuVerdicts.Evaluate(Samples, stop, loadFailed);
     }
 
@@ -233,7 +233,7 @@ public sealed partial class TestViewModel : ObservableObject
         {
             // Progress fraction: 90 s of a 5-minute run gives 0.3.
             _tab.SetTimer(_elapsed / Duration, Clock(_elapsed));
-            StatusLine = Loc.Format(Source == TestSource.Stress ? "Test_RecordOnly" : "Test_Running", Clock(_elapsed), Clock(Duration));
+            StatusLine = Loc.Format(Source == TestSource.RecordOnly ? "Test_RecordOnly" : "Test_Running", Clock(_elapsed), Clock(Duration));
             StatusDot = Palette.Bad;
         }
         else
@@ -241,14 +241,14 @@ public sealed partial class TestViewModel : ObservableObject
             _tab.SetTimer(null);
             StatusLine = _stop switch
             {
-                StressStop.Autostopped => Loc.Get("Test_Autostopped"),
-                StressStop.GpuAutostopped => Loc.Get("Test_GpuAutostopped"),
+                StressStop.Autostop => Loc.Get("Test_Autostopped"),
+                StressStop.GpuAutostop => Loc.Get("Test_GpuAutostopped"),
                 StressStop.SensorLost => Loc.Get("Test_SensorLost"),
-                StressStop.Stopped => Loc.Get("Test_Stopped"),
-                StressStop.Done => Loc.Get("Test_Done"),
+                StressStop.User => Loc.Get("Test_Stopped"),
+                StressStop.Completed => Loc.Get("Test_Done"),
                 _ => "",
             };
-            StatusDot = _stop is StressStop.Autostopped or StressStop.GpuAutostopped or StressStop.SensorLost ? Palette.Bad : Palette.Teal;
+            StatusDot = _stop is StressStop.Autostop or StressStop.GpuAutostop or StressStop.SensorLost ? Palette.Bad : Palette.Teal;
         }
 
         var last = Samples.Count > 0 ? Samples[^1] : null;
@@ -260,7 +260,7 @@ public sealed partial class TestViewModel : ObservableObject
         var hot = cpuTemp is { } ct && ct >= tjMax - 10;
         CpuBrush = hot ? Palette.Bad : Palette.Line2;
         CpuStatus = Loc.Get(hot ? "Test_CpuAtLimit"
-            : Source == TestSource.Endurance ? "Test_CpuIdle" : "Test_CpuUnderLoad");
+            : Source == TestSource.Gpu ? "Test_CpuIdle" : "Test_CpuUnderLoad");
         CpuValue = new Ui.Segment[]
         {
             new(cpuTemp is { } c ? $"{c:0}°" : "—", null, null, hot ? Palette.Bad : Palette.Text),
@@ -299,17 +299,17 @@ public sealed partial class TestViewModel : ObservableObject
         var placeholder = _stop switch
         {
             null => "Test_Collecting",
-            StressStop.Stopped or StressStop.GpuAutostopped => "Test_TooShort",
+            StressStop.User or StressStop.GpuAutostop => "Test_TooShort",
             _ => "Test_NoVerdict",
         };
         // Endurance shows only the GPU line. Other sources show the CPU line, then the GPU line
         // when one exists.
-        VerdictText = Source == TestSource.Endurance
+        VerdictText = Source == TestSource.Gpu
             ? gpuVerdict?.Text ?? Loc.Get(placeholder)
             : gpuVerdict != null ? (verdict?.Text ?? Loc.Get(placeholder)) + "\n" + gpuVerdict.Text : verdict?.Text ?? Loc.Get(placeholder);
         // Мерит самое плохое: остальное на экране читают по нему.
         var worst = new[] { verdict, gpuVerdict }.OfType<TestVerdict>()
-            .OrderBy(v => v.Status switch { Status.Bad => 0, Status.Warn => 1, _ => 2 })
+            .OrderBy(v => v.Status switch { Status.Problem => 0, Status.Warning => 1, _ => 2 })
             .FirstOrDefault();
         // With no verdict on either side, the brush stays muted.
         VerdictBrush = worst == null ? Palette.Muted : Palette.ForStatus(worst.Status);

@@ -10,10 +10,10 @@ public sealed class DemoCleaner : ICleaner
 {
     private readonly Dictionary<CleanupArea, (long Bytes, int Files)> _junk = new()
     {
-        [CleanupArea.User] = (1_960_837_120, 4812),
-        [CleanupArea.SystemTemp] = (2_548_039_680, 214),
-        [CleanupArea.RecycleBin] = (671_088_640, 9355),
-        [CleanupArea.DeliveryOptimization] = (123_731_968, 37),
+        [CleanupArea.Temp] = (1_960_837_120, 4812),
+        [CleanupArea.Updates] = (2_548_039_680, 214),
+        [CleanupArea.Browsers] = (671_088_640, 9355),
+        [CleanupArea.CrashReports] = (123_731_968, 37),
     };
 
     public long Freed { get; private set; }
@@ -30,11 +30,11 @@ public sealed class DemoCleaner : ICleaner
         Thread.Sleep(500);
         // An area missing from the table throws KeyNotFoundException.
         var (bytes, files) = _junk[area];
-        var failed = area == CleanupArea.User ? 23 : 0; // 23 файла заняты другими программами.
-        // For User, 6 291 456 bytes (6 MiB) stay behind: 1 960 837 120 − 6 291 456 = 1 954 545 664
+        var failed = area == CleanupArea.Temp ? 23 : 0; // 23 файла заняты другими программами.
+        // For Temp, 6 291 456 bytes (6 MiB) stay behind: 1 960 837 120 − 6 291 456 = 1 954 545 664
         // freed.
         var freed = failed > 0 ? bytes - 6_291_456 : bytes;
-        // A repeat Clean frees only what is left: 0 bytes for User, and 0 for other areas after
+        // A repeat Clean frees only what is left: 0 bytes for Temp, and 0 for other areas after
         // the first call.
         _junk[area] = (bytes - freed, failed);
         Freed += freed;

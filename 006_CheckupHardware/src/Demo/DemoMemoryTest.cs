@@ -28,18 +28,18 @@ public sealed class DemoMemoryTest : IMemoryTest
                 shown += TimeSpan.FromSeconds(2);
                 passes++;
                 progress.Report(new MemoryCheck(
-                    TestedBytes, TotalBytes, passes, 0, shown, false, MemoryStopCause.Completed));
+                    TestedBytes, TotalBytes, passes, 0, shown, false, MemoryStopCause.None));
             }
 
             return new MemoryCheck(
-                TestedBytes, TotalBytes, passes, 0, shown, false, MemoryStopCause.Completed);
+                TestedBytes, TotalBytes, passes, 0, shown, false, MemoryStopCause.None);
         }
         catch (OperationCanceledException)
         {
             // On cancellation the progress so far is returned with the cancelled flag set; the
             // stop cause stays Completed.
             return new MemoryCheck(
-                TestedBytes, TotalBytes, passes, 0, shown, true, MemoryStopCause.Completed);
+                TestedBytes, TotalBytes, passes, 0, shown, true, MemoryStopCause.None);
         }
     }
 

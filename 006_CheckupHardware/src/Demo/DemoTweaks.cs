@@ -13,12 +13,11 @@ public sealed class DemoTweaks : ISystemTweaks
     /// </summary>
     private readonly Dictionary<Tweak, bool> _on = new()
     {
-        [Tweak.SolidBackground] = false,
-        [Tweak.MouseAcceleration] = false,
-        [Tweak.BingSuggestions] = true,
-        [Tweak.DeliveryOptimization] = false,
-        [Tweak.AdvertisingId] = true,
-        [Tweak.ActivityHistory] = false,
+        [Tweak.DesktopIcons] = false,
+        [Tweak.HighPerformance] = false,
+        [Tweak.NoAds] = true,
+        [Tweak.ExplorerThisPc] = false,
+        [Tweak.NoFastStartup] = false,
     };
 
     // Демо-список автозагрузки: часть записей уже выключена.

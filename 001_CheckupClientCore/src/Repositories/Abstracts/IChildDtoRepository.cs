@@ -10,8 +10,8 @@ namespace Checkup.Client.Core.Repositories.Abstracts
     /// </summary>
     public interface IChildDtoRepository<TDto> where TDto : class, IEntity<int>, IVisitChildEntity
     {
-        IObservable<(Response response, TDto value)> GetByCheckUpIdAsync(int checkUpId);
-        IObservable<(Response response, TDto value)> AddOrUpdateAsync(TDto entity);
+        IObservable<(Response Response, TDto Result)> GetByCheckUpIdAsync(int checkUpId);
+        IObservable<(Response Response, TDto Result)> AddOrUpdateAsync(TDto entity);
         /// <summary>
         /// The argument is the visit id, not the child record's own id.
         /// </summary>

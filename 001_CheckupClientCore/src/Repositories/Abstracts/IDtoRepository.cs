@@ -10,12 +10,12 @@ namespace Checkup.Client.Core.Repositories.Abstracts
     /// </summary>
     public interface IDtoRepository<TEntity, in TPrimaryKey> where TEntity : class, IEntity<TPrimaryKey>
     {
-        IObservable<(Response response, TEntity value)> GetByIdAsync(TPrimaryKey id);
+        IObservable<(Response Response, TEntity Result)> GetByIdAsync(TPrimaryKey id);
         /// <summary>
         /// One call covers both insert and update; the returned value reflects what the server
         /// stored.
         /// </summary>
-        IObservable<(Response response, TEntity value)> AddOrUpdateAsync(TEntity entity);
+        IObservable<(Response Response, TEntity Result)> AddOrUpdateAsync(TEntity entity);
         IObservable<Response> DeleteAsync(TPrimaryKey id);
     }
 }

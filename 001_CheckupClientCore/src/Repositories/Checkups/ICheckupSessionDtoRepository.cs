@@ -14,6 +14,6 @@ namespace Checkup.Client.Core.Repositories.Checkups
         /// <summary>
         /// Returns every session in one call, with no filter or paging.
         /// </summary>
-        IObservable<( Response response,  IList<CheckupSessionDto> value)>  ListAsync();
+        IObservable<(Response Response, IList<CheckupSessionDto> Result)>  ListAsync();
     }
 }

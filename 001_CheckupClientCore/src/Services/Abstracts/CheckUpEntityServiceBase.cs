@@ -27,7 +27,7 @@ public class CheckUpEntityServiceBase<TEntity,TDto>: ICheckUpEntityService<TEnti
     /// Unlike Save, this passes the response code through instead of unwrapping it. Result is still
     /// mapped even when it may be empty.
     /// </summary>
-    public IObservable<(Response Response, TEntity )> TrySave(TEntity entity)
+    public IObservable<(Response response, TEntity entity)> TrySave(TEntity entity)
     {
         return _dtoRepository.AddOrUpdateAsync(entity.Adapt<TDto>())
                     .Select(r => (r.Response, r.Result.Adapt<TEntity>()));

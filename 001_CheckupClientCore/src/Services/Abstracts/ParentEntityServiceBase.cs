@@ -29,7 +29,7 @@ public class ParentEntityServiceBase<TEntity, TDto> : IEntityService<TEntity, Gu
     /// Returns the response code together with the mapped result, so callers can handle failures
     /// without an error.
     /// </summary>
-    public IObservable<(Response Response, TEntity Result)> TrySave(TEntity entity)
+    public IObservable<(Response response, TEntity entity)> TrySave(TEntity entity)
     {
         return _dtoRepository.AddOrUpdateAsync(entity.Adapt<TDto>()).Select(r => (r.Response, r.Result.Adapt<TEntity>()));
     }

@@ -14,9 +14,6 @@ namespace Checkup.Client.Core.ViewModels.Checkups
         private readonly HospitalInformationService _hospitalInformationService;
         private readonly INavigationService _nav;
 
-        /// <summary>
-        /// BackCommand is never assigned here, so it stays null unless set from outside.
-        /// </summary>
         public ViewModelActivator Activator { get; } = new();
         public ReactiveCommand<Unit, Unit> BackCommand { get; set; }
 
@@ -25,6 +22,7 @@ namespace Checkup.Client.Core.ViewModels.Checkups
         {
             _nav = Locator.Current.GetService<INavigationService>();
             _hospitalInformationService = hospitalInformationService ?? Locator.Current.GetService<HospitalInformationService>();
+            BackCommand = ReactiveCommand.Create(() => _nav.GoBack());
         }
     }
 }

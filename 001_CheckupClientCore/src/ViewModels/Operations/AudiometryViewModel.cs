@@ -413,10 +413,10 @@ namespace Checkup.Client.Core.ViewModels.Operations
                      // result is routed by its entity type in the SaveCommand subscriber.
                      return Observable.Merge
                     (
-                        _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.result, (object)r.entity)),
-                        _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.result, (object)r.entity)),
-                         _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.result, (object)r.entity)),
-                    _audiogramService.TrySave(CurrentEntity).Select(r => (r.result, (object)r.entity))
+                        _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.response, (object)r.entity)),
+                        _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, (object)r.entity)),
+                         _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, (object)r.entity)),
+                    _audiogramService.TrySave(CurrentEntity).Select(r => (r.response, (object)r.entity))
                     )
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Finally(() =>

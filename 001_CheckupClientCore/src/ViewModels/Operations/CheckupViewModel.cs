@@ -97,9 +97,9 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     // copied into fresh instances, so edits to the Current objects never change
                     // them. If TrackedVisit holds no stored entity, the snapshot stays null and
                     // cancel leaves that record as edited.
-                    OldPersonalInformation = TrackedVisit.PersonalInformation?.Adapt<PersonalInformation>(new PersonalInformation());
-                    OldOccupationalInformation = TrackedVisit.OccupationalInformation?.Adapt<OccupationalInformation>(new OccupationalInformation());
-                    OldPhysicalExamination = TrackedVisit.PhysicalExamination?.Adapt<PhysicalExamination>(new PhysicalExamination());
+                    OldPersonalInformation = TrackedVisit.PersonalInformation?.Adapt(new PersonalInformation());
+                    OldOccupationalInformation = TrackedVisit.OccupationalInformation?.Adapt(new OccupationalInformation());
+                    OldPhysicalExamination = TrackedVisit.PhysicalExamination?.Adapt(new PhysicalExamination());
                 });
 
             // The load starts as soon as the command is set up, without waiting for the view.
@@ -125,7 +125,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     // result is handled on its own by its entity type, so one failing does not
                     // stop the others from being applied.
                     return Observable.Merge(
-                        _checkUpService.TrySave(TrackedVisit).Select(r => (r.response, r.entity as object)),
+                        _checkUpService.TrySave(TrackedVisit).Select(r => (r.response, r.checkup as object)),
                         _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.response, r.entity as object)),
                         _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, r.entity as object)),
                         _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, r.entity as object)))

@@ -208,27 +208,27 @@ namespace Checkup.Client.Core.ViewModels.Operations
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.MildProtanomaly,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_MildProtanomaly,
                 Name = "Mild Protanomaly: ลากได้ ม่วง ง่ายกว่า แดง"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.Protanomaly,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_Protanomaly,
                 Name = "Protanomaly: ลากได้แต่ ม่วง"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.MildDeuteranomaly,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_MildDeuteranomaly,
                 Name = "Mild Deuteranomaly: ลากได้ แดง ง่ายกว่า ม่วง"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.Deuteranomaly,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_Deuteranomaly,
                 Name = "Deuteranomaly: ลากได้แต่ แดง"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.AllColorBlind,
+                Value = IshiharaInterpretation.TotalColorBlindness,
                 Name = "บอดสี: ลากไม่ได้"
             }
         };
@@ -237,14 +237,14 @@ namespace Checkup.Client.Core.ViewModels.Operations
         {
             new EnumItem<IshiharaInterpretation>()
             {
-                // Normal2 is used where normal vision and other colour blindness give the same
+                // Indefinite is used where normal vision and other colour blindness give the same
                 // answer, so that answer is kept apart from Normal.
-                Value = IshiharaInterpretation.Normal2,
+                Value = IshiharaInterpretation.Indefinite,
                 Name = "ปกติและบอดสีอื่น: ลากไม่ได้"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.RedGreenBlind,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified,
                 Name = "บอดสีแดงเขียว: ลากเส้นได้"
             },
         };
@@ -258,7 +258,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.ColorBlind,
+                Value = IshiharaInterpretation.ColorBlindness_Unspecified,
                 Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นน้ำเงินเขียว"
             }
         };
@@ -273,7 +273,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.ColorBlind,
+                Value = IshiharaInterpretation.ColorBlindness_Unspecified,
                 Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นสีส้ม"
             }
         };
@@ -288,12 +288,12 @@ namespace Checkup.Client.Core.ViewModels.Operations
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.RedGreenBlind,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified,
                 Name = "บอดแดงเขียว: ลากผ่าน น้ำเงินเขียว -> ม่วง"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.AllColorBlind,
+                Value = IshiharaInterpretation.TotalColorBlindness,
                 Name = "บอดทุกสี: ลากไม่ได้"
             }
         };
@@ -308,12 +308,12 @@ namespace Checkup.Client.Core.ViewModels.Operations
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.RedGreenBlind,
+                Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified,
                 Name = "บอดแดงเขียว: ลากผ่าน ม่วง-> น้ำเงินเขียว"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.AllColorBlind,
+                Value = IshiharaInterpretation.TotalColorBlindness,
                 Name = "บอดทุกสี: ลากไม่ได้"
             }
         };
@@ -324,13 +324,13 @@ namespace Checkup.Client.Core.ViewModels.Operations
             new EnumItem<IshiharaInterpretation>()
             {
                 // Plate 24 is expected to be traceable by everyone, so failing it is recorded as
-                // Malingerer rather than as a colour defect.
-                Value = IshiharaInterpretation.Normal2,
+                // Deception rather than as a colour defect.
+                Value = IshiharaInterpretation.Indefinite,
                 Name = "ทุกคน: ลากได้"
             },
             new EnumItem<IshiharaInterpretation>()
             {
-                Value = IshiharaInterpretation.Malingerer,
+                Value = IshiharaInterpretation.Deception,
                 Name = "แกล้งทำ: ลากไม่ได้"
             }
         };

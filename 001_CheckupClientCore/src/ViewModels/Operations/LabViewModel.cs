@@ -14,12 +14,12 @@ using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Abstracts;
 using Checkup.Core.Entities.Hospital;
 using Checkup.Core.Entities.Operations.Lab;
-using Checkup.Utility;
 using DynamicData;
 using DynamicData.Binding;
 using Mapster;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 
 #endregion
 
@@ -59,6 +59,46 @@ namespace Checkup.Client.Core.ViewModels.Operations
     public ReactiveCommand<Unit, Unit> AddLabCommand { get; private set; }
     public ReactiveCommand<object, Unit> DeleteLabCommand { get; private set; }
     public ReactiveCommand<Unit, Unit> DeleteUnknownCommand { get; private set; }
+
+    public LabViewModel(
+      ICheckUpEntityService<LabHolder> labHolderService = null,
+      HospitalInformationService hospitalInformationService = null,
+      IDialogService dialogService = null,
+      InstanceService instance = null) : base(instance)
+    {
+      _labHolderService = labHolderService ?? Locator.Current.GetService<ICheckUpEntityService<LabHolder>>();
+      _hospitalInformationService = hospitalInformationService ?? Locator.Current.GetService<HospitalInformationService>();
+      _dialogService = dialogService ?? Locator.Current.GetService<IDialogService>();
+
+      DynamicData();
+      Initialize();
+      SetUpDeleteCommand();
+
+      // The patient's hospital labs of the past 60 days, fetched once when the page opens.
+      GetAllLabsCommand = ReactiveCommand.CreateFromObservable(GetAllLabs);
+      getAllLabsubscription = GetAllLabsCommand.ToPropertyEx(this, p => p.DBLabs);
+      GetAllLabsCommand.ThrownExceptions.Subscribe(ShowError);
+      GetAllLabsCommand.Execute().Subscribe();
+
+      IObservable<bool> hasDBLabs = this.WhenAnyValue(p => p.DBLabs).Select(labs => labs is not null);
+      FillLabCommand = ReactiveCommand.Create(() =>
+      {
+        foreach (var lab in DBLabs)
+        {
+          ImportLabToGroup(lab);
+        }
+      }, hasDBLabs);
+      AutoImportTodayLabCommand = ReactiveCommand.Create(AutoImportTodayLab, hasDBLabs);
+      ImportSelectedDBLabItemCommand = ReactiveCommand.Create(ImportSelectedDBLabItem);
+      AddLabCommand = ReactiveCommand.Create(AddLab);
+      DeleteLabCommand = ReactiveCommand.Create<object>(DeleteLab);
+      DeleteUnknownCommand = ReactiveCommand.Create(DeleteUnknown);
+
+      LoadCommand.IsExecuting
+        .CombineLatest(SaveCommand.IsExecuting, GetAllLabsCommand.IsExecuting, (loading, saving, loadingLabs) => (loading, saving, loadingLabs))
+        .Select(UpdateWorkingTask)
+        .Subscribe(UpdateIsBusy);
+    }
 
     protected override IReactiveCommand LoadCommandBase => LoadCommand;
 
@@ -164,7 +204,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
           Status = labEntity.Status,
           Date = labEntity.RequestDate,
           LabCode = labEntity.InternalLabCode,
-          Name = labEntity.Status == LabStatus.NotComplete ? labEntity.DisplayLabName : labEntity.DatabaseLabName,
+          Name = labEntity.Status == LabStatus.Known ? labEntity.DisplayLabName : labEntity.DatabaseLabName,
           Result = labEntity.result,
           NormalLimit = labEntity.NormalLimit,
           Unit = labEntity.ITMUN,
@@ -177,7 +217,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
           Status = labEntity.Status,
           Date = labEntity.RequestDate,
           LabCode = labEntity.InternalLabCode,
-          Name = labEntity.Status == LabStatus.NotComplete ? labEntity.DisplayLabName : labEntity.DatabaseLabName,
+          Name = labEntity.Status == LabStatus.Known ? labEntity.DisplayLabName : labEntity.DatabaseLabName,
           Result = labEntity.result,
           NormalLimit = labEntity.NormalLimit,
           Unit = labEntity.ITMUN,
@@ -349,18 +389,18 @@ namespace Checkup.Client.Core.ViewModels.Operations
     private void AddLab()
     {
       // Manually added items start with today's date and a result status and always go to the
-      // Other group.
+      // Manual group.
       var labItem = new StandaloneLabItem
       {
-        Status = LabStatus.TestResult,
+        Status = LabStatus.Manual,
         Date = DateTime.Today,
       };
 
       var labGroupItem =
-          this._selectedLabGroup.Items.SingleOrDefault(p => p.Group == LabGroup.Other);
+          this._selectedLabGroup.Items.SingleOrDefault(p => p.Group == LabGroup.Manual);
       if (labGroupItem is null)
       {
-        labGroupItem = new LabGroupItem { Group = LabGroup.Other };
+        labGroupItem = new LabGroupItem { Group = LabGroup.Manual };
         labItem.Group = labGroupItem;
         labGroupItem.Labs.Add(labItem);
         this._selectedLabGroup.Add(labGroupItem);

@@ -1,6 +1,5 @@
 using Checkup.Core.Entities.Operations.Vision;
 using Checkup.Client.Core.Http;
-using Checkup.Client.Core.Navigation;
 using Checkup.Client.Core.Services;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;

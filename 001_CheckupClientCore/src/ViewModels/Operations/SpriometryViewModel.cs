@@ -16,7 +16,6 @@ using Checkup.Core.Entities.Operations.Spirometry;
 using Checkup.Core.Models.Operations.Spirometry;
 using Checkup.Core;
 using System.Reactive.Subjects;
-using Checkup.Client.Core.Utils;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using ReactiveUI.Fody.Helpers;
@@ -571,10 +570,10 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 // ends, whether it completes or fails. It navigates back only if HasError is still
                 // false at that point.
                 return Observable.Merge(
-                    _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.response, (object)r.data)),
-                    _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, (object)r.data)),
-                    _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, (object)r.data)),
-                    _spirometryService.TrySave(CurrentEntity).Select(r => (r.response, (object)r.data)))
+                    _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.response, (object)r.entity)),
+                    _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, (object)r.entity)),
+                    _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, (object)r.entity)),
+                    _spirometryService.TrySave(CurrentEntity).Select(r => (r.response, (object)r.entity)))
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Finally(() =>
                     {

@@ -49,50 +49,50 @@ namespace Checkup.Client.Core.ViewModels.Operations
         /// </summary>
         public EnumItem<IshiharaInterpretation>[] Plate18Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalAll, Name = "ปกติ: ลากได้ทั้ง แดง และ ม่วง" },            
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.MildProtan, Name = "Mild Protanomaly: ลากได้ ม่วง ง่ายกว่า แดง" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Protan, Name = "Protanomaly: ลากได้แต่ ม่วง" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.MildDeutan, Name = "Mild Deuteranomaly: ลากได้ แดง ง่ายกว่า ม่วง" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Deutan, Name = "Deuteranomaly: ลากได้แต่ แดง" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NoSeeing, Name = "บอดสี: ลากไม่ได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Normal, Name = "ปกติ: ลากได้ทั้ง แดง และ ม่วง" },            
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_MildProtanomaly, Name = "Mild Protanomaly: ลากได้ ม่วง ง่ายกว่า แดง" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_Protanomaly, Name = "Protanomaly: ลากได้แต่ ม่วง" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_MildDeuteranomaly, Name = "Mild Deuteranomaly: ลากได้ แดง ง่ายกว่า ม่วง" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_Deuteranomaly, Name = "Deuteranomaly: ลากได้แต่ แดง" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.TotalColorBlindness, Name = "บอดสี: ลากไม่ได้" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate19Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalOtherColorblind, Name = "ปกติและบอดสีอื่น: ลากไม่ได้" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Colorblind2, Name = "บอดสีแดงเขียว: ลากเส้นได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Indefinite, Name = "ปกติและบอดสีอื่น: ลากไม่ได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified, Name = "บอดสีแดงเขียว: ลากเส้นได้" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate20Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalAll, Name = "ปกติ: ผ่าน น้ำเงินเขียว" },            
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Colorblind1, Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นน้ำเงินเขียว" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Normal, Name = "ปกติ: ผ่าน น้ำเงินเขียว" },            
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.ColorBlindness_Unspecified, Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นน้ำเงินเขียว" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate21Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalAll, Name = "ปกติ: ลากผ่าน ส้ม" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Colorblind1, Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นสีส้ม" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Normal, Name = "ปกติ: ลากผ่าน ส้ม" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.ColorBlindness_Unspecified, Name = "บอดสี: ลากไม่ได้หรือไม่อยู่ในเส้นสีส้ม" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate22Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalAll, Name = "ปกติ: ลากผ่าน น้ำเงินเขียว -> เหลืองเขียว" },        
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Colorblind2, Name = "บอดแดงเขียว: ลากผ่าน น้ำเงินเขียว -> ม่วง" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NoSeeing, Name = "บอดทุกสี: ลากไม่ได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Normal, Name = "ปกติ: ลากผ่าน น้ำเงินเขียว -> เหลืองเขียว" },        
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified, Name = "บอดแดงเขียว: ลากผ่าน น้ำเงินเขียว -> ม่วง" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.TotalColorBlindness, Name = "บอดทุกสี: ลากไม่ได้" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate23Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalAll, Name = "ปกติ: ปกติ: ลากผ่าน ม่วง -> ส้ม" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Colorblind2, Name = "บอดแดงเขียว: ลากผ่าน ม่วง-> น้ำเงินเขียว" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NoSeeing, Name = "บอดทุกสี: ลากไม่ได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Normal, Name = "ปกติ: ปกติ: ลากผ่าน ม่วง -> ส้ม" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.RedGreenDeficiencies_Unspecified, Name = "บอดแดงเขียว: ลากผ่าน ม่วง-> น้ำเงินเขียว" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.TotalColorBlindness, Name = "บอดทุกสี: ลากไม่ได้" },
         };
 
         public EnumItem<IshiharaInterpretation>[] Plate24Items = new EnumItem<IshiharaInterpretation>[]
         {
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.NormalOtherColorblind, Name = "ทุกคน: ลากได้" },
-            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Malingering, Name = "แกล้งทำ: ลากไม่ได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Indefinite, Name = "ทุกคน: ลากได้" },
+            new EnumItem<IshiharaInterpretation>{ Value = IshiharaInterpretation.Deception, Name = "แกล้งทำ: ลากไม่ได้" },
         };
 
         public VisualAcuityViewModel(
@@ -202,7 +202,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
 
                 // Snapshot of the visit's saved test, mapped into a new object so later edits to
                 // CurrentEntity do not reach it; cancel restores from this.
-                OldEntity = TrackedVisit.VisionTest?.Adapt<VisualAcuityData>(new VisualAcuityData());
+                OldEntity = TrackedVisit.VisionTest?.Adapt(new VisualAcuityData());
             });
             // Loading starts as soon as the command is set up.
             LoadCommand.Execute().Subscribe();

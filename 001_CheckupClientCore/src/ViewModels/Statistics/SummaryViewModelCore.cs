@@ -6,10 +6,6 @@ using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using Checkup.Client.Core.Models.Import;
-using Checkup.Client.Core.Services.Configurations;
-using Checkup.Client.Core.Services.Database;
-using Checkup.Client.Core.Services.Database.Mappings;
 using Checkup.Core;
 using Checkup.Core.Entities;
 using Checkup.Core.Models.Operations.Audiogram;
@@ -75,7 +71,7 @@ namespace Checkup.Client.Core.ViewModels.Statistics
 					string conclusion = result.SuggestedConclusion;
 					// Unknown results are left out along with Normal, so only definite abnormal
 					// findings appear.
-					return result.Result is not SpirometryResultEnum.Normal and not SpirometryResultEnum.Unknown;
+					return result.Result is not LungFunctionTestResult.Normal and not LungFunctionTestResult.Unknown;
 				})
 				.Bind(Spirometries, 25)
 				.Subscribe();
@@ -162,7 +158,7 @@ namespace Checkup.Client.Core.ViewModels.Statistics
 				});
 
 			// Loads today's range immediately, so the screen is populated on construction.
-			LoadCandidateCommand.Execute((StartTimeSpan, EndTimeSpan));
+			LoadCandidateCommand.Execute((StartTimeSpan, EndTimeSpan)).Subscribe();
 		}
 
 		public abstract ReactiveCommand<Unit, Unit> ExportSummaryCommand { get; protected set; }

@@ -134,9 +134,9 @@ namespace Checkup.Client.WPF.Services.Generators
             data.Add("PastHistory", General(checkup.PersonalInformation.PastHistory));
             data.Add("Medications", General(checkup.PersonalInformation.Medications));
 
-            // A pack-year amount is appended only for SmokeSometimes. Other smoking values print
+            // A pack-year amount is appended only while smoking. Other smoking values print
             // just their description.
-            data.Add("Smoking", checkup.PersonalInformation.Smoking == Checkup.Core.Entities.Operations.Informations.Smoking.SmokeSometimes
+            data.Add("Smoking", checkup.PersonalInformation.Smoking == global::Checkup.Core.Entities.Operations.Informations.Smoking.Smoking
                     ? $"{checkup.PersonalInformation.Smoking.GetEnumDescription()} {checkup.PersonalInformation.SmokingAmount} แพค-ปี"
                     : checkup.PersonalInformation.Smoking.GetEnumDescription());
 
@@ -261,9 +261,9 @@ namespace Checkup.Client.WPF.Services.Generators
                 {
                     case VisualApparatus.None:
                         return string.Empty;
-                    case VisualApparatus.Pinhole:
+                    case VisualApparatus.PinHole:
                         return "มองผ่าน" + appratus.GetEnumDescription();
-                    case VisualApparatus.Contact:
+                    case VisualApparatus.ContactLens:
                         return "ใส่" + appratus.GetEnumDescription();
                     case VisualApparatus.Glasses:
                         return "ใส่" + appratus.GetEnumDescription();
@@ -323,7 +323,7 @@ namespace Checkup.Client.WPF.Services.Generators
             // trailing space.
             data.Add("Oc_V_Color", interpretation.Is_NormalColorVision
                 ? "ไม่พบภาวะตาบอดสี"
-                : "มีภาวะตาบอดสี" + (interpretation.Is_Protanomaly ? "แดง " : "") + (interpretation.Is_Deuteranomaly ? "เขียว " : "") + (interpretation.Is_Deuteranomaly ? "ฟ้า " : "")
+                : "มีภาวะตาบอดสี" + (interpretation.Is_Protanomaly ? "แดง " : "") + (interpretation.Is_Deuteranomaly ? "เขียว " : "") + (interpretation.Is_Tritanomaly ? "ฟ้า " : "")
                 );
 
             data.Add("Oc_V_Conclusion", checkup.OccupationalVisionTest.Conclusion);

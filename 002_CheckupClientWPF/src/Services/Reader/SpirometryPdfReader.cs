@@ -68,7 +68,7 @@ namespace Checkup.Client.WPF.Services.Reader
             // The image has to be extracted before cropping, because the crop reads FullImage.
             ExtractText();
             ExtractImage();
-            ReCropImage(SpirometryCropMode.Default);
+            ReCropImage(SpirometryCropMode.Old);
         }
 
         private byte[] SaveImageToByteArray(BitmapSource image)
@@ -111,17 +111,16 @@ namespace Checkup.Client.WPF.Services.Reader
         }
 
         /// <summary>
-        /// x, y, width and height are used only in Custom mode. Round2 is Default moved 72 units
-        /// down.
+        /// x, y, width and height are used only in Custom mode. New is Old moved 72 units down.
         /// </summary>
         public void ReCropImage(SpirometryCropMode Mode, double x = 40, double y = 250, double width = 720, double height = 320)
         {
             switch (Mode)
             {
 
-                case SpirometryCropMode.Default:
+                case SpirometryCropMode.Old:
                     cropImage(40, 250, 720, 320); break;
-                case SpirometryCropMode.Round2:
+                case SpirometryCropMode.New:
                     cropImage(40, 322, 720, 320); break;
                 case SpirometryCropMode.Custom:
                     cropImage(x, y, width, height); break;

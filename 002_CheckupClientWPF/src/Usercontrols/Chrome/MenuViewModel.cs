@@ -45,7 +45,7 @@ namespace Checkup.Client.WPF.Usercontrols.Chrome
             // and NewVersionText unset.
             CheckUpdateCommand = ReactiveCommand.CreateFromObservable(() => Locator.Current.GetService<NetworkClient>()
                 .GetJsonAsync<Versioning>("https://checkup-updates.example/version.json")
-                .Where(result => result.Item1 == Response.Ok)
+                .Where(result => result.Item1 == Response.OK)
                 .Select(r => r.Item2));
 
             // Subscribing to ThrownExceptions keeps a failed request from being rethrown on the UI

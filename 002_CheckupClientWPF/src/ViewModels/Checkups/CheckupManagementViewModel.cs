@@ -70,9 +70,9 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             this.SaveExcelCommand = ReactiveUI.ReactiveCommand.Create(this.SaveExcel);
             this.OpenHNAvailabilityCheckCommand =
                 ReactiveCommand.Create<bool>(() => _nav.Navigate(PageList.HNAvailabilityCheck));
-            // Task.Run moves booklet generation off the UI thread so progress updates can still
-            // reach the view.
-            this.ExportWordCommand = ReactiveCommand.CreateFromTask(ct => Task.Run(this.SaveWord, ct));
+            // The save dialog opens on the UI thread; Task.Run then moves booklet generation off
+            // it so progress updates can still reach the view.
+            this.ExportWordCommand = ReactiveCommand.CreateFromTask(ct => this.SaveWord(ct));
         }
 
         public ReactiveCommand<Unit, bool> OpenHNAvailabilityCheckCommand { get; set; }
@@ -107,7 +107,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             }
         }
         
-        private void SaveWord()
+        private Task SaveWord(System.Threading.CancellationToken ct)
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog()
             {
@@ -116,8 +116,10 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             };
             if (saveFileDialog.ShowDialog() == true)
             {
-                ExportBooklets(Participants, saveFileDialog.FileName);
+                var fileName = saveFileDialog.FileName;
+                return Task.Run(() => ExportBooklets(Participants, fileName), ct);
             }
+            return Task.CompletedTask;
         }
 
         void GetColumnNameKeys()
@@ -281,7 +283,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
 
         private void InterpretResult(ParticipantModel participant)
         {
-            Interpretator2(participant);
+            participant.Interpretator2();
         }
 
        

@@ -31,9 +31,10 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         public ObservableCollectionExtended<CheckupSession> CheckupSessions;
 
 
-        public PreparationViewModel()
+        public PreparationViewModel(ICheckupSessionService checkupSessionService = null)
         {
             _nav = Locator.Current.GetService<INavigationService>();
+            _checkupSessionService = checkupSessionService ?? Locator.Current.GetService<ICheckupSessionService>();
 
             Activator = new ViewModelActivator();
 

@@ -1,6 +1,7 @@
 using Checkup.Client.Core.Http;
 using Checkup.Client.Core.ViewModels.Operations;
 using Checkup.Client.WPF.Usercontrols.Buttons;
+using Checkup.Core.Models.Graph;
 using Checkup.Core.Models.Operations.Audiogram;
 using ReactiveUI;
 using System;
@@ -36,7 +37,7 @@ namespace Checkup.Client.WPF.Views.Operations
             #region init axis labels
             // The frequency axis is not linear in Hz. 500, 1000 and 2000 sit one unit apart, but
             // 2000 to 8000 is packed into half-unit steps, so 3000 is at 4.5 and 6000 at 5.5.
-            // AudiogramPoint.X values must use this same scale or points will land under the wrong
+            // ObservablePoint.X values must use this same scale or points will land under the wrong
             // label.
             FrequenciesAxis.CustomLabels.Add(new ChartAxisLabel(2.0, "500"));
             // Unlabelled ticks keep the half-unit grid between 500 and 2000 so it matches the
@@ -399,8 +400,8 @@ namespace Checkup.Client.WPF.Views.Operations
                                 },
                                 EnableAnimation = true,
                                 AnimationDuration = TimeSpan.FromSeconds(1),
-                                XBindingPath = nameof(AudiogramPoint.X),
-                                YBindingPath = nameof(AudiogramPoint.Y),
+                                XBindingPath = nameof(ObservablePoint.X),
+                                YBindingPath = nameof(ObservablePoint.Y),
                             });
                             AudiogramGraph.Series.Add(new LineSeries()
                             {
@@ -417,8 +418,8 @@ namespace Checkup.Client.WPF.Views.Operations
                                 },
                                 EnableAnimation = true,
                                 AnimationDuration = TimeSpan.FromSeconds(1),
-                                XBindingPath = nameof(AudiogramPoint.X),
-                                YBindingPath = nameof(AudiogramPoint.Y),
+                                XBindingPath = nameof(ObservablePoint.X),
+                                YBindingPath = nameof(ObservablePoint.Y),
                             });
                         }
                         else
@@ -466,8 +467,8 @@ namespace Checkup.Client.WPF.Views.Operations
                         EnableAnimation = true,
                         AnimationDuration = TimeSpan.FromSeconds(1),
                         Interior = blueBrush,
-                        XBindingPath = nameof(AudiogramPoint.X),
-                        YBindingPath = nameof(AudiogramPoint.Y),
+                        XBindingPath = nameof(ObservablePoint.X),
+                        YBindingPath = nameof(ObservablePoint.Y),
                         AdornmentsInfo = new ChartAdornmentInfo()
                         {
                             Symbol = ChartSymbol.Diamond,
@@ -485,8 +486,8 @@ namespace Checkup.Client.WPF.Views.Operations
                         Interior = redBrush,
                         EnableAnimation = true,
                         AnimationDuration = TimeSpan.FromSeconds(1),
-                        XBindingPath = nameof(AudiogramPoint.X),
-                        YBindingPath = nameof(AudiogramPoint.Y),
+                        XBindingPath = nameof(ObservablePoint.X),
+                        YBindingPath = nameof(ObservablePoint.Y),
                         AdornmentsInfo = new ChartAdornmentInfo()
                         {
                             Symbol = ChartSymbol.Cross,

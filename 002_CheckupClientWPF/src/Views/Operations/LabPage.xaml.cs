@@ -1,4 +1,5 @@
 using Checkup.Client.Core.ViewModels.Operations;
+using Checkup.Client.WPF.Converters;
 using Checkup.Client.WPF.Usercontrols;
 using Checkup.Core.Entities.Hospital;
 using ReactiveUI;
@@ -83,8 +84,8 @@ namespace Checkup.Client.WPF.Views.Operations
                         view.Filter = delegate (object d)
                         {
                             var item = d as LabGroupItem;
-                            // Only abnormal groups are shown; none and Normal are filtered out.
-                            return item.Group != LabGroup.none && item.Group != LabGroup.Normal;
+                            // Only abnormal groups are shown; Unknown and Miscellaneous are filtered out.
+                            return item.Group != LabGroup.Unknown && item.Group != LabGroup.Miscellaneous;
                         };
                         view.Refresh();
                         return view;
@@ -195,5 +196,5 @@ namespace Checkup.Client.WPF.Views.Operations
     /// <summary>
     /// Non-generic subclass, because a XAML root element cannot name a generic type directly.
     /// </summary>
-    public class LabPageView : CheckupPage<LabViewModel> { }
+    public abstract class LabPageView : PageBase<LabViewModel> { }
 }

@@ -67,21 +67,21 @@ namespace Checkup.Client.WPF.Views.Operations
                     .DisposeWith(cleanup);
                 this.BindCommand(ViewModel, vm => vm.SetSpriometryCropModeCommand, v => v.ToggleNewCrop, Observable.Return(SpirometryCropMode.New))
                     .DisposeWith(cleanup);
-                this.BindCommand(ViewModel, vm => vm.SetSpriometryCropModeCommand, v => v.ToggleCustomCrop, Observable.Return(SpirometryCropMode.Custom))
+                this.BindCommand(ViewModel, vm => vm.SetSpriometryCropModeCommand, v => v.ToggleCustomCrop, Observable.Return(SpirometryCropMode.Customizing))
                     .DisposeWith(cleanup);
-                this.BindCommand(ViewModel, vm => vm.SetSpriometryCropModeCommand, v => v.SetCustomCrop, Observable.Return(SpirometryCropMode.Set))
+                this.BindCommand(ViewModel, vm => vm.SetSpriometryCropModeCommand, v => v.SetCustomCrop, Observable.Return(SpirometryCropMode.Custom))
                     .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.ToggleOldCrop.IsOn, c => c == SpirometryCropMode.Old).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.ToggleNewCrop.IsOn, c => c == SpirometryCropMode.New).DisposeWith(cleanup);
-                // The custom toggle stays on in both Custom and Set modes. The cropper and its Set
-                // button show only in Custom, so choosing Set hides them while the toggle stays
-                // lit.
-                this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.ToggleCustomCrop.IsOn, c => c == SpirometryCropMode.Custom || c == SpirometryCropMode.Set)
+                // The custom toggle stays on in both Customizing and Custom modes. The cropper and
+                // its Set button show only in Customizing, so choosing Set (Custom) hides them while
+                // the toggle stays lit.
+                this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.ToggleCustomCrop.IsOn, c => c == SpirometryCropMode.Customizing || c == SpirometryCropMode.Custom)
                     .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.CropperViewbox.Visibility,
-                    c => c == SpirometryCropMode.Custom ? Visibility.Visible : Visibility.Collapsed).DisposeWith(cleanup);
+                    c => c == SpirometryCropMode.Customizing ? Visibility.Visible : Visibility.Collapsed).DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.CropMode, v => v.SetCustomCrop.Visibility,
-                    c => c == SpirometryCropMode.Custom ? Visibility.Visible : Visibility.Collapsed).DisposeWith(cleanup);
+                    c => c == SpirometryCropMode.Customizing ? Visibility.Visible : Visibility.Collapsed).DisposeWith(cleanup);
 
                 // The blood pressure fields appear only when IsMapOver130 is true.
                 this.OneWayBind(ViewModel, vm => vm.IsMapOver130, v => v.BP.Visibility, v => v ? Visibility.Visible : Visibility.Collapsed)

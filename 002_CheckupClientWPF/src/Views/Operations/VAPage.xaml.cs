@@ -35,14 +35,14 @@ namespace Checkup.Client.WPF.Views.Operations
             // Each apparatus combo has its own ItemsSource. A bound SelectedItem is shown only
             // when it equals one of these items, so ToEnumItem has to produce items of this same
             // kind.
-            VA_BINO_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
-            VA_BINO_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_BINO_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_BINO_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
 
-            VA_RIGHT_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
-            VA_RIGHT_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_RIGHT_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_RIGHT_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
 
-            VA_LEFT_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
-            VA_LEFT_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_LEFT_1_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
+            VA_LEFT_2_Apparatus.ItemsSource = EnumDescriptions.GetEnumItemsForBinding<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>();
             #endregion
 
             // Bindings are created on every activation and disposed through cleanup on
@@ -58,22 +58,22 @@ namespace Checkup.Client.WPF.Views.Operations
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_BothEye, v => v.VA_BINO_1.Text).DisposeWith(cleanup);
                 // The first converter maps the entity's enum to a combo item for display, and the
                 // second maps the chosen item back to VisualApparatus when staff pick one.
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_BothEyeApparatus, v => v.VA_BINO_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_BothEyeApparatus, v => v.VA_BINO_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_LeftEye, v => v.VA_LEFT_1.Text).DisposeWith(cleanup);
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_LeftEyeApparatus, v => v.VA_LEFT_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_LeftEyeApparatus, v => v.VA_LEFT_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_RightEye, v => v.VA_RIGHT_1.Text).DisposeWith(cleanup);
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_RightEyeApparatus, v => v.VA_RIGHT_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test1_RightEyeApparatus, v => v.VA_RIGHT_1_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_BothEye, v => v.VA_BINO_2.Text).DisposeWith(cleanup);
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_BothEyeApparatus, v => v.VA_BINO_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_BothEyeApparatus, v => v.VA_BINO_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_LeftEye, v => v.VA_LEFT_2.Text).DisposeWith(cleanup);
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_LeftEyeApparatus, v => v.VA_LEFT_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_LeftEyeApparatus, v => v.VA_LEFT_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_RightEye, v => v.VA_RIGHT_2.Text).DisposeWith(cleanup);
-                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_RightEyeApparatus, v => v.VA_RIGHT_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.Bind(ViewModel, vm => vm.CurrentEntity.Test2_RightEyeApparatus, v => v.VA_RIGHT_2_Apparatus.SelectedItem, ConversionHelperCore.ToEnumItem, ConversionHelperCore.ToEnum<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
                 #endregion
 
                 #region ConflictedEntity
@@ -82,22 +82,22 @@ namespace Checkup.Client.WPF.Views.Operations
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_BothEye, v => v.VA_BINO_1.UnderText).DisposeWith(cleanup);
                 // The conflicting apparatus is shown as its enum description rather than as a
                 // selectable item.
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_BothEyeApparatus, v => v.VA_BINO_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_BothEyeApparatus, v => v.VA_BINO_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_LeftEye, v => v.VA_LEFT_1.UnderText).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_LeftEyeApparatus, v => v.VA_LEFT_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_LeftEyeApparatus, v => v.VA_LEFT_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_RightEye, v => v.VA_RIGHT_1.UnderText).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_RightEyeApparatus, v => v.VA_RIGHT_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test1_RightEyeApparatus, v => v.VA_RIGHT_1_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_BothEye, v => v.VA_BINO_2.UnderText).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_BothEyeApparatus, v => v.VA_BINO_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_BothEyeApparatus, v => v.VA_BINO_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_LeftEye, v => v.VA_LEFT_2.UnderText).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_LeftEyeApparatus, v => v.VA_LEFT_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_LeftEyeApparatus, v => v.VA_LEFT_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
 
                 this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_RightEye, v => v.VA_RIGHT_2.UnderText).DisposeWith(cleanup);
-                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_RightEyeApparatus, v => v.VA_RIGHT_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
+                this.OneWayBind(ViewModel, vm => vm.ConflictedEntity.Test2_RightEyeApparatus, v => v.VA_RIGHT_2_Apparatus.UnderText, ConversionHelperCore.GetEnumDescription<global::Checkup.Core.Entities.Operations.Vision.VisualApparatus>).DisposeWith(cleanup);
                 #endregion
 
                 #region Conclusion

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Entities.Interfaces;
 using Checkup.Core.Entities.Interfaces.Checkups;
-using Checkup.Core.Entities.Interfaces.Models;
 using System.ComponentModel.DataAnnotations;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;

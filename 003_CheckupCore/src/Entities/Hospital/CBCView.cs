@@ -1,4 +1,4 @@
-using Checkup.Core.Attributes;
+using Checkup.Core.Models.Csv;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using System.ComponentModel;

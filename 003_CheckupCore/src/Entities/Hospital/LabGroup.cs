@@ -16,5 +16,8 @@ namespace Checkup.Core.Entities.Hospital
         Serology,
         HepatisB,
         HepatisA,
+        Imaging,
+        Radiology,
+        Electrocardiogram,
     }
 }

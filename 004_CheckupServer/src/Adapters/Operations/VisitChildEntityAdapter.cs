@@ -71,6 +71,8 @@ namespace Checkup.Server.Adapters.Operations
                     // The stored row version comes from the caller's copy, so the save fails with
                     // a concurrency error if the row changed since the caller read it.
                     _checkUpDbContext.Entry(original).OriginalValues["RowVersion"] = entity.RowVersion;
+                    // The tracked row gets the new RowVersion on save, so it is the one handed back.
+                    entity = original;
                 }
             }
 

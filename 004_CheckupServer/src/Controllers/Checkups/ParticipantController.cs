@@ -1,12 +1,9 @@
 using Checkup.Core.Dtos.Checkups;
-using Checkup.Core.Dtos.Questionnaires;
 using Checkup.Core.Entities.Checkups;
-using Checkup.Core.Entities.Questionnaires;
 using Checkup.Server.Adapters;
 using Checkup.Server.Adapters.Operations;
 using Checkup.Server.Controllers.Operations.Abstract;
 using Checkup.Server.Databases;
-using Checkup.Server.Extensions;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

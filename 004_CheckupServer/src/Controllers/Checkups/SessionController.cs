@@ -5,7 +5,6 @@ using Checkup.Server.Adapters;
 using Checkup.Server.Adapters.Operations;
 using Checkup.Server.Controllers.Operations.Abstract;
 using Checkup.Server.Databases;
-using Checkup.Server.Extensions;
 using Mapster;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -15,6 +15,6 @@ namespace Checkup.Client.Core.Repositories.Operations.Audiogram
         /// <summary>
         /// Returns summaries for the candidate across visits, not only the current one.
         /// </summary>
-        IObservable<(Response response, IEnumerable<AudiometryInfo> value)> GetAllByCandidateIdAsync(Guid CandidateId);
+        IObservable<(Response Response, IEnumerable<AudiometryInfo> Result)> GetAllByCandidateIdAsync(Guid CandidateId);
     }
 }

@@ -242,7 +242,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 
 			LoadCommand.Subscribe(result =>
 			{
-				CurrentEntity = result.data.Report ?? new ReportData();
+				CurrentEntity = result.data.Report ?? new ReportData { VisitId = TrackedVisit.Id };
 				if (result.confined is object)
 				{
 					ConfinedSpaceDataView = result.confined;
@@ -252,7 +252,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 				if (result.labGroups is not null)
 				{
 					TrackedVisit.Labs.SelectedLab = result.labGroups;
-					var cbc = result.labGroups.FirstOrDefault(p => p.Group == LabGroup.คว่ำเลือด);
+					var cbc = result.labGroups.FirstOrDefault(p => p.Group == LabGroup.CompletedBloodCount);
 					if (cbc is not null)
 					{
 						ConfinedSpaceDataView.CBC = cbc.Conclusion;

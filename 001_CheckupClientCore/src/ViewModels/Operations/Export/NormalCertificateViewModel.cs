@@ -184,7 +184,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
             {
                 // A visit without a report starts from an empty ReportData, so saving then creates
                 // one.
-                CurrentEntity = result.Operation.Report ?? new ReportData();
+                CurrentEntity = result.Operation.Report ?? new ReportData { VisitId = TrackedVisit.Id };
                 if (result.LabGroups != null)
                 {
                     TrackedVisit.Labs.SelectedLab = result.LabGroups;

@@ -133,12 +133,12 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                 var propertyValue = participant[property.Name];
 
                 // Mapped IndexableModel is inner-most model
-                if(propertyValue is IIndexableModel)
+                if(propertyValue is IIndexableModel indexableModel)
                 {
                     // Iterate through model to map field
-                    foreach(PropertyInfo mappedProperty in propertyValue)
+                    foreach(PropertyInfo mappedProperty in indexableModel)
                     {   
-                        var modelValue = participant[property.Name][mappedProperty.Name];
+                        var modelValue = indexableModel[mappedProperty.Name];
 
                         // Null values are skipped, so their merge fields stay unfilled rather than
                         // showing a dash.
@@ -153,7 +153,7 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                                 {
                                     // Invariant culture keeps the decimal point as a dot
                                     // regardless of the machine's locale.
-                                    value = modelData.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                    value = Convert.ToString(modelData.Value, System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 else if(modelValue is string strData)
                                 {

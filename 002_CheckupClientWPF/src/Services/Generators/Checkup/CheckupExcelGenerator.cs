@@ -56,7 +56,7 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                         foreach (object model in (dynamic)result)
                         {
                             PropertyInfo pi2 = (PropertyInfo)model;
-                            object? innerResult = participantModel[pi.Name][pi2.Name];
+                            object? innerResult = ((IIndexableModel)result)[pi2.Name];
                             if (innerResult != null)
                             {
                                 ColumnNameAttribute? attribute = pi2.GetCustomAttribute<ColumnNameAttribute>();

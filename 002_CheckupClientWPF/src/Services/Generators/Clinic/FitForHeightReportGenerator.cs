@@ -26,7 +26,7 @@ namespace Checkup.Client.WPF.Services.Generators.Clinic
 
             data["JobDescription"] = this.MayEmpty(report.JobDescription_Height);
             data.Add("FBS_Conclusion", Ok(report.IsNormal_FBS));
-            data.Add("Conclusion", report.Conclusion);
+            data.Add("Conclusion", report.Conclusion_Height);
         }
     }
 }

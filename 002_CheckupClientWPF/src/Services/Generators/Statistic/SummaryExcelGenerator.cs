@@ -60,17 +60,17 @@ namespace Checkup.Client.WPF.Services.Generators.Statistic
 
                 switch (summary.VisitType)
                 {
-                    case VisitType.None:
-                    case VisitType.PrePlacement:
+                    case VisitType.Preemployment:
+                    case VisitType.Preplacement:
                         worksheet.Range[$"I{row}"].Number = 1;
                         break;
 
-                    case VisitType.Annual:
+                    case VisitType.Period:
                         worksheet.Range[$"J{row}"].Number = 1;
                         worksheet.Range[$"K{row}"].Number = 1;
                         break;
 
-                    case VisitType.Occupational:
+                    case VisitType.Risk:
                         worksheet.Range[$"L{row}"].Number = 1;
                         break;
                 }

@@ -13,6 +13,8 @@ namespace Checkup.Core.Models.Operations.Spirometry
 
         Mix,
 
-        SmallAirway
+        SmallAirway,
+
+        Unknown
     }
 }

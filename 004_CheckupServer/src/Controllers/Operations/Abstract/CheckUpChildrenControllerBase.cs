@@ -61,6 +61,7 @@ namespace Checkup.Server.Controllers.Operations.Abstract
             return (result) switch
             {
                 AdapterOperationResult.Succeed => Ok(),
+                AdapterOperationResult.NotFound => NotFound(),
                 _ => StatusCode(500, exception.Message)
             };
         }
