@@ -11,7 +11,10 @@ using Splat;
 
 var builder = WebApplication.CreateBuilder(args);
 
-builder.Services.AddControllers().AddNewtonsoftJson();
+// Checkup.Core is compiled with nullable annotations, but its DTOs don't require their reference members
+// (a new record comes without RowVersion).
+builder.Services.AddControllers(options => options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
+    .AddNewtonsoftJson();
 builder.Services.AddDbContext<CheckUpDbContext>();
 builder.Services.AddDbContext<HospitalDbContext>();
 builder.Services.AddScoped<IParentEntityAdapterFactory, ParnetParentEntityAdapterFactory>();

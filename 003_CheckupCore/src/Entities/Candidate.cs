@@ -1,3 +1,4 @@
+#nullable disable
 using Checkup.Core.Entities.Interfaces;
 using Checkup.Core.Entities.Operations;
 

@@ -5,6 +5,7 @@ using Checkup.Core.Entities.Checkups;
 using Checkup.Core.Entities.Operations;
 
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -47,6 +48,15 @@ namespace Checkup.Server.Databases
             // When no "CheckupDatabase" connection string is configured, falls back to a local
             // database named Visit.
             optionsBuilder.UseSqlServer(ConnectionString ?? "Server=(localdb)\\mssqllocaldb;Database=Visit;Integrated Security=True;MultipleActiveResultSets=True");
+        }
+
+        /// <summary>
+        /// The entities' strings are optional columns, as the migrations have them, although Checkup.Core is
+        /// compiled with nullable annotations.
+        /// </summary>
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            configurationBuilder.Conventions.Remove(typeof(NonNullableReferencePropertyConvention));
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)

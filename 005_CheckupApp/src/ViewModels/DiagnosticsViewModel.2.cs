@@ -167,11 +167,11 @@ public sealed partial class ScanSlotViewModel : ObservableObject
 /// An in-app dialog — same popup window, same scrim and dismiss-by-click-off as the menu popup.
 public sealed partial class ConfirmViewModel : ObservableObject
 {
-    public ConfirmViewModel(string title, string text, string confirmText, Action confirm, Action cancel, bool danger = false)
+    public ConfirmViewModel(string title, string text, string confirmText, Action confirm, Action cancel, bool destructive = false)
     {
         onConfirm = confirm;
         onCancel = cancel;
-        IsDanger = danger;
+        IsDanger = destructive;
         Title = title;
         Text = text;
         ConfirmText = confirmText;

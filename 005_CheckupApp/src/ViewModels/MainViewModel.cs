@@ -334,7 +334,7 @@ public sealed partial class MainViewModel : ObservableObject
             try
             {
                 sensors = IsDemo
-                    ? new DemoSensorSource(DemoProfile.Idle, loadsGpu: false, loadsCpu: true)
+                    ? new DemoSensorSource(DemoProfile.Idle, gpuLoaded: false, cpuLoaded: true)
                     : await Task.Run(() => new LiveSensorSource(), cancel);
                 // Cancelled while the source was opening: return still disposes it in finally.
                 if (cancel.IsCancellationRequested) return;
@@ -402,10 +402,10 @@ public sealed partial class MainViewModel : ObservableObject
             string? powerNote = null;
             if (IsDemo)
             {
-                // Demo CPU runs with no prior test, or an incomplete one, get Normal. A GPU-only
-                // run, or any run after a finished test, gets SustainedAtLimit.
+                // Demo CPU runs with no prior test, or an incomplete one, get Cool. A GPU-only
+                // run, or any run after a finished test, gets Hot.
                 var profile = source != TestSource.Gpu && _record.LastTest?.Incomplete != false
-                    ? DemoProfile.Normal : DemoProfile.SustainedAtLimit;
+                    ? DemoProfile.Cool : DemoProfile.Hot;
                 _sensors = new DemoSensorSource(profile, loadsGpu, loadsCpu);
             }
             else
@@ -624,7 +624,7 @@ public sealed partial class MainViewModel : ObservableObject
             Overlay = new MessageViewModel(Loc.Get("Mem_Preparing"), null);
             if (IsDemo)
             {
-                watchdog = new MemoryWatchdog(new DemoSensorSource(DemoProfile.SustainedAtLimit, loadsGpu: false, loadsCpu: true),
+                watchdog = new MemoryWatchdog(new DemoSensorSource(DemoProfile.Hot, gpuLoaded: false, cpuLoaded: true),
                     _settings.AutostopMarginC);
             }
             else
@@ -1034,6 +1034,20 @@ public sealed partial class MainViewModel : ObservableObject
         // Driver present but still no sensors reads differently from a failed install.
         return SensorsAvailable ? Loc.Get("Sensors_Done")
             : Loc.Get(after ? "Sensors_StillNone" : "Sensors_Failed");
+    }
+
+    /// <summary>
+    /// Датчики включили или сняли: перечитать температуры простоя и пересобрать страницы. Демо-машина
+    /// получает датчики по <paramref name="demoSensorsOn"/>.
+    /// </summary>
+    private async Task RereadTempsAsync(bool demoSensorsOn)
+    {
+        if (_source is DemoInventorySource demo) demo.SensorsOn = demoSensorsOn;
+        var temps = await Task.Run(_source.ReadTemps);
+        if (_snapshot == null) return;
+        if (temps != null) _snapshot = _snapshot with { Temps = temps };
+        BuildPages();
+        OpenTab(CurrentTab);
     }
 
     /// <summary>

@@ -143,7 +143,8 @@ public sealed partial class MemoryTestViewModel : ObservableObject
     [RelayCommand]
     private void Stop()
     {
-        // Stop and Abort cancel the same token. Start then leaves through its cancellation branch.
+        // Stop and Abort cancel the same token; only Stop marks the run as stopped by the user.
+        _stopped = true;
         _cancel.Cancel();
     }
 

@@ -140,6 +140,20 @@ public sealed partial class StressSetupViewModel : ObservableObject
     }
 
     /// <summary>
+    /// One live reading: the graphs keep the last <see cref="LiveWindow"/> of readings, the "now"
+    /// line shows this one.
+    /// </summary>
+    public void AddLive(TestSample sample)
+    {
+        Live.Add(sample);
+        while (sample.Elapsed - Live[0].Elapsed > LiveWindow) Live.RemoveAt(0);
+        NowCpu = Degrees(sample.CpuTemp);
+        NowGpu = Degrees(sample.GpuTemp);
+        HasNowCpu = sample.CpuTemp != null;
+        HasNowGpu = sample.GpuTemp != null;
+    }
+
+    /// <summary>
     /// Math.Round rounds halves to even, so 86.5 shows as 86 and 87.5 as 88.
     /// </summary>
     private static string Degrees(double? t) => t is double v ? Loc.Format("Chart_CpuPoint", Math.Round(v)) : Loc.Get("NA");

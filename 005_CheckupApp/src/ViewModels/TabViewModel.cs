@@ -62,7 +62,7 @@ public sealed partial class TabViewModel : ObservableObject
     }
 
     /// The progress bar along the tab's lower edge. No value means no bar.
-    public void SetTimer(double? progress, string? timer)
+    public void SetTimer(double? progress, string? timer = null)
     {
         _progress = progress;
         _timer = timer;

@@ -90,6 +90,23 @@ public class RulesTests
     }
 
     [Fact]
+    public void Tools_RunOnlyWhatPassesTheHashList_AndReportEachRefusalOnce()
+    {
+        var path = Path.Combine(Path.GetTempPath(), $"checkup-tool-{Guid.NewGuid():N}.exe");
+        File.WriteAllText(path, "not in the list");
+        try
+        {
+            Assert.Null(Tools.OpenVerifiedPath(path, allowUnlisted: false));
+            Assert.Equal([Path.GetFileName(path)], Tools.TakeRejected());
+            Assert.Empty(Tools.TakeRejected());
+            using (var tool = Tools.OpenVerifiedPath(path, allowUnlisted: true))
+                Assert.Equal(path, tool.Path);
+            Assert.Empty(Tools.TakeRejected());
+        }
+        finally { File.Delete(path); }
+    }
+
+    [Fact]
     public async Task MemoryTester_SweepsItsBlocks_PassAfterPass()
     {
         var blocks = new[] { 4L << 20, 3L << 20 }.Select(b => (Address: Marshal.AllocHGlobal((nint)b), Bytes: b)).ToArray();

@@ -13,16 +13,16 @@ public class SpirometryTests
 
         var result = data.Interpret(Gender.Male, 40, 175);
 
-        Assert.Equal(4.0747, result.PredictFEV1, 3);
-        Assert.Equal(5.1110, result.PredictFVC, 3);
-        Assert.Equal(0.7980, result.PredictFEV1_FVC, 3);
-        Assert.Equal(4.0 / 5.1110, result.FVC_PercentPredicted, 3);
+        Assert.Equal(4.07471, result.PredictFEV1, 4);
+        Assert.Equal(5.11101, result.PredictFVC, 4);
+        Assert.Equal(0.79802, result.PredictFEV1_FVC, 4);
+        Assert.Equal(5.0 / 5.1110, result.FVC_PercentPredicted, 3);
         Assert.Equal(LungFunctionTestResult.Normal, result.Result);
         Assert.Equal("ปกติ", result.SuggestedConclusion);
 
         var female = new SpirometryResult(Gender.Female, 40, 160, 2.9, 3.6, 2.9 / 3.6, 3, 6);
-        Assert.Equal(2.9215, female.PredictFEV1, 3);
-        Assert.Equal(3.5734, female.PredictFVC, 3);
+        Assert.Equal(2.92148, female.PredictFEV1, 4);
+        Assert.Equal(3.57344, female.PredictFVC, 4);
     }
 
     [Theory]

@@ -8,7 +8,6 @@ using System.Reactive.Subjects;
 using System.Threading;
 using Checkup.Client.Core.Services;
 using Checkup.Core.Models.Checkups;
-using Checkup.Core.Models.Repositories;
 using DynamicData;
 using DynamicData.Binding;
 using ReactiveUI;

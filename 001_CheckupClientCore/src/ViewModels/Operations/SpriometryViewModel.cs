@@ -6,7 +6,6 @@ using Splat;
 using Checkup.Core.Entities;
 using Checkup.Client.Core.Services;
 using Checkup.Core.Entities.Operations;
-using Checkup.Core.Services;
 using Checkup.Client.Core.Http;
 using System.Reactive.Linq;
 using Mapster;
@@ -20,7 +19,6 @@ using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using ReactiveUI.Fody.Helpers;
 using System.ComponentModel.DataAnnotations;
-using Checkup.Core.Models.Operations.Abdominal;
 
 namespace Checkup.Client.Core.ViewModels.Operations
 {

@@ -3,7 +3,6 @@ using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Abstracts;
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Entities.Operations.Vision;
-using Checkup.Core.Exceptions;
 using Checkup.Core.Helper;
 using Mapster;
 using ReactiveUI;

@@ -12,8 +12,6 @@ using Checkup.Core.Models.Operations.Audiogram;
 using Checkup.Core.Models.Operations.Spirometry;
 using Checkup.Core.Models.Operations.Vision;
 using Checkup.Core.Models.Queries;
-using Checkup.Core.Models.Repositories;
-using Checkup.Core.Models.Services;
 using DynamicData;
 using DynamicData.Binding;
 using Newtonsoft.Json;

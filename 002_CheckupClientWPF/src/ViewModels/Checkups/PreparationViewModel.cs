@@ -6,7 +6,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Checkups;
-using Checkup.Client.Core.Services.Checkups.MemoryCaches;
 using Checkup.Core.Entities.Checkups;
 using DynamicData;
 using DynamicData.Binding;

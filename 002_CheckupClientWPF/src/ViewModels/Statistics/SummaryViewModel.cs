@@ -1,6 +1,5 @@
 using System.Reactive;
 using System.Runtime.CompilerServices;
-using Checkup.Client.Core.Models;
 using Checkup.Client.Core.ViewModels;
 using Checkup.Client.Core.ViewModels.Statistics;
 using Checkup.Client.WPF.Services.Generators.Statistic;

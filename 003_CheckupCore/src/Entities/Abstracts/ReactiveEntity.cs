@@ -1,3 +1,4 @@
+#nullable disable
 using System.ComponentModel.DataAnnotations;
 using Checkup.Core.Entities.Interfaces;
 using Checkup.Core.Entities.Operations;

@@ -1,3 +1,4 @@
+#nullable disable
 using Checkup.Core.Entities.Interfaces.Checkups;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;

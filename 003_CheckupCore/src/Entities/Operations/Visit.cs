@@ -1,3 +1,4 @@
+#nullable disable
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Entities.Operations.Audiogram;
 using Checkup.Core.Entities.Operations.Informations;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Checkup.Core.Entities;
 using Checkup.Core.Entities.Operations;
-using Checkup.Core.Exceptions;
 using Checkup.Core.Entities.Operations.Reports;
 
 namespace Checkup.Client.WPF.Services.Generators.Clinic

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Checkup.Core.Entities;
 using Checkup.Core.Entities.Operations;
-using Checkup.Core.Exceptions;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Checkup.Core.Entities.Tests;
 using Checkup.Core.Entities.Operations.Reports;
 using Checkup.Core.Entities.Hospital;
 

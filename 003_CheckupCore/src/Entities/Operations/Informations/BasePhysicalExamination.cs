@@ -1,3 +1,4 @@
+#nullable disable
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Entities.Interfaces;
 using ReactiveUI;

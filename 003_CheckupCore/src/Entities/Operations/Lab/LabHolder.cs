@@ -1,3 +1,4 @@
+#nullable disable
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Entities.Hospital;
 using Checkup.Core.Entities.Interfaces;

@@ -1,3 +1,4 @@
+#nullable disable
 using System.Runtime.Serialization;
 using Checkup.Core.Entities.Abstracts;
 using Checkup.Core.Models.Operations.Vision;
