@@ -48,9 +48,9 @@ namespace Checkup.Client.Core.Services
             citizenId = Uri.EscapeDataString(citizenId);
             var requstUrl = $"{ApiPath}/searchByCitizenID/{citizenId}";
 
+            // A citizen ID the server refuses (wrong length or check digit) finds no one.
             return _http.GetJsonAsync<SearchCandidateResultDto[]>(requstUrl)
-                .Where(r => r.Response == Response.OK)
-                .Select(r => GenerateTuple(r.Result));
+                .Select(r => GenerateTuple(r.Result ?? new SearchCandidateResultDto[0]));
         }
 
 

@@ -3,7 +3,6 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
-using Syncfusion.DocIO;
 
 namespace Syncfusion.DocIO.DLS
 {
@@ -48,10 +47,7 @@ namespace Syncfusion.DocIO.DLS
             Save(file, formatType);
         }
 
-        public void Save(Stream stream, FormatType formatType)
-        {
-            stream.Write(ToBytes());
-        }
+        public void Save(Stream stream, FormatType formatType) => stream.Write(ToBytes());
 
         private byte[] ToBytes()
         {
@@ -84,7 +80,20 @@ namespace Syncfusion.DocIO.DLS
 
             foreach (var element in document.Body.ChildElements)
             {
-                Body.AppendChild(element.CloneNode(true));
+                var copy = Body.AppendChild(element.CloneNode(true));
+
+                // Pictures come along with their image parts.
+                foreach (var blip in copy.Descendants<DocumentFormat.OpenXml.Drawing.Blip>())
+                {
+                    var source = (ImagePart)document.MainPart.GetPartById(blip.Embed);
+                    var target = MainPart.AddImagePart(source.ContentType);
+                    using (var stream = source.GetStream())
+                    {
+                        target.FeedData(stream);
+                    }
+
+                    blip.Embed = MainPart.GetIdOfPart(target);
+                }
             }
         }
 

@@ -4,6 +4,7 @@ using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Abstracts;
 using Checkup.Client.Core.Services.Checkups;
 using Checkup.Client.Core.Services.Operations.Audiogram;
+using Checkup.Core.Entities;
 using Checkup.Core.Entities.Checkups;
 using Checkup.Core.Entities.Operations.Audiogram;
 using Checkup.Core.Entities.Operations.Informations;
@@ -87,6 +88,26 @@ public class ServiceTests
         var previous = Assert.Single(await audiograms.LoadPreviousAudiometry(instance.Current.CurrentCandidate));
         Assert.Equal(first.Id, previous.Id);
         Assert.Equal(25, previous.Audiometry.L_500);
+    }
+
+    [Fact]
+    public async Task HospitalInformationService_SearchesAPatientAndAddsChecksAndRemovesTheVisitorRow()
+    {
+        var hospital = Get<HospitalInformationService>();
+        var first = Letters();
+        var (hn, vn) = await AddHospitalPatientAsync(first, "Hospital", null, ("H001A", "Hemoglobin", DateTime.Now));
+
+        var (candidate, vnmst) = Assert.Single(await hospital.SearchCandidate(first + " Hospital"));
+        Assert.Equal((first, "Hospital", hn, Gender.Male), (candidate.Name, candidate.Surname, candidate.HospitalNumber, candidate.Gender));
+        Assert.Equal(vn, vnmst.VN);
+        Assert.Equal(vn, Assert.Single(await hospital.SearchCandidate(hn)).vnmst.VN);
+        Assert.Equal("H001A", Assert.Single(await hospital.GetAllLabs(vnmst)).InternalLabCode);
+
+        Assert.False(await hospital.HasAlreadyAddedVisitorToTable(vnmst, "D01"));
+        Assert.True(await hospital.AddVisitorToVisitTable(vnmst, "D01"));
+        Assert.True(await hospital.HasAlreadyAddedVisitorToTable(vnmst, "D01"));
+        Assert.True(await hospital.RemoveVisitorFromVisitTable(vnmst, "D01"));
+        Assert.False(await hospital.HasAlreadyAddedVisitorToTable(vnmst, "D01"));
     }
 
     [Fact]

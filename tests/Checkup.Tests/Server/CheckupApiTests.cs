@@ -94,10 +94,12 @@ public class CheckupApiTests(ServerFactory factory)
         Assert.Equal("Second", stored.Surname);
 
         var (_, personal) = await _http.GetJsonAsync<JObject>($"api/checkup/id/{(await NewVisit(candidate.Id, DateTime.Now)).Id}/personalinformation");
-        var childStale = personal["rowVersion"];
+        personal["allergies"] = "Dust";
         Assert.Equal(HttpStatusCode.OK, (await _http.SendJsonAsync<JObject>(HttpMethod.Patch, "api/checkup/personalinformation", personal)).Status);
-        personal["rowVersion"] = childStale;
-        Assert.Equal(HttpStatusCode.Conflict, (await _http.SendJsonAsync<JObject>(HttpMethod.Patch, "api/checkup/personalinformation", personal)).Status);
+        personal["allergies"] = "Pollen";
+        var (childStatus, childStored) = await _http.SendJsonAsync<JObject>(HttpMethod.Patch, "api/checkup/personalinformation", personal);
+        Assert.Equal(HttpStatusCode.Conflict, childStatus);
+        Assert.Equal("Dust", (string)childStored["allergies"]);
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using Checkup.Core.Entities;
 using Checkup.Core.Entities.Operations;
 using Checkup.Tests.Server;
 using Microsoft.Extensions.Configuration;
+using Npgsql;
 using Splat;
 
 namespace Checkup.Tests.Client;
@@ -57,6 +58,45 @@ public static class ClientSetup
         instance.Current.CurrentCandidateCheckup = visit;
         return instance;
     }
+
+    /// <summary>
+    /// A patient in the hospital stand-in with one visit today (VN) and the given lab results. Names are
+    /// stored as the hospital does, behind a leading mark character that the client drops.
+    /// </summary>
+    public static async Task<(string HN, string VN)> AddHospitalPatientAsync(string firstName, string lastName, string citizenId,
+        params (string Code, string Name, DateTime Date)[] labs)
+    {
+        var hn = Random.Shared.NextInt64(100_000_000, 999_999_999).ToString();
+        var vn = "V" + hn;
+        await using var connection = new NpgsqlConnection(ServerFactory.HospitalConnectionString);
+        await connection.OpenAsync();
+        async Task Execute(string sql, params object[] values)
+        {
+            await using var command = new NpgsqlCommand(sql, connection);
+            foreach (var value in values) command.Parameters.Add(new NpgsqlParameter { Value = value });
+            await command.ExecuteNonQueryAsync();
+        }
+        await Execute("INSERT INTO dbo.patient_name VALUES ($1, $2, $3)", hn, "*" + firstName, "*" + lastName);
+        await Execute("INSERT INTO dbo.patient_info VALUES ($1, 1, $2)", hn, new DateTime(1975, 3, 4));
+        await Execute("INSERT INTO dbo.vnmst VALUES ($1, $2, $3)", DateTime.Today, vn, hn);
+        if (citizenId != null) await Execute("INSERT INTO dbo.patient_ref VALUES ($1, '01', $2)", hn, citizenId);
+        foreach (var lab in labs)
+        {
+            await Execute("INSERT INTO dbo.resultview (hn, requestdate, internallabcode, databaselabname, result, normallimit, itmun) VALUES ($1, $2, $3, $4, '13.5', '12-16', 'g/dL')",
+                hn, lab.Date, lab.Code, lab.Name);
+        }
+        return (hn, vn);
+    }
+
+    /// <summary>A Thai citizen ID with a right check digit.</summary>
+    public static string NewCitizenId()
+    {
+        var digits = Random.Shared.NextInt64(100_000_000_000, 999_999_999_999).ToString();
+        var sum = digits.Select((d, i) => (d - '0') * (13 - i)).Sum();
+        return digits + (11 - sum % 11) % 10;
+    }
+
+    public static string Letters() => new(Guid.NewGuid().ToString("N")[..10].Select(c => (char)('a' + c % 16)).ToArray());
 
     /// <summary>Waits for a view model's own load (started in its constructor).</summary>
     public static async Task Until(Func<bool> condition)
