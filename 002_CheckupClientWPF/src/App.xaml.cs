@@ -1,4 +1,3 @@
-using System;
 using System.Windows;
 using Checkup.Client.Core;
 using Checkup.Client.Core.Services;
@@ -21,9 +20,9 @@ namespace Checkup.Client.WPF
         {
             base.OnStartup(e);
 
-            // NetworkClient and SettingService read ServerUrl from the IConfiguration in the locator.
+            // NetworkClient and SettingService read ServerUrl from the IConfiguration in the locator;
+            // appsettings.json lies beside the program.
             IConfiguration configuration = new ConfigurationBuilder()
-                .SetBasePath(AppContext.BaseDirectory)
                 .AddJsonFile("appsettings.json", optional: false, reloadOnChange: true)
                 .Build();
             Locator.CurrentMutable.RegisterConstant(configuration, typeof(IConfiguration));

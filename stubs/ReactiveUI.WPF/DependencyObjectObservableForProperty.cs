@@ -15,7 +15,8 @@ namespace ReactiveUI
     {
         public int GetAffinityForObject(Type type, string propertyName, bool beforeChanged = false)
         {
-            if (!typeof(DependencyObject).IsAssignableFrom(type))
+            // A DependencyProperty tells only after a change.
+            if (beforeChanged || !typeof(DependencyObject).IsAssignableFrom(type))
                 return 0;
             return GetDependencyProperty(type, propertyName) != null ? 4 : 0;
         }

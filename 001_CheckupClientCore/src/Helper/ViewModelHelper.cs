@@ -31,7 +31,7 @@ namespace Checkup.Client.Core.Helper
 
         public static byte[] SaveToJson<T>(T value)
         {
-            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, typeof(T), JsonSettings));
+            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, JsonSettings));
         }
     }
 }

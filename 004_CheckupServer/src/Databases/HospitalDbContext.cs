@@ -2,6 +2,7 @@ using Checkup.Core.Dtos.Hospitals;
 using Checkup.Core.Entities.Hospital;
 
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Microsoft.Extensions.Configuration;
 
 namespace Checkup.Server.Databases
@@ -41,6 +42,14 @@ namespace Checkup.Server.Databases
             }
             // When "HospitalDatabase" is missing, falls back to a local database named Hospital.
             optionsBuilder.UseSqlServer(ConnectionString ?? "Server=(localdb)\\mssqllocaldb;Database=Hospital;Integrated Security=True;MultipleActiveResultSets=True");
+        }
+
+        /// <summary>
+        /// The hospital's columns may be null, although Checkup.Core is compiled with nullable annotations.
+        /// </summary>
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            configurationBuilder.Conventions.Remove(typeof(NonNullableReferencePropertyConvention));
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)

@@ -438,7 +438,7 @@ public sealed partial class MainViewModel : ObservableObject
                         return;
                     }
                 }
-                // gpu is non-null for CpuAndGpu because loadsGpu is true there. WatchOnly gets no
+                // gpu is non-null for CpuGpu because loadsGpu is true there. RecordOnly gets no
                 // load generator.
                 _load = source switch
                 {
@@ -521,8 +521,8 @@ public sealed partial class MainViewModel : ObservableObject
                  $") · вывод {outcome.Verdict?.Kind.ToString() ?? "нет"}" +
                  $"{(outcome.GpuVerdict is { } gpuV ? $", видеокарта {gpuV.Kind}" : "")}");
 
-        // Completed, Aborted and NearLimit become the final result for this run and the saved last
-        // test. Other stops save nothing, except ProgramClosed with samples.
+        // Completed, SensorLost and Autostop become the final result for this run and the saved last
+        // test. Other stops save nothing, except a User stop with samples.
         if (outcome.Stop is StressStop.Completed or StressStop.SensorLost or StressStop.Autostop)
         {
             var complete = TestRecord.From(samples, outcome.Verdict, minutes,
@@ -571,7 +571,7 @@ public sealed partial class MainViewModel : ObservableObject
         _memTest?.Abort();
         if (_test?.IsRunning == true)
         {
-            // Set before Abort so that a ProgramClosed report arriving afterwards does not save an
+            // Set before Abort so that a User stop arriving afterwards does not save an
             // incomplete record.
             _closing = true;
             Log.Info("Окно закрыто во время теста: снимаю нагрузку и возвращаю режим питания");
@@ -589,7 +589,7 @@ public sealed partial class MainViewModel : ObservableObject
     private void RepeatTest(TestSource source, int minutes)
     {
         if (_starting || _busy || TestRunning) return;
-        // Parsed as (source is CpuStress or CpuAndGpu or Memory) && StressBlock() != null. Without
+        // Parsed as (source is BuiltIn or CpuGpu or Memory) && StressBlock() != null. Without
         // sensors, the user lands on the setup page with its notice instead of a silent no-op.
         if (source is TestSource.BuiltIn or TestSource.CpuGpu or TestSource.Memory && StressBlock() != null)
         {

@@ -209,7 +209,7 @@ public sealed partial class TweakViewModel : ObservableObject
     public void Update(TweakState state, string? reason)
     {
         State = state;
-        // The reason is used only for states other than Off, On and AlreadyDone. A null reason
+        // The reason is used only for states other than Off, On and AlreadyOn. A null reason
         // falls back to the generic read-failed text.
         Hint = state switch
         {

@@ -112,7 +112,7 @@ public sealed partial class TestViewModel : ObservableObject
             // Сбой теста не должен глотаться молча: он объясняет, почему вердикта нет и почему
             // таймер внезапно пропал с тела теста.
             Log.Error("Стресс-тест: сбой", e);
-            // A failed run is finished as Stopped, so the tab still leaves the running state and
+            // A failed run is finished as User, so the tab still leaves the running state and
             // clears its timer.
             stop = StressStop.User;
         }
@@ -214,7 +214,7 @@ public sealed partial class TestViewModel : ObservableObject
     /// <summary>GPU — свой вердикт; <c>null</c> там, где видеокарту не трогали.</summary>
     private TestVerdict? GpuVerdict()
     {
-        // A Stress run never gets a GPU verdict. An Endurance run gets only this one, because
+        // A BuiltIn or RecordOnly run never gets a GPU verdict. A Gpu run gets only this one, because
         // CpuVerdict returns null for it.
         if (Source is not (TestSource.CpuGpu or TestSource.Gpu)) return null;
 
@@ -294,15 +294,15 @@ public sealed partial class TestViewModel : ObservableObject
         var verdict = Verdict();
         var gpuVerdict = GpuVerdict();
 
-        // The placeholder depends on the stop: while running it is "collecting", after Stopped or
-        // GpuAutostopped it is "too short", otherwise "no verdict".
+        // The placeholder depends on the stop: while running it is "collecting", after User or
+        // GpuAutostop it is "too short", otherwise "no verdict".
         var placeholder = _stop switch
         {
             null => "Test_Collecting",
             StressStop.User or StressStop.GpuAutostop => "Test_TooShort",
             _ => "Test_NoVerdict",
         };
-        // Endurance shows only the GPU line. Other sources show the CPU line, then the GPU line
+        // Gpu shows only the GPU line. Other sources show the CPU line, then the GPU line
         // when one exists.
         VerdictText = Source == TestSource.Gpu
             ? gpuVerdict?.Text ?? Loc.Get(placeholder)

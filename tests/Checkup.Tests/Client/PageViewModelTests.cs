@@ -11,6 +11,7 @@ using Checkup.Core.Entities;
 using Checkup.Core.Entities.Hospital;
 using Checkup.Core.Entities.Operations;
 using Checkup.Core.Entities.Operations.Audiogram;
+using Checkup.Core.Entities.Operations.Reports;
 using Checkup.Core.Models.Queries;
 using Checkup.Client.Core.Services.Operations.Audiogram;
 using Checkup.Tests.Server;
@@ -78,7 +79,7 @@ public class PageViewModelTests
         normal.CurrentEntity.FinalConclusion = "Fit for work";
         await normal.NormalExportCommand.Execute();
         await Until(() => instance.Current.CurrentCandidateCheckup.Report.RowVersion != normal.CurrentEntity.RowVersion);
-        Assert.Equal("Fit for work", generators["medicalcertificate"].Visit.Report.FinalConclusion);
+        Assert.Equal("Fit for work", generators["medicalcertificate"].Report.FinalConclusion);
         Assert.Equal(instance.Current.CurrentCandidate.Id, generators["medicalcertificate"].Candidate.Id);
 
         var confined = new ConfinedHeightCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => "/tmp/" + name };
@@ -89,7 +90,7 @@ public class PageViewModelTests
         confined.ConfinedSpaceDataView.Conclusion_Height = "Fit for height work";
         await confined.HeightExportCommand.Execute();
         await Until(() => instance.Current.CurrentCandidateCheckup.Report.RowVersion != confined.CurrentEntity.RowVersion);
-        Assert.Equal("Fit for height work", generators["height"].Visit.Report.ConfinedSpaceAndHeightReport.Conclusion_Height);
+        Assert.Equal("Fit for height work", generators["height"].Report.ConfinedSpaceAndHeightReport.Conclusion_Height);
 
         var reloaded = new ConfinedHeightCertificateViewModel(instance: instance);
         await Until(() => reloaded.CurrentEntity != null);
@@ -174,8 +175,8 @@ public class PageViewModelTests
 public class TestReportGenerator : IReportGenerator
 {
     public Candidate Candidate;
-    public Visit Visit;
-    public void Generate(Candidate candidate, Visit checkup, string outputDocxPath) => (Candidate, Visit) = (candidate, checkup);
+    public ReportData Report;
+    public void Generate(Candidate candidate, Visit checkup, string outputDocxPath) => (Candidate, Report) = (candidate, checkup.Report);
     public void Dispose() { }
 }
 

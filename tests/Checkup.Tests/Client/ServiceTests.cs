@@ -111,12 +111,16 @@ public class ServiceTests
     }
 
     [Fact]
-    public async Task CheckupSessionService_ListsSessions()
+    public async Task CheckupSessionAndParticipantServices_SaveListAndLoad()
     {
         var sessions = Get<ICheckupSessionService>();
         var saved = await sessions.Save(new CheckupSession { Name = "Session " + Guid.NewGuid(), Date = DateTime.Today });
 
         Assert.Contains(await sessions.ListCheckupSessions(), s => s.Id == saved.Id && s.Name == saved.Name);
         Assert.Equal(Response.OK, await sessions.Delete(saved));
+
+        var participants = Get<IEntityService<Participant, Guid>>();
+        var participant = await participants.Save(new Participant { Name = "Participant", Surname = Letters(), CitizenId = NewCitizenId(), BirthDate = new DateTime(1990, 1, 2) });
+        Assert.Equal(participant.Surname, (await participants.LoadById(participant.Id)).Surname);
     }
 }

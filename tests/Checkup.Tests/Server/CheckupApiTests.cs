@@ -84,12 +84,11 @@ public class CheckupApiTests(ServerFactory factory)
         candidate.Surname = "First";
         (_, candidate) = await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", candidate);
         candidate.Surname = "Second";
-        var (status, stored) = await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", candidate);
-        Assert.Equal(HttpStatusCode.OK, status);
+        Assert.Equal(HttpStatusCode.OK, (await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", candidate)).Status);
 
         candidate.Surname = "Third";
         candidate.RowVersion = stale;
-        (status, stored) = await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", candidate);
+        var (status, stored) = await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", candidate);
         Assert.Equal(HttpStatusCode.Conflict, status);
         Assert.Equal("Second", stored.Surname);
 
