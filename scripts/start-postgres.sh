@@ -22,7 +22,7 @@ if ! run "$bin/pg_ctl" -D "$data" status >/dev/null 2>&1; then
 fi
 export PGPASSWORD=checkup
 if [ -f "$here/stubs/hospital-db/hospital.sql" ]; then
-  psql -h 127.0.0.1 -p "$port" -U checkup -d postgres -qc "DROP DATABASE IF EXISTS hospital" -c "CREATE DATABASE hospital" >/dev/null
+  psql -h 127.0.0.1 -p "$port" -U checkup -d postgres -qc "DROP DATABASE IF EXISTS hospital WITH (FORCE)" -c "CREATE DATABASE hospital" >/dev/null
   psql -h 127.0.0.1 -p "$port" -U checkup -d hospital -q -v ON_ERROR_STOP=1 -f "$here/stubs/hospital-db/hospital.sql" >/dev/null
 fi
 echo "PostgreSQL on 127.0.0.1:$port (user checkup)"

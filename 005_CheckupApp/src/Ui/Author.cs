@@ -3,14 +3,11 @@ namespace Checkup.App.Ui;
 /// <summary>Ссылки автора программы, вшитые в сборку.</summary>
 public static class Author
 {
-    /// <summary>Страница поддержки автора.</summary>
-    private const string SupportLink = "https://example.com/checkup/support";
-
     /// <summary>
-    /// Ссылка поддержки для окна «О программе»; <c>null</c> — её нет. Демо показывает ту же
-    /// ссылку, что и проверка машины.
+    /// Ссылка поддержки для окна «О программе»; <c>null</c> — её нет: сборка не знает
+    /// страницы поддержки, ни для демо, ни для проверки машины.
     /// </summary>
-    public static string? Support(bool demo) => SupportLink;
+    public static string? Support(bool demo) => null;
 
     /// <summary>Адрес для подписи: без схемы, «www.» и косой черты в конце — «t.me/example_dev».</summary>
     public static string Short(string url)

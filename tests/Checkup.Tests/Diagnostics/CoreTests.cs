@@ -70,7 +70,8 @@ public class CoreTests
         foreach (var file in sources)
         {
             var text = File.ReadAllText(file);
-            keys.UnionWith(Regex.Matches(text, @"""([A-Z][a-z]+[A-Za-z]*_[A-Za-z0-9]+)""").Select(m => m.Groups[1].Value));
+            if (file.EndsWith(".cs"))
+                keys.UnionWith(Regex.Matches(text, @"""([A-Z][a-z]+[A-Za-z]*_[A-Za-z0-9]+)""").Select(m => m.Groups[1].Value));
             keys.UnionWith(Regex.Matches(text, @"\{ui:L\s+([A-Z]\w*)\s*\}").Select(m => m.Groups[1].Value));
         }
         foreach (var k in Enum.GetNames<BlockKind>()) keys.UnionWith([$"Block_{k}", $"Hint_{k}"]);
