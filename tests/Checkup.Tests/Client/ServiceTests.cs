@@ -53,7 +53,7 @@ public class ServiceTests
 
         Assert.Equal(visit.Id, (await checkUps.LoadReportPageData(visit)).Report.VisitId);
 
-        Assert.Equal(Response.OK, await checkUps.DeleteCheckUp(visit.Id));
+        Assert.Equal(Response.ContentDeleted, await checkUps.DeleteCheckUp(visit.Id));
         Assert.Null(await checkUps.Load(visit.Id));
     }
 
@@ -117,7 +117,7 @@ public class ServiceTests
         var saved = await sessions.Save(new CheckupSession { Name = "Session " + Guid.NewGuid(), Date = DateTime.Today });
 
         Assert.Contains(await sessions.ListCheckupSessions(), s => s.Id == saved.Id && s.Name == saved.Name);
-        Assert.Equal(Response.OK, await sessions.Delete(saved));
+        Assert.Equal(Response.ContentDeleted, await sessions.Delete(saved));
 
         var participants = Get<IEntityService<Participant, Guid>>();
         var participant = await participants.Save(new Participant { Name = "Participant", Surname = Letters(), CitizenId = NewCitizenId(), BirthDate = new DateTime(1990, 1, 2) });

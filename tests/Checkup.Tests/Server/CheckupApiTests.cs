@@ -37,7 +37,7 @@ public class CheckupApiTests(ServerFactory factory)
         Assert.Equal(candidate.Id, Assert.Single((await _http.GetJsonAsync<CandidateDto[]>($"api/candidate/search/{candidate.Name}Surn")).Value).Id);
         Assert.Equal(candidate.HospitalNumber, (await _http.GetJsonAsync<CandidateDto>($"api/candidate/{candidate.Id}")).Value.HospitalNumber);
 
-        Assert.Equal(HttpStatusCode.OK, (await _http.SendJsonAsync<object>(HttpMethod.Delete, $"api/candidate/{candidate.Id}")).Status);
+        Assert.Equal(HttpStatusCode.NoContent, (await _http.SendJsonAsync<object>(HttpMethod.Delete, $"api/candidate/{candidate.Id}")).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await _http.GetJsonAsync<CandidateDto>($"api/candidate/{candidate.Id}")).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await _http.SendJsonAsync<object>(HttpMethod.Delete, $"api/candidate/{candidate.Id}")).Status);
     }

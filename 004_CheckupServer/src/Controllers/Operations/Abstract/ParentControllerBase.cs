@@ -67,7 +67,7 @@ namespace Checkup.Server.Controllers.Operations.Abstract
             var (result, exception) = await _adapter.DeleteById(id);
             return (result) switch
             {
-                AdapterOperationResult.Succeed => Ok(),
+                AdapterOperationResult.Succeed => NoContent(),
                 AdapterOperationResult.NotFound => NotFound(),
                 _ => StatusCode(500, exception.Message)
             };
