@@ -34,7 +34,6 @@ namespace Checkup.Client.WPF
             CommonIoc.RegisterCommonDependencies();
 
             var navigationService = new NavigationService();
-            Locator.CurrentMutable.RegisterLazySingleton(() => new SettingService());
             Locator.CurrentMutable.RegisterConstant(navigationService, typeof(INavigationService));
             Locator.CurrentMutable.RegisterLazySingleton(() => new DialogService(), typeof(IDialogService));
             Locator.CurrentMutable.RegisterLazySingleton(() => new ClipboardService(), typeof(IClipboardService));

@@ -129,7 +129,7 @@ namespace Checkup.Client.Core.Services
         /// Unlike Save, the response is kept alongside the mapped visit so the caller can react to
         /// a failed save without the stream being unwrapped.
         /// </summary>
-        public IObservable<(Response response, Visit checkup)> TrySave(Visit entity)
+        public IObservable<(Response response, Visit entity)> TrySave(Visit entity)
         {
             var visitDto = entity.Adapt<VisitDto>();
             return _checkUpDtoRepository.AddOrUpdateAsync(visitDto)

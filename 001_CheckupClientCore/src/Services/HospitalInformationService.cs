@@ -29,7 +29,7 @@ namespace Checkup.Client.Core.Services
             _http = http ?? Locator.Current.GetService<NetworkClient>();
         }
 
-        public IObservable<IEnumerable<(Candidate candidate, VNMST_Entity vnmst)>> SearchCandidate(string hnNameSurname)
+        public IObservable<IEnumerable<(Candidate Candidate, VNMST_Entity vnmst)>> SearchCandidate(string hnNameSurname)
         {
             // The search text is escaped so that spaces, slashes and Thai characters stay within a
             // single path segment.
@@ -43,7 +43,7 @@ namespace Checkup.Client.Core.Services
                 .Select(r => GenerateTuple(r.Result));
         }
 
-        public IObservable<IEnumerable<(Candidate candidate, VNMST_Entity vnmst)>> SearchCandidateByCitizenId(string citizenId)
+        public IObservable<IEnumerable<(Candidate Candidate, VNMST_Entity vnmst)>> SearchCandidateByCitizenId(string citizenId)
         {
             citizenId = Uri.EscapeDataString(citizenId);
             var requstUrl = $"{ApiPath}/searchByCitizenID/{citizenId}";

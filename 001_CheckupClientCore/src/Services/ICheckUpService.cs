@@ -20,7 +20,7 @@ namespace Checkup.Client.Core.Services
         /// </summary>
         IObservable<Visit> LoadReportPageData(Visit visit);
         IObservable<Visit> Save(Visit checkup);
-        IObservable<(Response response, Visit checkup)> TrySave(Visit entity);
+        IObservable<(Response response, Visit entity)> TrySave(Visit entity);
         IObservable<Visit> Load(int id);
         IObservable<Response> DeleteCheckUp(int id);
     }

@@ -117,6 +117,8 @@ public sealed partial class MemoryTestViewModel : ObservableObject
             _finished(result);
             return;
         }
+        // The tester is this view model's (MainViewModel hands it over): the memory it holds goes back now.
+        finally { _test.Dispose(); }
 
         // _last must hold the result, and IsRunning must be false, before Refresh runs. Refresh
         // then draws the final state: a full bar, no tab timer and the final title.

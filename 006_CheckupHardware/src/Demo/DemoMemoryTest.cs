@@ -37,7 +37,7 @@ public sealed class DemoMemoryTest : IMemoryTest
         catch (OperationCanceledException)
         {
             // On cancellation the progress so far is returned with the cancelled flag set; the
-            // stop cause stays Completed.
+            // stop cause stays None.
             return new MemoryCheck(
                 TestedBytes, TotalBytes, passes, 0, shown, true, MemoryStopCause.None);
         }

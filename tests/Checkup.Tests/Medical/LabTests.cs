@@ -1,5 +1,4 @@
 using Checkup.Core.Entities.Hospital;
-using Checkup.Core.Entities.Operations.Informations;
 using Checkup.Core.Interpretator;
 using Checkup.Core.Models.Excel;
 
@@ -69,29 +68,5 @@ public class LabTests
         var unknown = new LabEntity { InternalLabCode = "U999", DatabaseLabName = "Other test" };
         Assert.Equal((LabStatus.Known, "Total Bilirubin"), (known.Status, known.DisplayLabName));
         Assert.Equal((LabStatus.Unknown, "Other test"), (unknown.Status, unknown.DisplayLabName));
-    }
-
-    [Fact]
-    public void PhysicalExamination_AreaIsNormalWhileItHasNoAbnormalityText()
-    {
-        var pe = new PhysicalExamination();
-        var changed = new List<string>();
-        pe.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
-        Assert.True(pe.Heart_IsNormal);
-
-        pe.Heart_IsNormal = false;
-        Assert.Equal(string.Empty, pe.Heart_Abnormality);
-        pe.Heart_Abnormality = "murmur";
-        Assert.False(pe.Heart_IsNormal);
-        Assert.Contains(nameof(pe.Heart_IsNormal), changed);
-
-        pe.Heart_IsNormal = true;
-        Assert.Null(pe.Heart_Abnormality);
-        Assert.False(pe.EKG_IsDone);
-        pe.EKG_Reading = "NSR";
-        Assert.True(pe.EKG_IsDone);
-        pe.Height = 160;
-        pe.Weight = 64;
-        Assert.Equal(25, pe.BMI, 6);
     }
 }

@@ -195,8 +195,8 @@ namespace Checkup.Client.Core.ViewModels.Checkups
                         searchingData.HasMultipleHNs = true;
                     // The first match wins; a dash goes after the second character, e.g. "1234567"
                     // becomes "12-34567".
-                    searchingData.Participant.HospitalNumber = result.First().candidate.HospitalNumber.Insert(2, "-");
-                    searchingData.Participant.BirthDate = result.First().candidate.BirthDate;
+                    searchingData.Participant.HospitalNumber = result.First().Candidate.HospitalNumber.Insert(2, "-");
+                    searchingData.Participant.BirthDate = result.First().Candidate.BirthDate;
 
                     Interlocked.Increment(ref _finishedTasks);
                     _progress.OnNext(_finishedTasks * 100.0 / Candidates.Count);
@@ -211,8 +211,8 @@ namespace Checkup.Client.Core.ViewModels.Checkups
                 if (result.Count() > 1)
                     searchingData.HasMultipleHNs = true;
 
-                searchingData.Participant.HospitalNumber = result.First().candidate.HospitalNumber.Insert(2, "-");
-                searchingData.Participant.BirthDate = result.First().candidate.BirthDate;
+                searchingData.Participant.HospitalNumber = result.First().Candidate.HospitalNumber.Insert(2, "-");
+                searchingData.Participant.BirthDate = result.First().Candidate.BirthDate;
 
                 Interlocked.Increment(ref _finishedTasks);
                 _progress.OnNext(_finishedTasks * 100.0 / Candidates.Count);

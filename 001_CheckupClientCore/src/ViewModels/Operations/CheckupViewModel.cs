@@ -125,7 +125,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     // result is handled on its own by its entity type, so one failing does not
                     // stop the others from being applied.
                     return Observable.Merge(
-                        _checkUpService.TrySave(TrackedVisit).Select(r => (r.response, r.checkup as object)),
+                        _checkUpService.TrySave(TrackedVisit).Select(r => (r.response, r.entity as object)),
                         _personalInformationService.TrySave(CurrentPersonalInformation).Select(r => (r.response, r.entity as object)),
                         _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, r.entity as object)),
                         _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, r.entity as object)))
