@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Checkup.Core.Entities.Hospital;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace Checkup.Client.Core.Helper
 {
@@ -17,7 +20,26 @@ namespace Checkup.Client.Core.Helper
         {
             PreserveReferencesHandling = PreserveReferencesHandling.Objects,
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = new CheckupTypesBinder(),
         };
+
+        /// <summary>
+        /// The JSON comes back from the server: only Checkup.Core's types and the framework's
+        /// collections of them are made from the type names it carries.
+        /// </summary>
+        private sealed class CheckupTypesBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                return Allowed(type) ? type : throw new JsonSerializationException($"Type {typeName} is not read from JSON.");
+            }
+
+            private static bool Allowed(Type type) =>
+                (type.Assembly == typeof(LabItem).Assembly
+                 || type.Namespace is "System.Collections.Generic" or "System.Collections.ObjectModel")
+                && type.GetGenericArguments().All(Allowed);
+        }
 
         public static Task<ICollection<LabGroupItem>> LoadLabFromJSON(byte[] json)
         {
