@@ -85,14 +85,16 @@ public class OperationViewModelTests
         Assert.Equal(acuity.CurrentEntity.Interpret().SuggestConclusion, acuity.SuggestedConclusion);
 
         var ishihara = new ColorBlindnessViewModel(dialogService: new TestDialog(), instance: instance);
+        await Until(() => ishihara.CurrentEntity != null);
         ishihara.Activator.Activate();
-        await Until(() => ishihara.CurrentEntity != null && ishihara.IshiharaResult != null);
+        await Until(() => ishihara.IshiharaResult != null);
         ishihara.CurrentEntity.Plate1 = "12";
         await ishihara.SaveCommand.Execute();
 
         var occupational = new OccupationalVisionViewModel(dialogService: new TestDialog(), instance: instance);
+        await Until(() => occupational.CurrentEntity != null);
         occupational.Activator.Activate();
-        await Until(() => occupational.CurrentEntity != null && occupational.OccupationalVisionResult != null);
+        await Until(() => occupational.OccupationalVisionResult != null);
         occupational.CurrentEntity.DepthPerception = 3;
         await occupational.SaveCommand.Execute();
 
@@ -122,8 +124,9 @@ public class OperationViewModelTests
 
         instance.Current.CurrentCandidateCheckup = await Get<ICheckUpService>().CreateCheckUp(instance.Current.CurrentCandidate);
         var vm = new AudiometryViewModel(dialogService: new TestDialog(), instance: instance);
+        await Until(() => vm.CurrentEntity != null);
         vm.Activator.Activate();
-        await Until(() => vm.CurrentEntity != null && vm.PreviousAudiometry != null);
+        await Until(() => vm.PreviousAudiometry != null);
         var previous = Assert.Single(vm.PreviousAudiometry);
         Assert.Equal(earlier.Id, previous.Id);
 
@@ -153,8 +156,8 @@ public class OperationViewModelTests
             RenderCroppedImage = _ => { },
             RenderFullImage = _ => { },
         };
-        vm.Activator.Activate();
         await Until(() => vm.CurrentEntity != null);
+        vm.Activator.Activate();
         vm.CurrentPhysicalExamination.Height = 170;
         await vm.LoadPDFCommand.Execute();
         Assert.Equal("spirometry.pdf", pdf.Loaded);

@@ -74,8 +74,8 @@ public class PageViewModelTests
         }
 
         var normal = new NormalCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => "/tmp/" + name };
-        normal.Activator.Activate();
         await Until(() => normal.CurrentEntity != null);
+        normal.Activator.Activate();
         normal.CurrentEntity.FinalConclusion = "Fit for work";
         await normal.NormalExportCommand.Execute();
         await Until(() => instance.Current.CurrentCandidateCheckup.Report.RowVersion != normal.CurrentEntity.RowVersion);
@@ -83,8 +83,8 @@ public class PageViewModelTests
         Assert.Equal(instance.Current.CurrentCandidate.Id, generators["medicalcertificate"].Candidate.Id);
 
         var confined = new ConfinedHeightCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => "/tmp/" + name };
-        confined.Activator.Activate();
         await Until(() => confined.CurrentEntity != null);
+        confined.Activator.Activate();
         Assert.Equal("Fit for work", confined.CurrentEntity.FinalConclusion);
         confined.ConfinedSpaceDataView.Q1 = true;
         confined.ConfinedSpaceDataView.Conclusion_Height = "Fit for height work";
