@@ -73,7 +73,7 @@ public class PageViewModelTests
             Locator.CurrentMutable.RegisterConstant<IReportGenerator>(generator, contract);
         }
 
-        var normal = new NormalCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => "/tmp/" + name };
+        var normal = new NormalCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => Path.Combine(Path.GetTempPath(), name) };
         await Until(() => normal.CurrentEntity != null);
         normal.Activator.Activate();
         normal.CurrentEntity.FinalConclusion = "Fit for work";
@@ -82,7 +82,7 @@ public class PageViewModelTests
         Assert.Equal("Fit for work", generators["medicalcertificate"].Report.FinalConclusion);
         Assert.Equal(instance.Current.CurrentCandidate.Id, generators["medicalcertificate"].Candidate.Id);
 
-        var confined = new ConfinedHeightCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => "/tmp/" + name };
+        var confined = new ConfinedHeightCertificateViewModel(instance: instance) { SaveFileDialogueFunc = name => Path.Combine(Path.GetTempPath(), name) };
         await Until(() => confined.CurrentEntity != null);
         confined.Activator.Activate();
         Assert.Equal("Fit for work", confined.CurrentEntity.FinalConclusion);

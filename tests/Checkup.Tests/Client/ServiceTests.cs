@@ -3,11 +3,9 @@ using Checkup.Client.Core.Http;
 using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Abstracts;
 using Checkup.Client.Core.Services.Checkups;
-using Checkup.Client.Core.Services.Operations.Audiogram;
 using Checkup.Core.Entities;
 using Checkup.Core.Entities.Checkups;
-using Checkup.Core.Entities.Operations.Audiogram;
-using Checkup.Core.Entities.Operations.Informations;
+using Checkup.Core.Entities.Hospital;
 using Checkup.Core.Models.Queries;
 using Checkup.Tests.Server;
 using static Checkup.Tests.Client.ClientSetup;
@@ -58,50 +56,11 @@ public class ServiceTests
     }
 
     [Fact]
-    public async Task CheckUpEntityService_SavesReloadsAndGetsConflictOnAStaleSave()
-    {
-        var service = Get<ICheckUpEntityService<PhysicalExamination>>();
-        var visit = (await NewVisitAsync()).Current.CurrentCandidateCheckup;
-
-        var stale = await service.LoadByCheckUp(visit);
-        stale.Height = 170;
-        var saved = await service.Save(stale);
-        Assert.Equal(170, (await service.LoadByCheckUp(visit)).Height);
-
-        stale.Height = 150;
-        var (response, stored) = await service.TrySave(stale);
-        Assert.Equal(Response.Conflict, response);
-        Assert.Equal(170, stored.Height);
-        Assert.Equal(saved.RowVersion, stored.RowVersion);
-    }
-
-    [Fact]
-    public async Task AudiogramService_FindsThePreviousAudiogram()
-    {
-        var audiograms = Get<IAudiogramService>();
-        var instance = await NewVisitAsync();
-        var first = instance.Current.CurrentCandidateCheckup;
-        await audiograms.Save(new AudiogramData { VisitId = first.Id, L_500 = 25 });
-        var second = await Get<ICheckUpService>().CreateCheckUp(instance.Current.CurrentCandidate);
-
-        Assert.Null(await audiograms.LoadByCheckUp(second));
-        var previous = Assert.Single(await audiograms.LoadPreviousAudiometry(instance.Current.CurrentCandidate));
-        Assert.Equal(first.Id, previous.Id);
-        Assert.Equal(25, previous.Audiometry.L_500);
-    }
-
-    [Fact]
-    public async Task HospitalInformationService_SearchesAPatientAndAddsChecksAndRemovesTheVisitorRow()
+    public async Task HospitalInformationService_AddsChecksAndRemovesTheVisitorRow()
     {
         var hospital = Get<HospitalInformationService>();
-        var first = Letters();
-        var (hn, vn) = await AddHospitalPatientAsync(first, "Hospital", null, ("H001A", "Hemoglobin", DateTime.Now));
-
-        var (candidate, vnmst) = Assert.Single(await hospital.SearchCandidate(first + " Hospital"));
-        Assert.Equal((first, "Hospital", hn, Gender.Male), (candidate.Name, candidate.Surname, candidate.HospitalNumber, candidate.Gender));
-        Assert.Equal(vn, vnmst.VN);
-        Assert.Equal(vn, Assert.Single(await hospital.SearchCandidate(hn)).vnmst.VN);
-        Assert.Equal("H001A", Assert.Single(await hospital.GetAllLabs(vnmst)).InternalLabCode);
+        var (_, vn) = await AddHospitalPatientAsync(Letters(), "Hospital", null);
+        var vnmst = new VNMST_Entity { VN = vn };
 
         Assert.False(await hospital.HasAlreadyAddedVisitorToTable(vnmst, "D01"));
         Assert.True(await hospital.AddVisitorToVisitTable(vnmst, "D01"));

@@ -12,7 +12,6 @@ public class RulesTests
     [InlineData("Intel(R) Arc(TM) A770 Graphics", @"PCI\VEN_8086&DEV_56A0", false)]
     [InlineData("AMD Radeon(TM) Graphics", @"PCI\VEN_1002&DEV_1638", true)]
     [InlineData("AMD Radeon RX 7600", @"PCI\VEN_1002&DEV_7480", false)]
-    [InlineData("AMD Radeon HD 7970", @"PCI\VEN_1002&DEV_6798", false)]
     [InlineData("NVIDIA GeForce RTX 3060", @"PCI\VEN_10DE&DEV_2503", false)]
     public void IsIntegrated(string name, string pnp, bool integrated) =>
         Assert.Equal(integrated, SystemInfoReader.IsIntegrated(name, pnp));

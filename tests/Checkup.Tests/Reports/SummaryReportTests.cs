@@ -7,8 +7,12 @@ using ClosedXML.Excel;
 namespace Checkup.Tests.Reports
 {
     /// <summary>The statistics export, run through 002's generator, the shipped template and the XlsIO stand-in.</summary>
-    public class SummaryReportTests
+    public class SummaryReportTests : IDisposable
     {
+        private readonly string _folder = Directory.CreateTempSubdirectory("checkup-reports").FullName;
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
         [Fact]
         public void SummaryWritesOneRowPerCheckupFromRow3WithTheTitleSplitOffAndTicks()
         {
@@ -22,7 +26,7 @@ namespace Checkup.Tests.Reports
                 },
                 new CheckUpSummary { CheckUpDate = new DateTime(2024, 3, 5), Name = "สมหญิง", Surname = "รักดี", VisitType = VisitType.Risk },
             };
-            var path = Path.Combine(Directory.CreateTempSubdirectory("checkup-reports").FullName, "summary.xlsx");
+            var path = Path.Combine(_folder, "summary.xlsx");
 
             using (var generator = new SummaryExcelGenerator())
             {
