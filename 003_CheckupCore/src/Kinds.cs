@@ -26,7 +26,6 @@ public enum TestVerdictKind
 {
     CoolingOk, HotButHolds, HotThrottling, PowerLimit, Overheat, Autostop, AutostopHeldClock,
     SensorLost, SensorFrozen, GpuOk, GpuHot, GpuAutostop, GpuLoadFailed, NotVerified, Inconclusive,
-    GpuOver, GpuMemoryOver,
 }
 
 /// <summary>Почему сторож остановил проверку памяти; None — не останавливал.</summary>

@@ -409,7 +409,7 @@ facts.Add(new Fact(Loc.Get("Fact_PowerScheme"), power));
 }
 
 var conclusion = Loc.Get($"CoolingTest_{j}");
-if (test.GpuVerdict is TestVerdictKind gpuV and (TestVerdictKind.GpuOver or TestVerdictKind.GpuMemoryOver))
+if (test.GpuVerdict is TestVerdictKind gpuV and (TestVerdictKind.GpuHot or TestVerdictKind.GpuAutostop))
 {
 // The CPU verdict still remains the title, but a GPU over its limit in the same run
 // adds its own sentence and may raise the status.

@@ -130,7 +130,8 @@ namespace Syncfusion.DocIO.DLS
     }
 
     /// <summary>
-    /// Fills MERGEFIELD fields (simple and complex) of the body, headers and footers. Fields without a given name stay.
+    /// Fills MERGEFIELD fields (simple and complex) of the body, headers and footers. A MERGEFIELD whose name isn't given
+    /// is removed, as DocIO does by default (ClearFields), so it prints blank.
     /// </summary>
     public class MailMerge
     {
@@ -153,10 +154,15 @@ namespace Syncfusion.DocIO.DLS
             {
                 foreach (var field in root.Descendants<SimpleField>().ToList())
                 {
-                    if (values.TryGetValue(FieldName(field.Instruction?.Value), out var value))
+                    var name = FieldName(field.Instruction?.Value);
+                    if (values.TryGetValue(name, out var value))
                     {
                         var properties = field.Descendants<RunProperties>().FirstOrDefault();
                         field.InsertBeforeSelf(ValueRun(value, properties));
+                    }
+
+                    if (name.Length > 0)
+                    {
                         field.Remove();
                     }
                 }
@@ -186,10 +192,15 @@ namespace Syncfusion.DocIO.DLS
 
                 var fieldRuns = runs.GetRange(i, end - i + 1);
                 var instruction = string.Concat(fieldRuns.SelectMany(r => r.Elements<FieldCode>()).Select(c => c.Text));
-                if (values.TryGetValue(FieldName(instruction), out var value))
+                var name = FieldName(instruction);
+                if (values.TryGetValue(name, out var value))
                 {
                     var properties = fieldRuns.Select(r => r.RunProperties).FirstOrDefault(p => p != null);
                     runs[i].InsertBeforeSelf(ValueRun(value, properties));
+                }
+
+                if (name.Length > 0)
+                {
                     fieldRuns.ForEach(r => r.Remove());
                 }
 

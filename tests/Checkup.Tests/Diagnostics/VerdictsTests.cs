@@ -61,4 +61,16 @@ public class VerdictsTests
         Assert.Equal("3 проблемы", headline[1].Text);
         Assert.Equal(Status.Problem, headline[1].Accent);
     }
+
+    [Fact]
+    public void CpuGpuTest_WithAHotCard_AddsTheGpuSentence_AndRaisesTheStatus()
+    {
+        var test = new TestRecord(DateTime.Now, 5, TestSource.CpuGpu, 72, 4100, 4200, 87, TestVerdictKind.CoolingOk,
+            GpuVerdict: TestVerdictKind.GpuHot);
+
+        var cooling = Verdicts.Build(Healthy(DateTime.Now), test).Blocks.Single(b => b.Kind == BlockKind.Cooling);
+
+        Assert.Equal(Status.Warning, cooling.Status);
+        Assert.Equal(Loc.Get("CoolingTest_CoolingOk") + " " + Loc.Get("CoolingTest_GpuHot"), cooling.Conclusion);
+    }
 }

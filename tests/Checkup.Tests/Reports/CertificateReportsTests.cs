@@ -13,8 +13,12 @@ namespace Checkup.Tests.Reports
     /// The certificate exports (medical, confined-space, height), run through 002's generators, the shipped
     /// templates and the DocIO stand-in.
     /// </summary>
-    public class CertificateReportsTests
+    public class CertificateReportsTests : IDisposable
     {
+        private readonly string _folder = Directory.CreateTempSubdirectory("checkup-reports").FullName;
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
         // A 1x1 PNG: the audiogram picture the certificate page renders.
         private static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
@@ -50,7 +54,7 @@ namespace Checkup.Tests.Reports
         {
             var (candidate, visit) = Subject();
             visit.Audiometry = new AudiogramData { L_500 = 20, R_4000 = 45, Conclusion = "การได้ยินปกติ", GraphPNGImage = Png };
-            var path = Path.Combine(Directory.CreateTempSubdirectory("checkup-reports").FullName, "certificate.docx");
+            var path = Path.Combine(_folder, "certificate.docx");
 
             using (var generator = new MedicalCertificateGenerator())
             {
@@ -69,7 +73,7 @@ namespace Checkup.Tests.Reports
             Assert.Contains("ปอด ปกติ", text);
             Assert.Contains("หูขวา  0 / 0 / 0 / 0 / 45 / 0 / 0", text);
             Assert.Contains("สรุป การได้ยินปกติ", text);
-            Assert.Contains("«Final_Conclusion»", text);
+            Assert.DoesNotContain("«Final_Conclusion»", text);
         }
 
         [Fact]
@@ -85,7 +89,7 @@ namespace Checkup.Tests.Reports
                     Conclusion = "เหมาะสมกับงานในที่อับอากาศ", Conclusion_Height = "เหมาะสมกับงานบนที่สูง",
                 },
             };
-            var path = Path.Combine(Directory.CreateTempSubdirectory("checkup-reports").FullName, "height.docx");
+            var path = Path.Combine(_folder, "height.docx");
 
             using (var generator = new FitForHeightReportGenerator())
             {

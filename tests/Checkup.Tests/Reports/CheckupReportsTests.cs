@@ -10,8 +10,12 @@ namespace Checkup.Tests.Reports
     /// The check-up management exports (Excel sheet and Word booklets), run through 002's generators, the shipped
     /// templates and the XlsIO/DocIO stand-ins.
     /// </summary>
-    public class CheckupReportsTests
+    public class CheckupReportsTests : IDisposable
     {
+        private readonly string _folder = Directory.CreateTempSubdirectory("checkup-reports").FullName;
+
+        public void Dispose() => Directory.Delete(_folder, true);
+
         private static ParticipantModel Participant(string name, params InterpretationModel[] suggestions)
         {
             var participant = new ParticipantModel();
@@ -19,8 +23,6 @@ namespace Checkup.Tests.Reports
             participant.Suggestions.AddRange(suggestions);
             return participant;
         }
-
-        private static string TempFolder() => Directory.CreateTempSubdirectory("checkup-reports").FullName;
 
         [Fact]
         public void ExcelPutsValuesUnderTheirHeadersFromRow4AndMarksAbnormalAndUninterpretedCells()
@@ -34,7 +36,9 @@ namespace Checkup.Tests.Reports
                 Hct = new DoubleData(40),
                 MCV = new DoubleData(88) { IsInterpreted = true, IsNormal = true },
             };
-            var path = Path.Combine(TempFolder(), "checkup.xlsx");
+            first.IdentityData.Id = 1;
+            first.IdentityData.HospitalNumber = 6500011;
+            var path = Path.Combine(_folder, "checkup.xlsx");
 
             using (var generator = new CheckupExcelGenerator())
             {
@@ -48,6 +52,8 @@ namespace Checkup.Tests.Reports
 
             Assert.Equal("นาย หนึ่ง ทดสอบ", Cell(4, "ชื่อ-สกุล").GetString());
             Assert.Equal("นาง สอง ทดสอบ", Cell(5, "ชื่อ-สกุล").GetString());
+            Assert.Equal((1, 6500011), (Cell(4, "ลำดับ").GetValue<int>(), Cell(4, "HN").GetValue<int>()));
+            Assert.False(Cell(4, "HN").Style.Fill.BackgroundColor.Equals(XLColor.FromColor(System.Drawing.Color.LightGoldenrodYellow)));
             Assert.Equal(9.5, Cell(4, "Hb").GetDouble());
             Assert.Equal(XLColor.Red, Cell(4, "Hb").Style.Fill.BackgroundColor);
             Assert.Equal(XLColor.White, Cell(4, "Hb").Style.Font.FontColor);
@@ -68,7 +74,8 @@ namespace Checkup.Tests.Reports
                 new InterpretationModel { Result = "น้ำตาลสูง", Suggestion = "ลดหวาน", IsNormal = false });
             first.HematologyData = new HematologyModel { Hb = new DoubleData(9.5) };
             first.IdentityData.Age = 41.5;
-            var folder = TempFolder();
+            first.IdentityData.HospitalNumber = 6500011;
+            var folder = _folder;
 
             var generator = new CheckUpBookletGenerator();
             generator.MultiParticipants(new[] { first, Participant("นาง สอง ทดสอบ") }, Path.Combine(folder, "booklet.docx"));
@@ -82,6 +89,8 @@ namespace Checkup.Tests.Reports
             Assert.Contains("นาง สอง ทดสอบ", text);
             Assert.Contains("Hb 9.5", text);
             Assert.Contains("อายุ 41.5", text);
+            Assert.Contains("HN 6500011", text);
+            Assert.DoesNotContain("«", text); // fields given no value print blank
             Assert.DoesNotContain("Suggestion_placeholder", text);
             Assert.Equal(2, body.Descendants<W.SectionProperties>().Count());
 

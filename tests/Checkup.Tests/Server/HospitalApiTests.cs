@@ -64,6 +64,8 @@ public class HospitalApiTests(ServerFactory factory)
         Assert.Equal(patient.FirstName, Assert.Single((await _http.GetJsonAsync<SearchCandidateResultDto[]>($"api/hospital/checkup/search/{patient.HN}")).Value).FIRSTNAME);
 
         Assert.Equal("B" + patient.HN, Assert.Single((await _http.GetJsonAsync<SearchCandidateResultDto[]>($"api/hospital/searchByCitizenID/{patient.CitizenId}")).Value).VN);
+        // The check-up search by citizen ID finds a patient with no hospital visit too.
+        await Execute("DELETE FROM dbo.vnmst WHERE hn = $1", patient.HN);
         Assert.Equal(patient.HN, Assert.Single((await _http.GetJsonAsync<SearchCandidateResultDto[]>($"api/hospital/checkup/searchByCitizenID/{patient.CitizenId}")).Value).HN);
     }
 

@@ -269,6 +269,12 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
                                             member[prop.Name] = dValue;
                                         }
                                     }
+
+                                    // Whole numbers (row number, HN) parse as plain digits only.
+                                    if (prop.PropertyType == typeof(int) && int.TryParse(record, NumberStyles.None, CultureInfo.InvariantCulture, out var iValue))
+                                    {
+                                        member[prop.Name] = iValue;
+                                    }
                                 }
                             }
                         }

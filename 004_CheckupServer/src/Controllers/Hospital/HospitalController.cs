@@ -67,7 +67,7 @@ namespace Checkup.Server.Controllers.Hospital
                 return Ok(new HNSearchResult[0]);
             }
 
-            return await SearchCandidateBySearchText(HNannotation[0].HN);
+            return await CheckUpSearchCandidateBySearchText(HNannotation[0].HN);
         }
 
         [HttpGet("checkup/search/{searchText}")]

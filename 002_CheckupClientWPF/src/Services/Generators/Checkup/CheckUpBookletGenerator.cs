@@ -163,8 +163,12 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                                 {
                                     value = numData.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                 }
+                                else if(modelValue is int intData)
+                                {
+                                    value = intData.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                }
  
-                                // Blank or unhandled value types are written as a dash; a Word
+                                // Blank values and types other than these are written as a dash; a Word
                                 // field mapped twice throws on Add.
                                 mergedFields.Add(mappedField, string.IsNullOrWhiteSpace(value) ? "-" : value);
                             }

@@ -68,7 +68,7 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                                     if (_colunmRowDictionary.TryGetValue(normalizedColName, out IRange? range))
                                     {
                                         object? value = null;
-                                        // Plain strings and doubles count as interpreted and
+                                        // Plain strings, doubles and ints count as interpreted and
                                         // normal; any other type writes a null value and is
                                         // treated as uninterpreted.
                                         bool isNormal = true;
@@ -88,6 +88,11 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                                         else if (innerResult is double d)
                                         {
                                             value = d;
+                                            isInterpreted = true;
+                                        }
+                                        else if (innerResult is int n)
+                                        {
+                                            value = n;
                                             isInterpreted = true;
                                         }
 
