@@ -75,14 +75,13 @@ namespace Checkup.Tests.Reports
             first.HematologyData = new HematologyModel { Hb = new DoubleData(9.5) };
             first.IdentityData.Age = 41.5;
             first.IdentityData.HospitalNumber = 6500011;
-            var folder = _folder;
 
             var generator = new CheckUpBookletGenerator();
-            generator.MultiParticipants(new[] { first, Participant("นาง สอง ทดสอบ") }, Path.Combine(folder, "booklet.docx"));
+            generator.MultiParticipants(new[] { first, Participant("นาง สอง ทดสอบ") }, Path.Combine(_folder, "booklet.docx"));
             generator.Dispose();
 
-            Assert.Equal(new[] { "booklet1.docx" }, Directory.GetFiles(folder).Select(Path.GetFileName));
-            using var document = WordprocessingDocument.Open(Path.Combine(folder, "booklet1.docx"), false);
+            Assert.Equal(new[] { "booklet1.docx" }, Directory.GetFiles(_folder).Select(Path.GetFileName));
+            using var document = WordprocessingDocument.Open(Path.Combine(_folder, "booklet1.docx"), false);
             var body = document.MainDocumentPart.Document.Body;
             var text = body.InnerText;
             Assert.Contains("นาย หนึ่ง ทดสอบ", text);
