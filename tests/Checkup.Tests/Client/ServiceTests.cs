@@ -3,7 +3,6 @@ using Checkup.Client.Core.Http;
 using Checkup.Client.Core.Services;
 using Checkup.Client.Core.Services.Abstracts;
 using Checkup.Client.Core.Services.Checkups;
-using Checkup.Core.Entities;
 using Checkup.Core.Entities.Checkups;
 using Checkup.Core.Entities.Hospital;
 using Checkup.Core.Models.Queries;
