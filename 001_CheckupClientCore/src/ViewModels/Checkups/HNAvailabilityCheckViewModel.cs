@@ -183,10 +183,9 @@ namespace Checkup.Client.Core.ViewModels.Checkups
                     if (!result.Any())
                     {
                         searchingData.IsDataAvailable = false;
-                        Interlocked.Increment(ref _finishedTasks);
                         // Progress is a percentage of all candidates, e.g. 3 finished of 12 gives
-                        // 25.0.
-                        _progress.OnNext(_finishedTasks * 100.0 / Candidates.Count);
+                        // 25.0; the count and its value are published as one step.
+                        lock (_progress) _progress.OnNext(Interlocked.Increment(ref _finishedTasks) * 100.0 / Candidates.Count);
                         return false;
                     }
 
@@ -198,8 +197,7 @@ namespace Checkup.Client.Core.ViewModels.Checkups
                     searchingData.Participant.HospitalNumber = result.First().Candidate.HospitalNumber.Insert(2, "-");
                     searchingData.Participant.BirthDate = result.First().Candidate.BirthDate;
 
-                    Interlocked.Increment(ref _finishedTasks);
-                    _progress.OnNext(_finishedTasks * 100.0 / Candidates.Count);
+                    lock (_progress) _progress.OnNext(Interlocked.Increment(ref _finishedTasks) * 100.0 / Candidates.Count);
                     return true;
                 });
 
@@ -214,8 +212,7 @@ namespace Checkup.Client.Core.ViewModels.Checkups
                 searchingData.Participant.HospitalNumber = result.First().Candidate.HospitalNumber.Insert(2, "-");
                 searchingData.Participant.BirthDate = result.First().Candidate.BirthDate;
 
-                Interlocked.Increment(ref _finishedTasks);
-                _progress.OnNext(_finishedTasks * 100.0 / Candidates.Count);
+                lock (_progress) _progress.OnNext(Interlocked.Increment(ref _finishedTasks) * 100.0 / Candidates.Count);
                 return true;
             });
 
