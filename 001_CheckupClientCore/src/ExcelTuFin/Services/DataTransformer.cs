@@ -14,8 +14,8 @@ using Checkup.Core.Models.Csv;
 public static class DataTransformer {
 
     private static Dictionary<string, string> ServicePortRelationship = new Dictionary<string, string>();
-    private static Regex IP_REGEX = new Regex(@".*_(?<ip>\d{1,3}.\d+.\d+.\d+).*", RegexOptions.Compiled | RegexOptions.Multiline);
-    private static Regex IPSUBNET_REGEX = new Regex(@".+_(?<ip>\d+.\d+.\d+.\d+)_(?<mask>\d{2}(?<junk>.*))", RegexOptions.Compiled | RegexOptions.Multiline);
+    private static Regex IP_REGEX = new Regex(@".*_(?<ip>\d{1,3}\.\d+\.\d+\.\d+).*", RegexOptions.Compiled | RegexOptions.Multiline);
+    private static Regex IPSUBNET_REGEX = new Regex(@".+_(?<ip>\d+\.\d+\.\d+\.\d+)_(?<mask>\d{1,2}(?<junk>.*))", RegexOptions.Compiled | RegexOptions.Multiline);
     private static Regex OG_REGEX = new Regex(@"^(?<OG>OG.*)", RegexOptions.Compiled | RegexOptions.Multiline);
     private static Regex PORT_REGEX = new Regex(@"^(?<protocol>TCP|UDP)(?<else>.*)", RegexOptions.Compiled | RegexOptions.Multiline | RegexOptions.IgnoreCase);
     private static Regex PA_REGEX = new Regex(@"^(?<PA>PA.*)", RegexOptions.Compiled | RegexOptions.Multiline | RegexOptions.IgnoreCase);
@@ -66,10 +66,10 @@ public static class DataTransformer {
     public static Data Transform(Data data, string T1FW_Name) {
 
         // A cell that mentions the object name is collapsed to just that name before rewriting.
-        if (data.Source.Contains(data.ObjectName)) {
+        if (!string.IsNullOrEmpty(data.ObjectName) && data.Source.Contains(data.ObjectName)) {
             data.Source = data.ObjectName;
         }
-        if (data.Destination.Contains(data.ObjectName)) {
+        if (!string.IsNullOrEmpty(data.ObjectName) && data.Destination.Contains(data.ObjectName)) {
             data.Destination = data.ObjectName;
         }
 
