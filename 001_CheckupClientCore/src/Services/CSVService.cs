@@ -46,9 +46,9 @@ namespace Checkup.Client.Core.Services
 
                         // Only values containing a quote, a comma or a CRLF are wrapped in quotes.
                         // For example, a,b is written as "a,b". Inner quotes are written
-                        // unchanged, not doubled.
+                        // doubled.
                         return value != null && _offensiveChar.IsMatch(value)  ?
-                            $"\"{value}\"" :
+                            $"\"{value.Replace("\"", "\"\"")}\"" :
                             $"{value}";
                     });
 
