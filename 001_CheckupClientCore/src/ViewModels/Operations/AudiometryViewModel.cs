@@ -282,6 +282,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     {
                         case Response.OK:
                             // Only a successful delete leaves the screen.
+                            TrackedVisit.Audiometry = null;
                             nav.GoBack();
                             break;
 
@@ -295,6 +296,8 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     }
                 })
                 ;
+
+            DeleteCommand.ThrownExceptions.Subscribe(exception => { ShowError(exception.Message); });
         }
 
         public ReactiveCommand<Unit, Response> DeleteCommand { get; private set; }
@@ -370,7 +373,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             });
 
             // Load runs at once, during setup, before the base class finishes its own load setup.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
             base.SetUpLoadCommand();
         }
 
@@ -419,9 +422,9 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     _audiogramService.TrySave(CurrentEntity).Select(r => (r.response, (object)r.entity))
                     )
                     .ObserveOn(RxApp.MainThreadScheduler)
-                    .Finally(() =>
+                    .Do(_ => { }, () =>
                     {
-                        // Evaluated once the merged stream ends, so any single conflict or error
+                        // Evaluated once the merged stream completes, so any single conflict or error
                         // keeps the screen open.
                         if (!HasError)
                         {
@@ -523,8 +526,8 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 }
             });
 
-            // A save that throws shows its message. The Finally above still runs, and whether the
-            // screen closes depends on HasError.
+            // A save that throws shows its message. The merged stream then never completes, so the
+            // screen stays open.
             SaveCommand.ThrownExceptions.Subscribe(exception => { ShowError(exception.Message); });
         }
 
