@@ -103,7 +103,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 });
 
             // The load starts as soon as the command is set up, without waiting for the view.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
             base.SetUpLoadCommand();
         }
 
@@ -130,7 +130,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                         _occupationalInformationService.TrySave(CurrentOccupationalInformation).Select(r => (r.response, r.entity as object)),
                         _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, r.entity as object)))
                         .ObserveOn(RxApp.MainThreadScheduler)
-                        .Finally(() => { if (!HasError) nav.GoBack(); });
+                        .Do(_ => { }, () => { if (!HasError) nav.GoBack(); });
                 });
 
             SaveCommand.Subscribe(
