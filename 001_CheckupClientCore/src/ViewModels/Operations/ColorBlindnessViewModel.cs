@@ -90,9 +90,17 @@ namespace Checkup.Client.Core.ViewModels.Operations
             {
                 // Only a successful delete leaves the screen; on failure the user stays to see the
                 // message.
-                if (r == Response.OK) nav.GoBack();
+                if (r == Response.OK)
+                {
+                    TrackedVisit.ColorBlindnessTest = null;
+                    nav.GoBack();
+                }
                 else if (r == Response.NotFound) ShowError("ไม่พบการตรวจนี้");
                 else ShowError("เกิดข้อผิดพลาด");
+            });
+            DeleteCommand.ThrownExceptions.Subscribe(exception =>
+            {
+                ShowError(exception.Message);
             });
         }
 
@@ -144,7 +152,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             });
 
             // Starts loading as soon as the command exists, before base setup runs.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
             base.SetUpLoadCommand();
         }
