@@ -86,6 +86,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 switch (r)
                 {
                     case Response.OK:
+                        TrackedVisit.OccupationalVisionTest = null;
                         nav.GoBack();
                         break;
                     case Response.NotFound:
@@ -95,6 +96,11 @@ namespace Checkup.Client.Core.ViewModels.Operations
                         ShowError("เกิดข้อผิดพลาด");
                         break;
                 }
+            });
+
+            DeleteCommand.ThrownExceptions.Subscribe(exception =>
+            {
+                ShowError(exception.Message);
             });
         }
 
@@ -116,7 +122,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             });
 
             // Loading starts right away during setup, before the base class setup runs.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
             base.SetUpLoadCommand();
         }
