@@ -403,6 +403,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     {
                         // A successful delete leaves the screen. NotFound and any other response
                         // keep the user here with an error.
+                        TrackedVisit.Spirometry = null;
                         nav.GoBack();
                     } else if (r == Response.NotFound)
                     {
@@ -412,6 +413,9 @@ namespace Checkup.Client.Core.ViewModels.Operations
                         ShowError("เกิดข้อผิดพลาด");
                     }
                 });
+
+            DeleteCommand.ThrownExceptions
+                .Subscribe(exception => ShowError(exception.Message));
         }
 
         /// <summary>
@@ -533,7 +537,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 });
 
             // Manually invoking LoadCommand on ViewModel Construction
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
             // The base setup runs after LoadCommand has been created and started.
             base.SetUpLoadCommand();
@@ -573,6 +577,13 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     _physicalExaminationService.TrySave(CurrentPhysicalExamination).Select(r => (r.response, (object)r.entity)),
                     _spirometryService.TrySave(CurrentEntity).Select(r => (r.response, (object)r.entity)))
                     .ObserveOn(RxApp.MainThreadScheduler)
+                    .Do(r =>
+                    {
+                        if (r.response != Response.OK)
+                        {
+                            HasError = true;
+                        }
+                    }, _ => HasError = true)
                     .Finally(() =>
                     {
                         // If there is no error and everything is saved well.
