@@ -148,6 +148,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             {
                 if (r == Response.OK)
                 {
+                    TrackedVisit.VisionTest = null;
                     nav.GoBack();
                 }
                 else if (r == Response.NotFound)
@@ -158,6 +159,11 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 {
                     ShowError($"เกิดข้อผิดพลาด");
                 }
+            });
+
+            DeleteCommand.ThrownExceptions.Subscribe(exception =>
+            {
+                ShowError(exception.Message);
             });
 
         }
@@ -204,7 +210,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 OldEntity = TrackedVisit.VisionTest?.Adapt(new VisualAcuityData());
             });
             // Loading starts as soon as the command is set up.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
             base.SetUpLoadCommand();
         }
