@@ -51,25 +51,29 @@ namespace Checkup.Client.WPF.Services.Generators
             // The template is opened read-only, so output always goes to outputDocxPath and the
             // template file stays unchanged.
             WordDocument.OpenReadOnly(TemplatePath, FormatType.Docx);
-            foreach (WSection section in WordDocument.Sections)
+            try
             {
-                // Controls must be indexed before CreateCandidateData runs, because the section
-                // helpers look them up by title to delete them or to place charts.
-                ContentControlRecursiveSearch(section.Body.ChildEntities);
+                foreach (WSection section in WordDocument.Sections)
+                {
+                    // Controls must be indexed before CreateCandidateData runs, because the section
+                    // helpers look them up by title to delete them or to place charts.
+                    ContentControlRecursiveSearch(section.Body.ChildEntities);
+                }
+
+                var data = CreateCandidateData(candidate, checkup);
+                // Merge runs after the helpers have deleted sections and inserted images, so fields
+                // inside removed controls are never filled.
+                WordDocument.MailMerge.Execute(data.Keys.ToArray(), data.Values.ToArray());
+
+                WordDocument.Save(outputDocxPath, FormatType.Docx);
             }
+            finally
+            {
+                // Clears the index so the next Generate call starts with an empty map.
+                ContentControls.Clear();
 
-            var data = CreateCandidateData(candidate, checkup);
-            // Merge runs after the helpers have deleted sections and inserted images, so fields
-            // inside removed controls are never filled.
-            WordDocument.MailMerge.Execute(data.Keys.ToArray(), data.Values.ToArray());
-
-            WordDocument.Save(outputDocxPath, FormatType.Docx);
-
-            // Clears the index so the next Generate call starts with an empty map. An exception
-            // before this line leaves stale entries behind.
-            ContentControls.Clear();
-
-            WordDocument.Close();
+                WordDocument.Close();
+            }
         }
 
         protected abstract IDictionary<string, string> CreateCandidateData(Candidate candidate, Visit checkup);
