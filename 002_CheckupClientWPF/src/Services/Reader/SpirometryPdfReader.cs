@@ -137,7 +137,9 @@ namespace Checkup.Client.WPF.Services.Reader
 
             // Text before the first "z score" is dropped so the pattern starts at the results
             // table. This search is case-sensitive, unlike the regex.
-            text = text.Substring(text.IndexOf("z score", StringComparison.Ordinal));
+            var start = text.IndexOf("z score", StringComparison.Ordinal);
+            if (start >= 0)
+                text = text.Substring(start);
 
             var match = pattern.Match(text);
 
