@@ -71,11 +71,11 @@ namespace Checkup.Client.WPF.Usercontrols
 				// The result object is read once, when the control activates. Only the selection
 				// flag is observed after that, so a result assigned later does not show its tick
 				// until the control reactivates.
-				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsVisualAcuityTested).Select(HasTestFinished(Visit.VisionTest)).BindTo(this, c => c.VisualAcuity_C.Visibility).DisposeWith(cleanup);
-				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsColorBlindnessTested).Select(HasTestFinished(Visit.ColorBlindnessTest)).BindTo(this, c => c.ColorBlindness_C.Visibility).DisposeWith(cleanup);
-				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsOccupationalVisionTested).Select(HasTestFinished(Visit.OccupationalVisionTest)).BindTo(this, c => c.OccVision_C.Visibility).DisposeWith(cleanup);
-				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsSpirometryTested).Select(HasTestFinished(Visit.Spirometry)).BindTo(this, c => c.Spirometry_C.Visibility).DisposeWith(cleanup);
-				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsAudiometryTested).Select(HasTestFinished(Visit.Audiometry)).BindTo(this, c => c.Audiometry_C.Visibility).DisposeWith(cleanup);
+				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsVisualAcuityTested).Select(HasTestFinished(Visit?.VisionTest)).BindTo(this, c => c.VisualAcuity_C.Visibility).DisposeWith(cleanup);
+				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsColorBlindnessTested).Select(HasTestFinished(Visit?.ColorBlindnessTest)).BindTo(this, c => c.ColorBlindness_C.Visibility).DisposeWith(cleanup);
+				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsOccupationalVisionTested).Select(HasTestFinished(Visit?.OccupationalVisionTest)).BindTo(this, c => c.OccVision_C.Visibility).DisposeWith(cleanup);
+				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsSpirometryTested).Select(HasTestFinished(Visit?.Spirometry)).BindTo(this, c => c.Spirometry_C.Visibility).DisposeWith(cleanup);
+				this.WhenAnyValue(p => p.Visit.SelectedTasks.IsAudiometryTested).Select(HasTestFinished(Visit?.Audiometry)).BindTo(this, c => c.Audiometry_C.Visibility).DisposeWith(cleanup);
 			});
 		}
 
