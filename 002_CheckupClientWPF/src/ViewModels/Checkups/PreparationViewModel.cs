@@ -49,12 +49,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             SelectSessionCommand = ReactiveCommand.Create(SelectSession);
 
             // Keeps IsSessionSelected in step with whether a session is currently chosen.
-            var filterPredicate = this.WhenValueChanged(x => x.SelectedCheckupSession)
-                                      .Subscribe(p =>
-                                      {
-                                          SelectedCheckupSession = p;
-                                          IsSessionSelected = p != null;
-                                      });
+            var filterPredicate = this.WhenValueChanged(x => x.SelectedCheckupSession);
             // Changes to the source list are applied to the bound collection on the UI thread.
             _checkupSessionSourceList
                 .Connect()
@@ -90,7 +85,12 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             this.WhenActivated(setup);
             void setup(CompositeDisposable disposables)
             {
-                filterPredicate.DisposeWith(disposables);
+                filterPredicate
+                    .Subscribe(p =>
+                    {
+                        SelectedCheckupSession = p;
+                        IsSessionSelected = p != null;
+                    }).DisposeWith(disposables);
                 // The new-session region is shown only while no session is being edited.
                 typeExtensionEmptyPredicate
                     .ToPropertyEx(this, x => x.IsNewCheckupSessionRegionShown, scheduler: RxApp.MainThreadScheduler);
