@@ -137,11 +137,12 @@ namespace Checkup.Client.WPF.Views.Operations
 
                             // The order of adding sets the nesting: Status, then RequestDate, then
                             // Group within it.
+                            view.GroupDescriptions.Clear();
                             view.GroupDescriptions.Add(groupDescription);
                             view.GroupDescriptions.Add(groupDescription3);
                             view.GroupDescriptions.Add(groupDescription2);
                         }
-                    });
+                    }).DisposeWith(cleanup);
 
                 #endregion
 
