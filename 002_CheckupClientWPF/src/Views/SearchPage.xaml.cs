@@ -210,7 +210,8 @@ namespace Checkup.Client.WPF.Views
                         {
                             var view = (CollectionView)CollectionViewSource.GetDefaultView(Visited.ItemsSource);
                             var groupDescription = new PropertyGroupDescription("VisitedTypeBinding");
-                            view.GroupDescriptions.Add(groupDescription);
+                            if (!view.GroupDescriptions.OfType<PropertyGroupDescription>().Any(g => g.PropertyName == groupDescription.PropertyName))
+                                view.GroupDescriptions.Add(groupDescription);
                         })
                         .DisposeWith(cleanup);
 
