@@ -46,6 +46,7 @@ namespace Checkup.Client.WPF.Views.Statistics
                         // SelectedDates keeps the order the user dragged in, so it is sorted
                         // before the ends are taken.
                         var range = DateSelector.SelectedDates.OrderBy(p => p.Date);
+                        if (!range.Any()) return;
                         ViewModel.EndTimeSpan = range.Last();
                         ViewModel.StartTimeSpan = range.First();
                     }).DisposeWith(cleanup);
