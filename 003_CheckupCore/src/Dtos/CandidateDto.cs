@@ -17,7 +17,7 @@ namespace Checkup.Core.Dtos
         public DateTime BirthDate { get; set; } = DateTime.Now;
         public Gender Gender { get; set; }
         /// <summary>
-        /// Not rounded, unlike Participant.Age. For example, 10,957 days gives about 30.02.
+        /// Not cut to whole years, unlike Participant.Age. For example, 10,957 days gives about 30.02.
         /// </summary>
         public double Age { get => DateTime.Now.Subtract(BirthDate).TotalDays / 365; }
         public byte[] RowVersion { get; set ; }

@@ -61,9 +61,12 @@ namespace Checkup.Core.Entities.Checkups
         {
             get
             {
-                // Counts whole years of 365 days, rounded to the nearest. For example, 10,957 days
-                // gives 30.02, shown as 30, and 29.6 years shows as 30.
-                return Math.Round(DateTime.Now.Subtract(BirthDate).TotalDays / 365);
+                // Counts completed calendar years since BirthDate. For example, 29 years and
+                // 7 months shows as 29.
+                var today = DateTime.Today;
+                int years = today.Year - BirthDate.Year;
+                if (BirthDate.Date > today.AddYears(-years)) years--;
+                return years;
             }
         }
 
