@@ -74,7 +74,7 @@ public static partial class MachineSummary
         var total = $"{Names.Gb(ramBytes)} {Loc.Get("Unit_GB")}";
         // Empty type names are ignored. With mixed types, or with no layout, only the total is
         // shown.
-        var kind = memory?.Sticks.Select(s => s.Type).Distinct().Where(t => t.Length > 0).ToList();
+        var kind = memory?.Sticks.Select(s => s.Type).Distinct().Where(t => !string.IsNullOrEmpty(t)).ToList();
         return kind is { Count: 1 } ? $"{total} · {kind[0]}" : total;
     }
 
