@@ -11,11 +11,11 @@ namespace Checkup.Core.Models.Excel
     public class ImagingModel : IndexableModel<ImagingModel>
     {
         /// <summary>
-        /// Singleline lets ".*" span lines and it is greedy, so the capture runs to the last
-        /// newline in the text. Text with no newline after "impression:" yields an empty string.
+        /// Singleline lets ".*" span lines, so the capture runs from "impression:" to the last
+        /// non-blank character of the text.
         /// </summary>
         private static Regex _impressionRegex
-            = new Regex(@"impression:\s*(?<impression>.*)\n",
+            = new Regex(@"impression:\s*(?<impression>.*\S)",
                 RegexOptions.Compiled
                 | RegexOptions.IgnoreCase
                 | RegexOptions.Singleline
