@@ -25,7 +25,7 @@ public class VisionTests
     {
         const string redGreen = "12 3 70 2 5 17 21 x x x x x x 5 45";
         Assert.Equal(IshiharaInterpretation.RedGreenDeficiencies_MildProtanomaly, Plates(redGreen, "(2)6", "(4)2").InterpretNumberPlates());
-        Assert.Equal(IshiharaInterpretation.RedGreenDeficiencies_Deuteranomaly, Plates(redGreen, "2(6)", "4(2)").InterpretNumberPlates());
+        Assert.Equal(IshiharaInterpretation.RedGreenDeficiencies_MildDeuteranomaly, Plates(redGreen, "2(6)", "4(2)").InterpretNumberPlates());
         Assert.Equal(IshiharaInterpretation.RedGreenDeficiencies_Unspecified, Plates(redGreen, "26", "42").InterpretNumberPlates());
 
         Assert.Equal(IshiharaInterpretation.TotalColorBlindness, Plates("12 x x x x x x x x x x x x x x", "x", "x").InterpretNumberPlates());

@@ -60,8 +60,8 @@ namespace Checkup.Core.Models.Operations.Vision
         private const string PLATE16_NORMAL = "26";
         private const string PLATE16_MILD_PROTANOMALY = "(2)6";
         private const string PLATE16_STRONG_PROTANOMALY = "6";
-        private const string PLATE16_MILD_DEUTERANOMALY = "2";
-        private const string PLATE16_STRONG_DEUTERANOMALY = "2(6)";
+        private const string PLATE16_MILD_DEUTERANOMALY = "2(6)";
+        private const string PLATE16_STRONG_DEUTERANOMALY = "2";
         public static string[] TotalNumberPlate_1_To_15_Reading = new string[]
         {
             "12",
@@ -88,8 +88,8 @@ namespace Checkup.Core.Models.Operations.Vision
         private const string PLATE17_NORMAL = "42";
         private const string PLATE17_MILD_PROTANOMALY = "(4)2";
         private const string PLATE17_STRONG_PROTANOMALY = "2";
-        private const string PLATE17_MILD_DEUTERANOMALY = "4";
-        private const string PLATE17_STRONG_DEUTERANOMALY = "4(2)";
+        private const string PLATE17_MILD_DEUTERANOMALY = "4(2)";
+        private const string PLATE17_STRONG_DEUTERANOMALY = "4";
         IshiharaInterpretation Plate24 { get; set; }
         IshiharaInterpretation Plate23 { get; set; }
         IshiharaInterpretation Plate18 { get; set; }
