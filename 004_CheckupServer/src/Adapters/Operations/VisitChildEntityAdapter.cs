@@ -63,9 +63,13 @@ namespace Checkup.Server.Adapters.Operations
             else
             {
                 var original = await _checkUpDbContext.Set<TEntity>().FindAsync(entity.Id);
-                // When the key is set but no row has that id, nothing is marked changed and the
-                // save still reports Succeed.
-                if (original is not null)
+                // When the key is set but no row has that id, nothing is saved and NotFound is
+                // returned.
+                if (original is null)
+                {
+                    return (AdapterOperationResult.NotFound, null, null);
+                }
+                else
                 {
                     _checkUpDbContext.Entry(original).CurrentValues.SetValues(entity);
                     // The stored row version comes from the caller's copy, so the save fails with
