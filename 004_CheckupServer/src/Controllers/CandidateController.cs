@@ -67,6 +67,12 @@ namespace Checkup.Server.Controllers
                 .Include(c => c.CheckUps)
                 .FirstOrDefaultAsync();
 
+            if (candidate is null)
+            {
+                Response.StatusCode = 404;
+                return Array.Empty<CheckUpInfo>();
+            }
+
             return candidate.CheckUps
                 .OrderByDescending(c => c.VisitDate)
                 .Select(p =>
