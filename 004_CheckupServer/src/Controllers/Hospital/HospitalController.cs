@@ -214,8 +214,8 @@ namespace Checkup.Server.Controllers.Hospital
                 return NotFound("VisitNumber is not existed");
             }
 
-            var visitCount = await _hospitalDbContext.VNPRES.AsNoTracking().CountAsync(e => e.VN == vnmst.VN);
-            byte suffix = (byte)((visitCount) + 1);
+            var maxSuffix = await _hospitalDbContext.VNPRES.AsNoTracking().Where(e => e.VN == vnmst.VN).Select(e => (int?)e.SUFFIX).MaxAsync() ?? 0;
+            byte suffix = (byte)((maxSuffix) + 1);
 
             var vnpres_Entity = new VNPRES_Entity()
             {
