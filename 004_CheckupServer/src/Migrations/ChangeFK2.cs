@@ -47,24 +47,6 @@ namespace Checkup.Server.Migrations
                 name: "IX_CheckUps_SelectedTasksId",
                 table: "CheckUps");
 
-            // Dropping these columns discards which child row each visit pointed to. Up copies
-            // none of those values into the new VisitId columns.
-            migrationBuilder.DropColumn(
-                name: "OccupationalInformationId",
-                table: "CheckUps");
-
-            migrationBuilder.DropColumn(
-                name: "PersonalInformationId",
-                table: "CheckUps");
-
-            migrationBuilder.DropColumn(
-                name: "PhysicalExaminationId",
-                table: "CheckUps");
-
-            migrationBuilder.DropColumn(
-                name: "SelectedTasksId",
-                table: "CheckUps");
-
             // The column is non-nullable, so every existing row gets the default of 0 when it is
             // added.
             migrationBuilder.AddColumn<int>(
@@ -90,6 +72,36 @@ namespace Checkup.Server.Migrations
                 table: "OccupationalInformation",
                 nullable: false,
                 defaultValue: 0);
+
+            // Each child row takes the id of the visit that pointed to it, before the old link
+            // columns on CheckUps are dropped.
+            migrationBuilder.Sql(
+                "UPDATE t SET t.[VisitId] = c.[Id] FROM [OccupationalInformation] t INNER JOIN [CheckUps] c ON c.[OccupationalInformationId] = t.[Id]");
+
+            migrationBuilder.Sql(
+                "UPDATE t SET t.[VisitId] = c.[Id] FROM [PersonalInformation] t INNER JOIN [CheckUps] c ON c.[PersonalInformationId] = t.[Id]");
+
+            migrationBuilder.Sql(
+                "UPDATE t SET t.[VisitId] = c.[Id] FROM [PhysicalExamination] t INNER JOIN [CheckUps] c ON c.[PhysicalExaminationId] = t.[Id]");
+
+            migrationBuilder.Sql(
+                "UPDATE t SET t.[VisitId] = c.[Id] FROM [SelectedTaskData] t INNER JOIN [CheckUps] c ON c.[SelectedTasksId] = t.[Id]");
+
+            migrationBuilder.DropColumn(
+                name: "OccupationalInformationId",
+                table: "CheckUps");
+
+            migrationBuilder.DropColumn(
+                name: "PersonalInformationId",
+                table: "CheckUps");
+
+            migrationBuilder.DropColumn(
+                name: "PhysicalExaminationId",
+                table: "CheckUps");
+
+            migrationBuilder.DropColumn(
+                name: "SelectedTasksId",
+                table: "CheckUps");
 
             // Being unique, this index allows at most one SelectedTaskData row per visit, which
             // makes the link one-to-one from this side. The index name says CheckUpId, but the
