@@ -5,8 +5,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace Checkup.Server.Migrations
 {
-    [DbContext(typeof(CheckUpDbContext))]
-    [Migration("20191015044351_CheckupSession")]
     public partial class CheckupSession : Migration
     {
         /// <summary>
