@@ -79,7 +79,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
 
             // Loading starts as soon as the commands are built, so the screen fills without user
             // action.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
             base.SetUpLoadCommand();
         }
