@@ -197,7 +197,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
             });
 
             // Loading starts as soon as the command is built, before the base setup runs.
-            LoadCommand.Execute().Subscribe();
+            LoadCommand.Execute().Subscribe(_ => { }, _ => { });
             base.SetUpLoadCommand();
         }
 
