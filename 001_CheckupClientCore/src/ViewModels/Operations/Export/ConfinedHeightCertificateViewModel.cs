@@ -297,7 +297,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 				OldEntity = TrackedVisit.Report?.Adapt<ReportData>();
 			});
 
-			LoadCommand.Execute().Subscribe();
+			LoadCommand.Execute().Subscribe(_ => { }, _ => { });
 
 			base.SetUpLoadCommand();
 		}
