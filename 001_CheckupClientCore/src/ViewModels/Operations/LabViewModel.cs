@@ -78,7 +78,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
       GetAllLabsCommand = ReactiveCommand.CreateFromObservable(GetAllLabs);
       getAllLabsubscription = GetAllLabsCommand.ToPropertyEx(this, p => p.DBLabs);
       GetAllLabsCommand.ThrownExceptions.Subscribe(ShowError);
-      GetAllLabsCommand.Execute().Subscribe();
+      GetAllLabsCommand.Execute().Subscribe(_ => { }, _ => { });
 
       IObservable<bool> hasDBLabs = this.WhenAnyValue(p => p.DBLabs).Select(labs => labs is not null);
       FillLabCommand = ReactiveCommand.Create(() =>
@@ -141,6 +141,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
         switch (r)
         {
           case Response.OK:
+            TrackedVisit.Labs = null;
             nav.GoBack();
             break;
           case Response.NotFound:
@@ -151,7 +152,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
             break;
         }
       });
-
+      DeleteCommand.ThrownExceptions.Subscribe(exception => ShowError(exception.Message));
 
     }
 
@@ -289,7 +290,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
         // it.
         OldEntity = TrackedVisit.Labs?.Adapt(new LabHolder());
       });
-      loadCommandSubscription = LoadCommand.Execute().Subscribe();
+      loadCommandSubscription = LoadCommand.Execute().Subscribe(_ => { }, _ => { });
       base.SetUpLoadCommand();
     }
     #endregion
