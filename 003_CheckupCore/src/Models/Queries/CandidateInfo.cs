@@ -26,9 +26,9 @@ namespace Checkup.Core.Models.Queries
         /// </summary>
         public double Age => (DateTime.Now.Subtract(BirthDate).TotalDays / 365);
         /// <summary>
-        /// Rounds to the nearest whole year, not down: 29.6 years shows as 30.
+        /// Counts whole years only: 29.6 years shows as 29.
         /// </summary>
-        public double AgeBinding => Math.Round(DateTime.Now.Subtract(BirthDate).TotalDays / 365);
+        public double AgeBinding => Math.Truncate(DateTime.Now.Subtract(BirthDate).TotalDays / 365);
         public string VisitedTypeBinding => VisitType.GetEnumValueName();
         public string CheckUpDateBinding 
         {
