@@ -31,7 +31,7 @@ namespace Checkup.Core.Models.Queries
         public DateTime CheckUpDate { get; set; }
 
         public double Age => (DateTime.Now.Subtract(BirthDate).TotalDays / 365);
-        public double AgeBinding => Math.Round(DateTime.Now.Subtract(BirthDate).TotalDays / 365);
+        public double AgeBinding => Math.Truncate(DateTime.Now.Subtract(BirthDate).TotalDays / 365);
         public string VisitedTypeBinding => VisitType.GetEnumValueName();
         /// <summary>
         /// Date only, unlike the info classes, which show a time for today's check-ups.
