@@ -46,9 +46,12 @@ namespace Checkup.Server.Adapters
             else
             {
                 var updatedEntity = await _checkUpDbContext.Set<TEntity>().FindAsync(entity.Id);
-                // When no row has this key, nothing is staged and the save below has nothing to
-                // write.
-                if (updatedEntity is not null)
+                // When no row has this key, nothing is saved and NotFound is returned.
+                if (updatedEntity is null)
+                {
+                    return (AdapterOperationResult.NotFound, null, null);
+                }
+                else
                 {
                     _checkUpDbContext.Entry(updatedEntity).CurrentValues.SetValues(entity);
                     // Uses the client's RowVersion as the original value, so the concurrency check
