@@ -22,7 +22,9 @@ public class CsvTests
     {
         var path = Path.GetTempFileName();
         var csv = new CSVService();
-        await csv.WriteCSVFileAsync(new[] { Rule("TCP_443"), Rule("TCP_80\r\nUDP_53") }, path);
+        var quoted = Rule("TCP_22");
+        quoted.RuleName = "allow \"ssh\"";
+        await csv.WriteCSVFileAsync(new[] { Rule("TCP_443"), Rule("TCP_80\r\nUDP_53"), quoted }, path);
 
         var text = File.ReadAllText(path);
         Assert.StartsWith("Device name,Object Name,Vendor,From zone,To zone,Rule name,Source,Destination,Service", text);
@@ -30,10 +32,11 @@ public class CsvTests
         File.WriteAllText(path, "Rules,,,,\n" + text);
         var rows = await csv.OpenCSVFileAsync(path);
 
-        Assert.Equal(2, rows.Count);
+        Assert.Equal(3, rows.Count);
         Assert.Equal("allow, web", rows[0].RuleName);
         Assert.Equal("TCP_443", rows[0].Port);
         Assert.Equal("TCP_80\r\nUDP_53", rows[1].Port);
+        Assert.Equal("allow \"ssh\"", rows[2].RuleName);
         File.Delete(path);
     }
 
@@ -59,5 +62,12 @@ public class CsvTests
         Assert.Equal("10.1.1.1", data.Source);
         Assert.Equal("10.2.0.0/24", data.Destination);
         Assert.Equal("T1FW/PA-FW01/TCP_443;T1FW/PA-FW01/udp_53", data.Port);
+
+        // A host whose name ends in digits is no address; a one-digit mask stays; no object name keeps both cells.
+        var other = Rule("TCP_443");
+        (other.ObjectName, other.Source, other.Destination) = ("", "Backup_20190101123", "Net_10.0.0.0_8");
+        other = DataTransformer.Transform(other, "T1FW");
+        Assert.Equal("Backup_20190101123", other.Source);
+        Assert.Equal("10.0.0.0/8", other.Destination);
     }
 }

@@ -103,6 +103,7 @@ public class OperationViewModelTests
         Assert.Equal(3, loaded.OccupationalVisionTest.DepthPerception);
 
         Assert.Equal(Response.OK, await acuity.DeleteCommand.Execute());
+        Assert.Null(acuity.TrackedVisit.VisionTest);
         ishihara = new ColorBlindnessViewModel(dialogService: new TestDialog(), instance: instance);
         await Until(() => ishihara.CurrentEntity?.Id > 0);
         Assert.Equal(Response.OK, await ishihara.DeleteCommand.Execute());

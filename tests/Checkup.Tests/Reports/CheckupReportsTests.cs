@@ -75,6 +75,7 @@ namespace Checkup.Tests.Reports
             first.HematologyData = new HematologyModel { Hb = new DoubleData(9.5) };
             first.IdentityData.Age = 41.5;
             first.IdentityData.HospitalNumber = 6500011;
+            first.ImagingData = new ImagingModel { ChestXray = "Findings: clear lungs\nImpression: Normal heart size" };
 
             var generator = new CheckUpBookletGenerator();
             generator.MultiParticipants(new[] { first, Participant("นาง สอง ทดสอบ") }, Path.Combine(_folder, "booklet.docx"));
@@ -89,6 +90,7 @@ namespace Checkup.Tests.Reports
             Assert.Contains("Hb 9.5", text);
             Assert.Contains("อายุ 41.5", text);
             Assert.Contains("HN 6500011", text);
+            Assert.Contains("Normal heart size", text);
             Assert.DoesNotContain("«", text); // fields given no value print blank
             Assert.DoesNotContain("Suggestion_placeholder", text);
             Assert.Equal(2, body.Descendants<W.SectionProperties>().Count());

@@ -102,10 +102,17 @@ public class CheckupApiTests(ServerFactory factory)
     }
 
     [Fact]
-    public async Task UnknownVisitGetsNotFound()
+    public async Task UnknownIdGetsNotFound()
     {
         Assert.Equal(HttpStatusCode.NotFound, (await _http.GetJsonAsync<VisitDto>("api/checkup/987654321")).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await _http.SendJsonAsync<object>(HttpMethod.Post, "api/checkup/spirometry", new { VisitId = 987654321 })).Status);
+
+        // An update of a row that isn't there stores nothing and says so.
+        var candidate = await NewCandidate();
+        Assert.Equal(HttpStatusCode.NotFound, (await _http.SendJsonAsync<CandidateDto>(HttpMethod.Put, "api/candidate", new CandidateDto { Id = Guid.NewGuid(), Name = "Nobody" })).Status);
+        var visit = await NewVisit(candidate.Id, DateTime.Now);
+        Assert.Equal(HttpStatusCode.NotFound, (await _http.SendJsonAsync<object>(HttpMethod.Put, "api/checkup/spirometry", new { Id = 987654321, VisitId = visit.Id })).Status);
+        Assert.Equal(HttpStatusCode.NotFound, (await _http.GetJsonAsync<CheckUpInfo[]>($"api/candidate/id/{Guid.NewGuid()}/checkupinfos")).Status);
     }
 
     [Fact]

@@ -95,6 +95,13 @@ public class HospitalApiTests(ServerFactory factory)
         Assert.False((await _http.GetJsonAsync<bool>(visit)).Value);
         Assert.Equal(HttpStatusCode.NotFound, (await _http.SendJsonAsync<object>(HttpMethod.Delete, visit)).Status);
         Assert.Equal(HttpStatusCode.NotFound, (await _http.GetJsonAsync<object>("api/hospital/visit/vn/NOSUCHVN/doctorcode/D42/add")).Status);
+
+        // Once a lower suffix is removed, the next row still takes a suffix no row holds.
+        var other = $"api/hospital/visit/vn/B{patient.HN}/doctorcode/D41";
+        await _http.GetJsonAsync<object>(other + "/add");
+        await _http.GetJsonAsync<object>(visit + "/add");
+        await _http.SendJsonAsync<object>(HttpMethod.Delete, other);
+        Assert.Equal(HttpStatusCode.OK, (await _http.GetJsonAsync<object>(visit + "/add")).Status);
     }
 
     [Fact]
