@@ -7,7 +7,7 @@ using ExcelTuFin.Services;
 namespace Checkup.Tests.Client;
 
 /// <summary>
-/// Issue 7: the firewall-rule CSV library code of 001 on input the tests write.
+/// The firewall-rule CSV library code of 001 on input the tests write.
 /// </summary>
 public class CsvTests
 {

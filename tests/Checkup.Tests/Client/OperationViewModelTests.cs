@@ -13,7 +13,7 @@ using static Checkup.Tests.Client.ClientSetup;
 namespace Checkup.Tests.Client;
 
 /// <summary>
-/// Issue 8: the view models of the check-up pages, headless, against the in-process server.
+/// The view models of the check-up pages, headless, against the in-process server.
 /// </summary>
 [Collection("Server")]
 public class OperationViewModelTests

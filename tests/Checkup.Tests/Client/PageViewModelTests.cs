@@ -23,7 +23,7 @@ using static Checkup.Tests.Client.ClientSetup;
 namespace Checkup.Tests.Client;
 
 /// <summary>
-/// Issue 8: the lab, certificate, HN check, summary and setting view models, headless, against the
+/// The lab, certificate, HN check, summary and setting view models, headless, against the
 /// in-process server and the hospital stand-in.
 /// </summary>
 [Collection("Server")]

@@ -12,7 +12,7 @@ using static Checkup.Tests.Client.ClientSetup;
 namespace Checkup.Tests.Client;
 
 /// <summary>
-/// Issue 7: the services of 001 through CommonIoc's registrations against the in-process server.
+/// The services of 001 through CommonIoc's registrations against the in-process server.
 /// </summary>
 [Collection("Server")]
 public class ServiceTests
