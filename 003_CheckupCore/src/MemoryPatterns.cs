@@ -25,7 +25,7 @@ public static class MemoryPatterns
             0 => index * 0xD6E8FEB86659FD93 ^ salt,   // разные в разных ячейках
             1 => Mix(index ^ salt),                    // новое число в каждой, и другое в другой раз
             2 => ((index + (ulong)pass) & 1) == 0      // чередование битов
-                ? unchecked((ulong)(long)0xAAAAAAAAAAAAAAAA)
+                ? 0xAAAAAAAAAAAAAAAA
                 : 0x5555555555555555,
             _ => (pass & 4) == 0                       // стоячая единица в ячейке и дырка в остальных
                 ? 1UL << (int)((index + (ulong)pass) & 63)

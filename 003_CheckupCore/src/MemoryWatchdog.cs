@@ -7,7 +7,7 @@ public sealed class MemoryHeatGuard
 {
     private readonly AutostopGuard _guard;
 
-    public MemoryHeatGuard(double tjMax, double margin = 5) => _guard = new(tjMax, margin);
+    public MemoryHeatGuard(double tjMax, double margin = AutostopGuard.DefaultMargin) => _guard = new(tjMax, margin);
 
     public double Limit => _guard.Limit;
 
@@ -44,7 +44,7 @@ public sealed class MemoryWatchdog : IDisposable
     {
         _sensors = sensors;
         // Falls back to 95 °C when the reported TjMax fails the range check.
-        TjMax = TjMaxRange.Check(sensors.TjMax).Temp ?? 95;
+        TjMax = TjMaxRange.Check(sensors.TjMax).Temp ?? StressRunner.DefaultTjMax;
         _guard = new MemoryHeatGuard(TjMax, margin);
         _tick = tick ?? TimeSpan.FromSeconds(1);
         _readTimeout = readTimeout ?? StressRunner.ReadTimeout;

@@ -9,5 +9,5 @@ public static class TjMaxRange
     /// (null, false). NaN fails both comparisons and counts as invalid.
     /// </summary>
     public static (double? Temp, bool Invalid) Check(double? raw) =>
-        raw is not { } v ? (null, false) : (v >= Min && v <= Max ? v : 95.0, !(v >= Min && v <= Max));
+        raw is not { } v ? (null, false) : (v >= Min && v <= Max ? v : StressRunner.DefaultTjMax, !(v >= Min && v <= Max));
 }

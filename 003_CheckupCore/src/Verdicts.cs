@@ -110,23 +110,23 @@ if (c == null) { return Unknown(BlockKind.Crashes); }
 var count = System.Math.Max(c.BlueScreens.Count, c.Minidumps);
 var status = count == 0 ? Status.Normal : count < 2 ? Status.Warning : Status.Problem;
 
-var uniqueCodes = c.BlueScreens.Where(b => b.Code != null)
+var codes = c.BlueScreens.Where(b => b.Code != null)
 .Select(b => BugChecks.Normalize(b.Code.Value)).ToList();
 
 // This is the most frequent code that occurs at least twice. On a tie, the code met first in the
 // list wins, because OrderByDescending is stable.
-var sameCode = uniqueCodes.GroupBy(x => x).OrderByDescending(g => g.Count()).FirstOrDefault(g => g.Count() >= 2);
+var sameCode = codes.GroupBy(x => x).OrderByDescending(g => g.Count()).FirstOrDefault(g => g.Count() >= 2);
 
 // With count 1 but no code (a minidump only), Describe gets null. Several minidumps without any
 // listed code end in the last arm.
 var (headline, advice) = count switch
 {
 0 => (Loc.Get("Crashes_None"), (string)null),
-1 => (Loc.Format("Crashes_One", BugChecks.Describe(uniqueCodes.Count > 0 ? uniqueCodes[0] : null)),
+1 => (Loc.Format("Crashes_One", BugChecks.Describe(codes.Count > 0 ? codes[0] : null)),
 Loc.Get("Crashes_AdviceOne")),
 _ when sameCode != null => (Loc.Format("Crashes_SameCode", BugChecks.Describe(sameCode.Key)),
 Loc.Get("Crashes_AdviceDriver")),
-_ when uniqueCodes.Count >= 2 => (Loc.Get("Crashes_DifferentCodes"), Loc.Get("Crashes_AdviceHardware")),
+_ when codes.Count >= 2 => (Loc.Get("Crashes_DifferentCodes"), Loc.Get("Crashes_AdviceHardware")),
 _ => (Loc.Get("Crashes_Several"), Loc.Get("Crashes_AdviceSeveral")),
 };
 
@@ -372,7 +372,7 @@ if (test.Source == TestSource.Gpu) { return GpuCooling(idle, test); }
 
 // A failed sensor is no temperature. If such a thing appears here, the
 // card falls silent and says so, instead of going green at 0 °C.
-if (test.Verdict is not TestVerdictKind j || j == TestVerdictKind.SensorLost || test.CpuTemp is not { } hot)
+if (test.Verdict is not TestVerdictKind cpuVerdict || cpuVerdict == TestVerdictKind.SensorLost || test.CpuTemp is not { } hot)
 {
 // No verdict, a lost sensor or no CPU temperature falls back to the idle-only card, which is
 // always Unchecked.
@@ -382,14 +382,14 @@ return Cooling(idle);
 var dash = Loc.Get("NA");
 // A missing clock is shown as "—", not as "0.0 GHz".
 string Ghz(double? mhz) => mhz is { } g ? (g / 1000).ToString("0.0", Loc.Culture) : dash;
-var status = TestVerdicts.StatusOf(j);
-var advice = j switch
+var status = TestVerdicts.StatusOf(cpuVerdict);
+var advice = cpuVerdict switch
 {
 TestVerdictKind.Overheat => Loc.Get("CoolingTest_AdviceClean"),
 TestVerdictKind.Autostop or TestVerdictKind.HotThrottling => Loc.Get("CoolingTest_AdviceCleanSoon"),
 TestVerdictKind.AutostopHeldClock => Loc.Get("CoolingTest_AdviceCompare"),
 TestVerdictKind.HotButHolds => Loc.Get("CoolingTest_AdviceService"),
-_ => (string)null,
+_ => null,
 };
 
 var facts = new List<Fact>
@@ -408,7 +408,7 @@ if (test.PowerScheme is { } power)
 facts.Add(new Fact(Loc.Get("Fact_PowerScheme"), power));
 }
 
-var conclusion = Loc.Get($"CoolingTest_{j}");
+var conclusion = Loc.Get($"CoolingTest_{cpuVerdict}");
 if (test.GpuVerdict is TestVerdictKind gpuV and (TestVerdictKind.GpuHot or TestVerdictKind.GpuAutostop))
 {
 // The CPU verdict still remains the title, but a GPU over its limit in the same run
@@ -422,21 +422,21 @@ conclusion += " " + Loc.Get($"CoolingTest_{gpuV}");
 advice = (advice == null ? "" : advice + " ") + Loc.Get("CoolingTest_AdviceGpu");
 }
 
-NoteVisual gpuNote = null;
+NoteVisual note = null;
 // A combined CPU+GPU run shows the GPU load temperature in the note. Otherwise the note shows CPU
 // idle, if known.
-if (test.Source == TestSource.CpuGpu && test.GpuTemp is { } fixedGpu)
+if (test.Source == TestSource.CpuGpu && test.GpuTemp is { } gpuLoadTemp)
 {
-gpuNote = new NoteVisual(Loc.Format("Cooling_GpuLoadNote", System.Math.Round(fixedGpu)));
+note = new NoteVisual(Loc.Format("Cooling_GpuLoadNote", System.Math.Round(gpuLoadTemp)));
 }
 else if (idle?.Cpu is { } cpuIdleTemp)
 {
-gpuNote = new NoteVisual(Loc.Format("Cooling_IdleNote", System.Math.Round(cpuIdleTemp)));
+note = new NoteVisual(Loc.Format("Cooling_IdleNote", System.Math.Round(cpuIdleTemp)));
 }
 
 return new AcceptanceBlock(BlockKind.Cooling, status,
 new[] { new ValuePart($"{hot:0}°", false), new ValuePart(Loc.Get("Unit_UnderLoad"), true) },
-gpuNote, conclusion,
+note, conclusion,
 // A temperature without the engine speed it was measured at is a number held up without a witness:
 // the GHz here is what answers "30 minutes at 3.5 or at 2.4?".
 Loc.Format("CoolingTest_Details", test.Minutes, Ghz(test.CpuClockMhz)), advice, facts);
@@ -449,7 +449,7 @@ Loc.Format("CoolingTest_Details", test.Minutes, Ghz(test.CpuClockMhz)), advice, 
 private static AcceptanceBlock GpuCooling(IdleTemps idle, TestRecord test)
 {
 // A GPU run without a GPU verdict or temperature falls back to the idle-only card.
-if (test.GpuVerdict is not TestVerdictKind j || test.GpuTemp is not { } hot)
+if (test.GpuVerdict is not TestVerdictKind gpuVerdict || test.GpuTemp is not { } hot)
 {
 return Cooling(idle);
 }
@@ -458,17 +458,17 @@ var placeholder = Loc.Get("NA");
 var facts = new List<Fact>
 {
 new Fact(Loc.Get("Fact_GpuLoad"), $"{hot:0} °C",
-TestVerdicts.StatusOf(j)),
+TestVerdicts.StatusOf(gpuVerdict)),
 new Fact(Loc.Get("Fact_CpuIdle"),
 idle?.Cpu is { } i ? $"{i:0} °C" : placeholder),
 new Fact(Loc.Get("Fact_Test"),
 Loc.Format("Fact_TestValue", test.Minutes, $"{test.Time:dd.MM HH:mm}", Loc.Get("Stress_Gpu"))),
 };
-return new AcceptanceBlock(BlockKind.Cooling, TestVerdicts.StatusOf(j),
+return new AcceptanceBlock(BlockKind.Cooling, TestVerdicts.StatusOf(gpuVerdict),
 new[] { new ValuePart($"{hot:0}°", false), new ValuePart(Loc.Get("Unit_GpuUnderLoad"), true) },
 idle?.Cpu is not { } cpu ? null : new NoteVisual(Loc.Format("Cooling_CpuIdleNote", System.Math.Round(cpu))),
-Loc.Get($"CoolingTest_{j}"), Loc.Format("CoolingTest_GpuDetails", test.Minutes),
-j == TestVerdictKind.GpuOk ? null : Loc.Get("CoolingTest_AdviceGpu"), facts);
+Loc.Get($"CoolingTest_{gpuVerdict}"), Loc.Format("CoolingTest_GpuDetails", test.Minutes),
+gpuVerdict == TestVerdictKind.GpuOk ? null : Loc.Get("CoolingTest_AdviceGpu"), facts);
 }
 
 public static AcceptanceBlock Storage(IReadOnlyList<DiskHealth> disks)

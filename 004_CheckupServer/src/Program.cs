@@ -17,8 +17,8 @@ builder.Services.AddControllers(options => options.SuppressImplicitRequiredAttri
     .AddNewtonsoftJson();
 builder.Services.AddDbContext<CheckUpDbContext>();
 builder.Services.AddDbContext<HospitalDbContext>();
-builder.Services.AddScoped<IParentEntityAdapterFactory, ParnetParentEntityAdapterFactory>();
-builder.Services.AddScoped<IVisitChildEntityAdapterFactory, VisitVisitChildEntityAdapterFactory>();
+builder.Services.AddScoped<IParentEntityAdapterFactory, ParentEntityAdapterFactory>();
+builder.Services.AddScoped<IVisitChildEntityAdapterFactory, VisitChildEntityAdapterFactory>();
 
 var app = builder.Build();
 

@@ -62,13 +62,13 @@ namespace Checkup.Core.Helper
                 return EnumDescriptions.GetEnumItemForBinding<TEnum>((int)(object)selectedEnumValue);
         }
 
-        public static string ToPercentageWithoutSymbol(double digit) =>
-            string.Format("{0}", Math.Round(digit * 100, 2));
+        public static string ToPercentageWithoutSymbol(double ratio) =>
+            string.Format("{0}", Math.Round(ratio * 100, 2));
 
         /// <summary>
         /// The ratio is scaled by 100 and rounded to two places, so 0.123456 gives "12.35 %".
         /// </summary>
-        public static string ToPercentage(double digit) =>
-            string.Format("{0} %", Math.Round(digit * 100, 2));
+        public static string ToPercentage(double ratio) =>
+            string.Format("{0} %", Math.Round(ratio * 100, 2));
     }
 }

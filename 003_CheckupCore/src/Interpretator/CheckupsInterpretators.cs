@@ -80,9 +80,9 @@ namespace Checkup.Core.Interpretator
                     {
                         // Each enumerated item is expected to be a PropertyInfo; any other type
                         // makes this cast throw.
-                        var ii = (System.Reflection.PropertyInfo) j;
-                        if (m[ii.Name] is DoubleData d &&
-                            SingularInterpretationKey.TryGetValue(ii.Name, out var key))
+                        var property = (System.Reflection.PropertyInfo) j;
+                        if (m[property.Name] is DoubleData d &&
+                            SingularInterpretationKey.TryGetValue(property.Name, out var key))
                         {
                             ParticipantInterpretator(participant, d, key);
                         }
@@ -94,12 +94,12 @@ namespace Checkup.Core.Interpretator
             // of its own and takes the BMI verdict.
             if (participant.ExaminationData?.BMI is {} bmi)
             {
-                // x is null when the BMI value is null or has no matching range, and the next
-                // lines then throw NullReferenceException.
-                var x = ParticipantInterpretator(participant, bmi, MultiInterpretationKey[nameof(ExaminationModel.BMI)]);
+                // bmiInterpretation is null when the BMI value is null or has no matching range, and
+                // the next lines then throw NullReferenceException.
+                var bmiInterpretation = ParticipantInterpretator(participant, bmi, MultiInterpretationKey[nameof(ExaminationModel.BMI)]);
                 if (participant.ExaminationData?.Weight is {} w)
                 {
-                    w.IsNormal = x.IsNormal;
+                    w.IsNormal = bmiInterpretation.IsNormal;
                     w.IsInterpreted = true;
                 }
             }

@@ -24,6 +24,6 @@ namespace Checkup.Core.Dtos.Checkups
         /// local today on every call, so it can change across midnight, and a future BirthDate
         /// gives a negative age.
         /// </summary>
-        public double Age => (double)(DateTime.Now.Date - BirthDate.Date).TotalDays / 365.25;
+        public double Age => (DateTime.Now.Date - BirthDate.Date).TotalDays / 365.25;
     }
 }

@@ -29,8 +29,7 @@ namespace Checkup.Core.Models.Excel
                 // First throws InvalidOperationException when no DataMember property has this
                 // exact, case-sensitive name.
                 var property = Properties.First(p => p.Name == propertyName);
-                var value = property.GetValue(this);
-                return value;
+                return property.GetValue(this);
             }
             set
             {

@@ -32,24 +32,22 @@ namespace Checkup.Server.Controllers.Hospital
                 return false;
             }
 
-            var startat = 0;
+            var weightedSum = 0;
             for (int i = 0; i < 12; i++)
             {
-                startat += ((int)char.GetNumericValue(citizenId, i) * (13 - i));
+                weightedSum += ((int)char.GetNumericValue(citizenId, i) * (13 - i));
             }
 
-            var checkSumDigit = (11 - startat % 11) % 10;
+            var checkSumDigit = (11 - weightedSum % 11) % 10;
             return checkSumDigit == char.GetNumericValue(citizenId, 12);
         }
 
         private async Task<HNSearchResult[]> searchCandidateByCitizenId(string citizenId)
         {
-            var HNannotation = await _hospitalDbContext.PATIENT_REF
+            return await _hospitalDbContext.PATIENT_REF
               .FromSqlInterpolated($@"SELECT HN FROM dbo.PATIENT_REF where REFTYPE = '01' and ref like {citizenId}")
               .AsNoTracking()
               .ToArrayAsync();
-
-            return HNannotation;
         }
 
         [HttpGet("checkup/searchByCitizenID/{searchText}")]
@@ -61,13 +59,13 @@ namespace Checkup.Server.Controllers.Hospital
             }
             searchText = Uri.UnescapeDataString(searchText).Replace(' ', '%');
 
-            var HNannotation = await searchCandidateByCitizenId($"%{searchText}%");
-            if (!HNannotation.Any())
+            var hnResults = await searchCandidateByCitizenId($"%{searchText}%");
+            if (!hnResults.Any())
             {
                 return Ok(new HNSearchResult[0]);
             }
 
-            return await CheckUpSearchCandidateBySearchText(HNannotation[0].HN);
+            return await CheckUpSearchCandidateBySearchText(hnResults[0].HN);
         }
 
         [HttpGet("checkup/search/{searchText}")]
@@ -131,13 +129,13 @@ namespace Checkup.Server.Controllers.Hospital
 
             searchText = Uri.UnescapeDataString(searchText).Replace(' ', '%');
 
-            var HNannotation = await searchCandidateByCitizenId($"%{searchText}%");
-            if (!HNannotation.Any())
+            var hnResults = await searchCandidateByCitizenId($"%{searchText}%");
+            if (!hnResults.Any())
             {
                 return Ok(new HNSearchResult[0]);
             }
 
-            return await SearchCandidateBySearchText(HNannotation[0].HN);
+            return await SearchCandidateBySearchText(hnResults[0].HN);
         }
 
         [HttpGet("search/{searchText}")]

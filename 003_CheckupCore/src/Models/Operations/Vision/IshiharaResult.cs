@@ -111,11 +111,11 @@ namespace Checkup.Core.Models.Operations.Vision
         /// Plate readings must be non-null: each one is lower-cased. The Select is lazy, so it runs
         /// again on every ElementAt call.
         /// </summary>
-        public IshiharaResult( IshiharaInterpretation plate18,  IshiharaInterpretation plate19,  IshiharaInterpretation plate20,  IshiharaInterpretation plate21,  IshiharaInterpretation plate22,  IshiharaInterpretation plate23,  IshiharaInterpretation plate24, params string[] plate_1_To_15)
+        public IshiharaResult( IshiharaInterpretation plate18,  IshiharaInterpretation plate19,  IshiharaInterpretation plate20,  IshiharaInterpretation plate21,  IshiharaInterpretation plate22,  IshiharaInterpretation plate23,  IshiharaInterpretation plate24, params string[] plate_1_To_17)
         {
             // Plate 1–17 readings arrive in order. InterpretNumberPlates reads indexes up to 16,
             // so fewer than 17 readings throw ArgumentOutOfRangeException.
-            _numberPlates = plate_1_To_15.Select(t => t.ToLowerInvariant());
+            _numberPlates = plate_1_To_17.Select(t => t.ToLowerInvariant());
             Plate18 = plate18;
             Plate19 = plate19;
             Plate20 = plate20;

@@ -3,11 +3,11 @@ using Checkup.Server.Adapters.Operations;
 
 namespace Checkup.Server.Adapters
 {
-    public class VisitVisitChildEntityAdapterFactory : IVisitChildEntityAdapterFactory
+    public class VisitChildEntityAdapterFactory : IVisitChildEntityAdapterFactory
     {
         private readonly Databases.CheckUpDbContext _checkUpDbContext;
 
-        public VisitVisitChildEntityAdapterFactory(Databases.CheckUpDbContext checkUpDbContext)
+        public VisitChildEntityAdapterFactory(Databases.CheckUpDbContext checkUpDbContext)
         {
             _checkUpDbContext = checkUpDbContext;
         }

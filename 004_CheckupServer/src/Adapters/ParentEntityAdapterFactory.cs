@@ -3,11 +3,11 @@ using Checkup.Core.Entities.Interfaces;
 
 namespace Checkup.Server.Adapters
 {
-    public class ParnetParentEntityAdapterFactory : IParentEntityAdapterFactory
+    public class ParentEntityAdapterFactory : IParentEntityAdapterFactory
     {
         private readonly Databases.CheckUpDbContext _checkUpDbContext;
 
-        public ParnetParentEntityAdapterFactory(Databases.CheckUpDbContext checkUpDbContext)
+        public ParentEntityAdapterFactory(Databases.CheckUpDbContext checkUpDbContext)
         {
             _checkUpDbContext = checkUpDbContext;
         }
