@@ -23,11 +23,11 @@ public class CandidateGuidDtoRepository : GuidDtoRepository<CandidateDto>, ICand
     }
 
     /// <summary>
-    /// The parameter carries the hospital number despite its name, and it is not escaped either.
+    /// The hospital number is not escaped.
     /// </summary>
-    public IObservable<(Response Response, CandidateDto Result)> GetByHospitaNumberAsync(string nameOrSurname)
+    public IObservable<(Response Response, CandidateDto Result)> GetByHospitaNumberAsync(string hospitalNumber)
     {
-        return _http.GetJsonAsync<CandidateDto>(API_PATH + "/hospitalNumber/" + nameOrSurname);
+        return _http.GetJsonAsync<CandidateDto>(API_PATH + "/hospitalNumber/" + hospitalNumber);
     }
 
     public IObservable<(Response Response, IEnumerable<CheckUpInfo> Result)> GetCorrespondingCheckUpInfos(Guid candidateId)

@@ -13,7 +13,7 @@ namespace Checkup.Client.Core.Repositories
     public interface ICandidateDtoRepository
     {
         IObservable<(Response Response, IEnumerable<CandidateDto> Result)> SearchAsync(string nameOrSurname);
-        IObservable<(Response Response, CandidateDto Result)> GetByHospitaNumberAsync(string nameOrSurname);
+        IObservable<(Response Response, CandidateDto Result)> GetByHospitaNumberAsync(string hospitalNumber);
         IObservable<(Response Response, IEnumerable<CheckUpInfo> Result)> GetCorrespondingCheckUpInfos(Guid candidateId);
      
         IObservable<(Response Response, CandidateDto Result)> GetByIdAsync(Guid id);

@@ -33,8 +33,7 @@ namespace Checkup.Client.Core.Services
 
                 // Write the first line.
                 IEnumerable<string> headers = Data.Properties.Select(property => (property.GetCustomAttribute(typeof(ColumnNameAttribute), true) as ColumnNameAttribute).ColumnName);
-                string headerLine = string.Join(",", headers);
-                writer.WriteLine(headerLine);
+                writer.WriteLine(string.Join(",", headers));
 
                 // Write the Csv
                 foreach (Data data in datas)
@@ -52,8 +51,7 @@ namespace Checkup.Client.Core.Services
                             $"{value}";
                     });
 
-                    string line = string.Join(",", fields);
-                    writer.WriteLine(line);
+                    writer.WriteLine(string.Join(",", fields));
                 }
 
                 writer.Flush();

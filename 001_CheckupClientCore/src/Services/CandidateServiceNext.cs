@@ -64,10 +64,10 @@ namespace Checkup.Client.Core.Services
             return GetCandidatesInDateRangeAsync( DateTime.Now.Date );
         }
 
-        public IObservable<Response> RemoveCandidateAsync( Candidate newCandidate )
+        public IObservable<Response> RemoveCandidateAsync( Candidate candidate )
         {
             // Only the Id is sent, so the other fields of the candidate are ignored.
-            return _candidateDtoRepository.DeleteAsync( newCandidate.Id );
+            return _candidateDtoRepository.DeleteAsync( candidate.Id );
         }
 
         public IObservable<IEnumerable<CheckUpInfo>> GetAllPartialCheckupsByCandidateId( Guid id )

@@ -131,8 +131,7 @@ namespace Checkup.Client.Core.Services
         /// </summary>
         public IObservable<(Response response, Visit entity)> TrySave(Visit entity)
         {
-            var visitDto = entity.Adapt<VisitDto>();
-            return _checkUpDtoRepository.AddOrUpdateAsync(visitDto)
+            return _checkUpDtoRepository.AddOrUpdateAsync(entity.Adapt<VisitDto>())
                 .Select(r => (r.Item1, r.Item2.Adapt<Visit>()));
         }
 
@@ -142,8 +141,7 @@ namespace Checkup.Client.Core.Services
         /// </summary>
         public IObservable<Visit> Save(Visit entity)
         { 
-            var visitDto = entity.Adapt<VisitDto>();
-            return _checkUpDtoRepository.AddOrUpdateAsync(visitDto)
+            return _checkUpDtoRepository.AddOrUpdateAsync(entity.Adapt<VisitDto>())
                 .UnwrapResult()
                 .Adapt<VisitDto>()
                 .To<Visit>();

@@ -26,7 +26,7 @@ namespace Checkup.Client.Core.Services
         /// Shorthand for the candidate range query limited to the current day.
         /// </summary>
         IObservable<IEnumerable<CandidateInfo>> GetTodayCandidatesAsync();
-        IObservable<Response> RemoveCandidateAsync(Candidate newCandidate);
+        IObservable<Response> RemoveCandidateAsync(Candidate candidate);
         /// <summary>
         /// Lists this candidate's checkups as summary infos, ready to pass to LoadCheckUp.
         /// </summary>

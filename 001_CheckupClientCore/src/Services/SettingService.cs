@@ -35,11 +35,9 @@ public class SettingService
     {
         // A relative name resolves against the process's current working directory, not
         // necessarily the application folder.
-        var filePath = AppSettingFilename;
-
         // FileMode.Create truncates the file, so the whole file is replaced with only the fields
         // of the model.
-        await using var fileStream = File.Open(filePath, FileMode.Create);
+        await using var fileStream = File.Open(AppSettingFilename, FileMode.Create);
 
         await JsonHelper.SerializeToFileStream(model, fileStream, token);
 

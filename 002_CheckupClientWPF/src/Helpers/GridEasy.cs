@@ -37,7 +37,7 @@ namespace Checkup.Client.WPF.Helpers
         {
             // Empty or whitespace values leave existing definitions untouched instead of clearing
             // them.
-            if (obj as Grid is Grid grid && !string.IsNullOrWhiteSpace(e.NewValue as string))
+            if (obj is Grid grid && !string.IsNullOrWhiteSpace(e.NewValue as string))
             {
                 string[] rows = (e.NewValue as string).Split(',');
                 grid.RowDefinitions.Clear();
@@ -109,7 +109,7 @@ namespace Checkup.Client.WPF.Helpers
         public static void ColumnCountChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             // Mirrors RowCountChanged, applying the same token rules to columns.
-            if (obj as Grid is Grid grid && !string.IsNullOrWhiteSpace(e.NewValue as string))
+            if (obj is Grid grid && !string.IsNullOrWhiteSpace(e.NewValue as string))
             {
                 string[] cols = (e.NewValue as string).Split(',');
                 grid.ColumnDefinitions.Clear();

@@ -25,7 +25,7 @@ namespace Checkup.Client.WPF.Usercontrols
 		/// <summary>
 		/// Registered under the name Visit so that XAML bindings reach it by the CLR property name.
 		/// </summary>
-		public static readonly DependencyProperty CheckUpProperty = DependencyProperty.Register(nameof(Visit), typeof(Visit), typeof(PersonalInfo), new PropertyMetadata(null));
+		public static readonly DependencyProperty VisitProperty = DependencyProperty.Register(nameof(Visit), typeof(Visit), typeof(PersonalInfo), new PropertyMetadata(null));
 
 		public Candidate Candidate
 		{
@@ -35,8 +35,8 @@ namespace Checkup.Client.WPF.Usercontrols
 
 		public Visit Visit
 		{
-			get => (Visit)GetValue(CheckUpProperty);
-			set => SetValue(CheckUpProperty, value);
+			get => (Visit)GetValue(VisitProperty);
+			set => SetValue(VisitProperty, value);
 		}
 
 		public PersonalInfo()

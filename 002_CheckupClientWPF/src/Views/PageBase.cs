@@ -26,7 +26,7 @@ namespace Checkup.Client.WPF.Views
                 this.OneWayBind(ViewModel, vm => vm.HasError, v => v.ErrorMessageBase.Visibility).DisposeWith(cs);
                 // The save button reads as a confirm-save label while HasConcurrencyConflict is
                 // true, and as the plain save label otherwise.
-                this.OneWayBind(ViewModel, vm => vm.HasConcurrencyConflict, v => v.PageHeaderBase.SaveButton.Content, mTv => mTv ? "ยืนยันการบันทึก" : "บันทึก").DisposeWith(cs);
+                this.OneWayBind(ViewModel, vm => vm.HasConcurrencyConflict, v => v.PageHeaderBase.SaveButton.Content, hasConflict => hasConflict ? "ยืนยันการบันทึก" : "บันทึก").DisposeWith(cs);
                 this.OneWayBind(ViewModel, vm => vm.ErrorMessage, v => v.ErrorMessageBase.Text).DisposeWith(cs);
                 this.OneWayBind(ViewModel, vm => vm.IsBusy, v => v.PageHeaderBase.IsBusy).DisposeWith(cs);
                 this.OneWayBind(ViewModel, vm => vm.WorkingTask, v => v.PageHeaderBase.WorkingTask.Text).DisposeWith(cs);

@@ -220,8 +220,8 @@ namespace Checkup.Client.WPF.Views
                     // PreviewMouseLeftButtonDown tunnels, so this runs before any child handles
                     // the click. A click anywhere on the canvas outside the result list clears the
                     // results, which closes the dropdown.
-                    var enter = Observable.FromEventPattern(RootCanvas, "PreviewMouseLeftButtonDown").Publish().RefCount();
-                    enter
+                    var canvasMouseDown = Observable.FromEventPattern(RootCanvas, "PreviewMouseLeftButtonDown").Publish().RefCount();
+                    canvasMouseDown
                         .Subscribe(_ =>
                         {
                             if (!SearchResultListView.IsMouseOver && !SearchResultListView.IsStylusOver)
@@ -229,16 +229,16 @@ namespace Checkup.Client.WPF.Views
                         });
                     // Publish().RefCount() attaches one KeyUp handler that all subscribers below
                     // share.
-                    var keyDown = Observable.FromEventPattern<KeyEventArgs>(SearchTextBox, "KeyUp").Publish().RefCount();
+                    var searchBoxKeyUp = Observable.FromEventPattern<KeyEventArgs>(SearchTextBox, "KeyUp").Publish().RefCount();
                     // Enter in the search box runs the same command as the Search button, with the
                     // current text.
-                    keyDown
+                    searchBoxKeyUp
                         .Where(key => key.EventArgs.Key == Key.Enter)
                         .Select(arg => ViewModel.SearchText)
                         .InvokeCommand(ViewModel, vm => vm.SearchCommand)
                         .DisposeWith(cleanup);
 
-                    keyDown
+                    searchBoxKeyUp
                         .Select(key => key.EventArgs.Key)
                         .Subscribe(c =>
                         {

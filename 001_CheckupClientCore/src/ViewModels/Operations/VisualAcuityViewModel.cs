@@ -136,9 +136,7 @@ namespace Checkup.Client.Core.ViewModels.Operations
                 ResetError();
                 // The dialog is shown when the command runs, and its answer is wrapped so that a
                 // "no" simply produces no result.
-                IObservable<bool> deleteConfirmDialogResponse = Observable.Return(_dialogService.ShowYesNoDialog("ต้องการลบรายการตรวจนี้ ?", "ลบรายการตรวจ"));
-
-                return deleteConfirmDialogResponse
+                return Observable.Return(_dialogService.ShowYesNoDialog("ต้องการลบรายการตรวจนี้ ?", "ลบรายการตรวจ"))
                     .Where(ok => ok == true)
                     .Select(_ => _visualAcuityService.Delete(CurrentEntity))
                     .Switch();

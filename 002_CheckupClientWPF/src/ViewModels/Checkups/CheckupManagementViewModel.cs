@@ -47,7 +47,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         /// Holds the latest progress pair sampled from the booklet generator; it stays unset until
         /// the first export.
         /// </summary>
-        [ObservableAsProperty] public (double msg, double total) Progress { get; }
+        [ObservableAsProperty] public (double done, double total) Progress { get; }
         
         public ViewModelActivator Activator { get; } = new ViewModelActivator();
 
@@ -144,13 +144,13 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
 
         void ExportBooklets(IEnumerable<ParticipantModel> participants, string outputDOCXPath)
         {
-            using var msgSubject = new Subject<(double, double)>();
+            using var progressSubject = new Subject<(double, double)>();
             // Progress is sampled once per second and marshalled to the UI thread, so frequent
             // generator updates do not flood the binding; both subscriptions end when the export
             // returns.
-            using var progress = msgSubject.Sample(TimeSpan.FromSeconds(1)).ObserveOn(RxApp.MainThreadScheduler)
+            using var progress = progressSubject.Sample(TimeSpan.FromSeconds(1)).ObserveOn(RxApp.MainThreadScheduler)
                                            .ToPropertyEx(this, vm => vm.Progress);
-            _bookletGenerator.MultiParticipants(participants, outputDOCXPath, msgSubject);
+            _bookletGenerator.MultiParticipants(participants, outputDOCXPath, progressSubject);
         }
 
         void ReadExcel(string filePath)

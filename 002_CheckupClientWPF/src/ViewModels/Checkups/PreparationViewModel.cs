@@ -49,7 +49,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             SelectSessionCommand = ReactiveCommand.Create(SelectSession);
 
             // Keeps IsSessionSelected in step with whether a session is currently chosen.
-            var filterPredicate = this.WhenValueChanged(x => x.SelectedCheckupSession);
+            var selectedSessionChanges = this.WhenValueChanged(x => x.SelectedCheckupSession);
             // Changes to the source list are applied to the bound collection on the UI thread.
             _checkupSessionSourceList
                 .Connect()
@@ -61,19 +61,18 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             OpenHnAvailabilityCheckCommand = ReactiveCommand.Create(() => _nav.Navigate(PageList.HNAvailabilityCheck));
             OpenTestCommand = ReactiveCommand.Create(OpenTest);
 
-            var typeExtensionEmptyPredicate = this.WhenValueChanged(p => p.EditingCheckupSession)
+            var isNotEditingSession = this.WhenValueChanged(p => p.EditingCheckupSession)
                                                   .Select(p => p is null);
 
-            var typeExtensionIsNotEmptyPredicate = typeExtensionEmptyPredicate
+            var isEditingSession = isNotEditingSession
                                                    .Select(p => !p);
 
             // Enables saving only when the edited session has a non-blank name; it re-evaluates on
             // every change the session raises.
-            var typeExtensionFilled = this.WhenAnyObservable(x => x.EditingCheckupSession!.Changed)
+            var hasSessionName = this.WhenAnyObservable(x => x.EditingCheckupSession!.Changed)
                                           .Select(o =>
                                           {
-                                              var result = !string.IsNullOrWhiteSpace(EditingCheckupSession.Name);
-                                              return result;
+                                              return !string.IsNullOrWhiteSpace(EditingCheckupSession.Name);
                                           });
 
             // Starting an edit clears the selection flag, so the edit region and the selected view
@@ -85,14 +84,14 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
             this.WhenActivated(setup);
             void setup(CompositeDisposable disposables)
             {
-                filterPredicate
+                selectedSessionChanges
                     .Subscribe(p =>
                     {
                         SelectedCheckupSession = p;
                         IsSessionSelected = p != null;
                     }).DisposeWith(disposables);
                 // The new-session region is shown only while no session is being edited.
-                typeExtensionEmptyPredicate
+                isNotEditingSession
                     .ToPropertyEx(this, x => x.IsNewCheckupSessionRegionShown, scheduler: RxApp.MainThreadScheduler);
                 // Exceptions from saving are observed here, so a failed save does not bring down
                 // the command pipeline.
@@ -148,11 +147,10 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         /// </summary>
         private CheckupSession CreateNewSession()
         {
-            var session = new CheckupSession()
+            return EditingCheckupSession = new CheckupSession()
             {
                 Date = DateTime.Today
             };
-            return EditingCheckupSession = session;
         }
         
         //Save session through the session service.

@@ -237,13 +237,13 @@ namespace Checkup.Client.WPF.Views.Operations
                 // Shifts of 10 or more turn OrangeRed. Negative shifts, where the current value is
                 // lower than the earlier one, stay black.
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_L_2000, v => v.OSHA_Delta_L_2000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_L_3000, v => v.OSHA_Delta_L_3000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_L_4000, v => v.OSHA_Delta_L_4000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 // AGE.
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_2000, v => v.OSHA_DeltaAge_L_2000.Text,
@@ -256,26 +256,26 @@ namespace Checkup.Client.WPF.Views.Operations
                  ConversionHelperCore.ToString)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_2000, v => v.OSHA_DeltaAge_L_2000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_3000, v => v.OSHA_DeltaAge_L_3000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_4000, v => v.OSHA_DeltaAge_L_4000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 // AVG
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_L_AVG, v => v.OSHA_Delta_L_AVG.Text,
                  v => Math.Round(v, 2).ToString())
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_L_AVG, v => v.OSHA_Delta_L_AVG.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_AVG, v => v.OSHA_DeltaAge_L_AVG.Text,
                  v => Math.Round(v, 2).ToString())
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_L_AVG, v => v.OSHA_DeltaAge_L_AVG.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 //R
                 // Delta
@@ -313,13 +313,13 @@ namespace Checkup.Client.WPF.Views.Operations
                  ConversionHelperCore.ToString)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_R_2000, v => v.OSHA_Delta_R_2000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_R_3000, v => v.OSHA_Delta_R_3000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_R_4000, v => v.OSHA_Delta_R_4000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 // AGE.
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_2000, v => v.OSHA_DeltaAge_R_2000.Text,
@@ -332,26 +332,26 @@ namespace Checkup.Client.WPF.Views.Operations
                  ConversionHelperCore.ToString)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_2000, v => v.OSHA_DeltaAge_R_2000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_3000, v => v.OSHA_DeltaAge_R_3000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_4000, v => v.OSHA_DeltaAge_R_4000.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 // AVG
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_R_AVG, v => v.OSHA_Delta_R_AVG.Text,
                  v => Math.Round(v, 2).ToString())
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.Delta_R_AVG, v => v.OSHA_Delta_R_AVG.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_AVG, v => v.OSHA_DeltaAge_R_AVG.Text,
                  v => Math.Round(v, 2).ToString())
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.OSHAResult.DeltaAge_R_AVG, v => v.OSHA_DeltaAge_R_AVG.Foreground,
-                GreaterThan10)
+                AtLeast10)
                 .DisposeWith(cleanup);
                 #endregion
                 // Audiogram Graph
@@ -558,22 +558,22 @@ namespace Checkup.Client.WPF.Views.Operations
                 .DisposeWith(cleanup);
                 // NIOSH shifts are flagged at 15 or more, unlike the OSHA threshold of 10.
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_500, v => v.NIOSH_Delta_L_500.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_1000, v => v.NIOSH_Delta_L_1000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_2000, v => v.NIOSH_Delta_L_2000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_3000, v => v.NIOSH_Delta_L_3000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_4000, v => v.NIOSH_Delta_L_4000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_L_6000, v => v.NIOSH_Delta_L_6000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 //R
                 this.OneWayBind(ViewModel, vm => vm.SelectedPreviousAudiometry.Audiometry.R_500, v => v.NIOSH_Old_R_500.Text,
@@ -631,22 +631,22 @@ namespace Checkup.Client.WPF.Views.Operations
                  ConversionHelperCore.ToString)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_500, v => v.NIOSH_Delta_R_500.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_1000, v => v.NIOSH_Delta_R_1000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_2000, v => v.NIOSH_Delta_R_2000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_3000, v => v.NIOSH_Delta_R_3000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_4000, v => v.NIOSH_Delta_R_4000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 this.OneWayBind(ViewModel, vm => vm.NIOSHResult.Delta_R_6000, v => v.NIOSH_Delta_R_6000.Foreground,
-                GreaterThan15)
+                AtLeast15)
                 .DisposeWith(cleanup);
                 #endregion
             });
@@ -655,7 +655,7 @@ namespace Checkup.Client.WPF.Views.Operations
         /// Returns OrangeRed for a value of 15 or more and Black otherwise. The test is inclusive,
         /// so exactly 15 is flagged while 14.9 is not.
         /// </summary>
-        Brush GreaterThan15(double arg)
+        Brush AtLeast15(double arg)
         {
             if (arg >= 15)
                 return Brushes.OrangeRed;
@@ -665,7 +665,7 @@ namespace Checkup.Client.WPF.Views.Operations
         /// Returns OrangeRed for a value of 10 or more and Black otherwise. The test is inclusive,
         /// so exactly 10 is flagged while 9.99 is not.
         /// </summary>
-        Brush GreaterThan10(double arg)
+        Brush AtLeast10(double arg)
         {
             if (arg >= 10)
                 return Brushes.OrangeRed;

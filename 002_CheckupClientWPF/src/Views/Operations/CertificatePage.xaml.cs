@@ -230,19 +230,19 @@ namespace Checkup.Client.WPF.Views.Operations {
 			chart.Arrange(new Rect(new Size(chart.Width, chart.Height)));
 			chart.UpdateLayout();
 
-			var stackPanel = new Grid {
+			var container = new Grid {
 				Width = chart.Width + 20,
 				Height = chart.Height + 20
 			};
 
-			stackPanel.Children.Add(chart);
-			stackPanel.Measure(new Size(stackPanel.Width, stackPanel.Height));
-			stackPanel.Arrange(new Rect(new Size(stackPanel.Width, stackPanel.Height)));
-			stackPanel.UpdateLayout();
+			container.Children.Add(chart);
+			container.Measure(new Size(container.Width, container.Height));
+			container.Arrange(new Rect(new Size(container.Width, container.Height)));
+			container.UpdateLayout();
 
 			var memoryStream = new MemoryStream();
 			// The bitmap is sized from the grid: 420 by 320 px at 96 dpi.
-			var renderer = new RenderTargetBitmap((int)stackPanel.ActualWidth, (int)stackPanel.ActualHeight, 96d, 96d, PixelFormats.Pbgra32);
+			var renderer = new RenderTargetBitmap((int)container.ActualWidth, (int)container.ActualHeight, 96d, 96d, PixelFormats.Pbgra32);
 			var encoder = new PngBitmapEncoder();
 
 			renderer.Render(chart);

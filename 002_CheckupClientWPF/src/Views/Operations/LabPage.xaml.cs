@@ -131,16 +131,16 @@ namespace Checkup.Client.WPF.Views.Operations
                         if (LABS.ItemsSource != null)
                         {
                             CollectionView view = (CollectionView)CollectionViewSource.GetDefaultView(LABS.ItemsSource);
-                            PropertyGroupDescription groupDescription = new PropertyGroupDescription("Status", new EnumStringValueConverter());
-                            PropertyGroupDescription groupDescription3 = new PropertyGroupDescription("RequestDate");
-                            PropertyGroupDescription groupDescription2 = new PropertyGroupDescription("Group");
+                            PropertyGroupDescription byStatus = new PropertyGroupDescription("Status", new EnumStringValueConverter());
+                            PropertyGroupDescription byRequestDate = new PropertyGroupDescription("RequestDate");
+                            PropertyGroupDescription byGroup = new PropertyGroupDescription("Group");
 
                             // The order of adding sets the nesting: Status, then RequestDate, then
                             // Group within it.
                             view.GroupDescriptions.Clear();
-                            view.GroupDescriptions.Add(groupDescription);
-                            view.GroupDescriptions.Add(groupDescription3);
-                            view.GroupDescriptions.Add(groupDescription2);
+                            view.GroupDescriptions.Add(byStatus);
+                            view.GroupDescriptions.Add(byRequestDate);
+                            view.GroupDescriptions.Add(byGroup);
                         }
                     }).DisposeWith(cleanup);
 

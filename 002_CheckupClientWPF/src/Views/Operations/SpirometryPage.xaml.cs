@@ -245,7 +245,7 @@ namespace Checkup.Client.WPF.Views.Operations
                 // and does not build up for later moves.
                 _previousCursorPosition = cursorPos;
                 // The crop size is always 720 by 320. Only the origin changes while dragging.
-                var n = new Size(720, 320);
+                var cropSize = new Size(720, 320);
                 var x = CropperGeometry.Rect.X;
                 // Bounds come from the rendered size of SpiroFull, while positions are measured in
                 // CropperGrid.
@@ -270,9 +270,9 @@ namespace Checkup.Client.WPF.Views.Operations
                 // The view model gets the origin and size on every accepted mouse move, so its
                 // crop region follows the overlay drawn below.
                 ViewModel.CropperOrigin = (p.X, p.Y);
-                ViewModel.CropperSize = (n.Width, n.Height);
+                ViewModel.CropperSize = (cropSize.Width, cropSize.Height);
                  
-                CropperGeometry.Rect = new Rect(p, n);
+                CropperGeometry.Rect = new Rect(p, cropSize);
             }
         }
 

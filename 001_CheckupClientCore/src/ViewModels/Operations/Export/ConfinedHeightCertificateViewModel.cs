@@ -41,7 +41,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 		protected override IReactiveCommand LoadCommandBase => LoadCommand;
 
 		public override IReactiveCommand SaveCommandBase => SaveCommand;
-		public ReactiveCommand<Unit, (Response result, ReportData conflictedEntity)> SaveCommand { get; set; }
+		public ReactiveCommand<Unit, (Response result, ReportData entity)> SaveCommand { get; set; }
 
 		public ConfinedHeightCertificateViewModel(ICheckUpService checkUpService = null, ICheckUpEntityService<ReportData> reportService = null, InstanceService instance = null) : base(instance)
 		{
@@ -59,19 +59,19 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 					SaveCommandBase.IsExecuting,
 					ConfinedSpaceExportCommand.IsExecuting,
 					HeightExportCommand.IsExecuting,
-					(s1, s2, s4, s5) =>
-					{ return (s1, s2, s4, s5); })
+					(loading, saving, exportingConfinedSpace, exportingHeight) =>
+					{ return (loading, saving, exportingConfinedSpace, exportingHeight); })
 					.Select(v =>
 					{
-						if (v.s1)
+						if (v.loading)
 						{
 							WorkingTask = "กำลังโหลด";
 						}
-						else if (v.s2)
+						else if (v.saving)
 						{
 							WorkingTask = "กำลังบันทึก";
 						}
-						else if (v.s4 || v.s5)
+						else if (v.exportingConfinedSpace || v.exportingHeight)
 						{
 							WorkingTask = "กำลังบันทึกเป็นไฟล์ Word";
 						}
@@ -79,7 +79,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
 						{
 							WorkingTask = string.Empty;
 						}
-						return v.s1 || v.s2 || v.s4 || v.s5;
+						return v.loading || v.saving || v.exportingConfinedSpace || v.exportingHeight;
 					})
 					.Subscribe(isExecuting => IsBusy = isExecuting)
 					.DisposeWith(cleanup);

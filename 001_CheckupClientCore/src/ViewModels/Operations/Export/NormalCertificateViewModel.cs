@@ -29,7 +29,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
         public Func<string, string> SaveFileDialogueFunc { get; set; }
         public Func<Stream> GraphRenderer { get; set; }
 
-        private ReactiveCommand<Unit, (Visit Operation, ConfinedSpaceAndHeightReportData ConfinedSpaceDataView, ICollection<LabGroupItem> LabGroups)> LoadCommand;
+        private ReactiveCommand<Unit, (Visit Visit, ConfinedSpaceAndHeightReportData ConfinedSpaceDataView, ICollection<LabGroupItem> LabGroups)> LoadCommand;
 
         [Reactive]
         public ReportData CurrentEntity { get; private set; }
@@ -184,7 +184,7 @@ namespace Checkup.Client.Core.ViewModels.Operations.Export
             {
                 // A visit without a report starts from an empty ReportData, so saving then creates
                 // one.
-                CurrentEntity = result.Operation.Report ?? new ReportData { VisitId = TrackedVisit.Id };
+                CurrentEntity = result.Visit.Report ?? new ReportData { VisitId = TrackedVisit.Id };
                 if (result.LabGroups != null)
                 {
                     TrackedVisit.Labs.SelectedLab = result.LabGroups;
