@@ -151,8 +151,8 @@ public sealed class CpuLoad : ILoadGenerator
     {
         var a = Vector256.Create(0.9999f);
         var b = Vector256.Create(0.0001f);
-        // Despite the name, this adds 0.0000001 per step, so the add-only chains grow very slowly.
-        var one = Vector256.Create(0.0000001f);
+        // This adds 0.0000001 per step, so the add-only chains grow very slowly.
+        var increment = Vector256.Create(0.0000001f);
         var c = Vector256.Create(1f);
         var d = c * 2; var e = c * 3; var f = c * 4; var g = c * 5; var h = c * 6;
         // The add-only chains start from the same values as the FMA chains, 1 to 6.
@@ -161,12 +161,12 @@ public sealed class CpuLoad : ILoadGenerator
         {
             for (var step = 0; step < 200_000; step++)
             {
-                c = Fma.MultiplyAdd(c, a, b);  i = Avx.Add(i, one);
-                d = Fma.MultiplyAdd(d, a, b);  j = Avx.Add(j, one);
-                e = Fma.MultiplyAdd(e, a, b);  k = Avx.Add(k, one);
-                f = Fma.MultiplyAdd(f, a, b);  l = Avx.Add(l, one);
-                g = Fma.MultiplyAdd(g, a, b);  m = Avx.Add(m, one);
-                h = Fma.MultiplyAdd(h, a, b);  n = Avx.Add(n, one);
+                c = Fma.MultiplyAdd(c, a, b);  i = Avx.Add(i, increment);
+                d = Fma.MultiplyAdd(d, a, b);  j = Avx.Add(j, increment);
+                e = Fma.MultiplyAdd(e, a, b);  k = Avx.Add(k, increment);
+                f = Fma.MultiplyAdd(f, a, b);  l = Avx.Add(l, increment);
+                g = Fma.MultiplyAdd(g, a, b);  m = Avx.Add(m, increment);
+                h = Fma.MultiplyAdd(h, a, b);  n = Avx.Add(n, increment);
             }
         }
         _sink = (c + d + e + f + g + h + i + j + k + l + m + n).AsVector();

@@ -177,7 +177,7 @@ public sealed partial class GpuLoad : ILoadGenerator, ILoadHealth
     private unsafe struct AdapterDesc
     {
         /// <summary>
-        /// Field order and sizes must follow the native DXGI_ADAPTER_DESC layout.
+        /// Field order and sizes must follow the native DXGI_ADAPTER_DESC1 layout.
         /// </summary>
         public fixed char Description[128];
         public uint VendorId, DeviceId, SubSysId, Revision;

@@ -132,9 +132,9 @@ public static class StorageScanner
             }
         }
         var wear = rel == null ? null : Wmi.Num(rel, "Wear");
-        var operStatus = Wmi.Num(d, "HealthStatus");
+        var healthStatus = Wmi.Num(d, "HealthStatus");
         // Only 0 and 2 give a verdict. Every other status leaves it unknown.
-        bool? passed = operStatus switch
+        bool? passed = healthStatus switch
         {
             0 => true,   // Healthy
             2 => false,  // Unhealthy

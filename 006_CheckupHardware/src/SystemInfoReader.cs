@@ -157,16 +157,16 @@ public static class SystemInfoReader
     private static Dictionary<string, long> ReadVramFromRegistry()
     {
         var vram = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
-        using var class4d36 = Registry.LocalMachine.OpenSubKey(
+        using var displayClass = Registry.LocalMachine.OpenSubKey(
             @"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}");
-        if (class4d36 is null) return vram;
+        if (displayClass is null) return vram;
 
         // Only the numbered adapter keys such as 0000 and 0001 are read.
-        foreach (var sub in class4d36.GetSubKeyNames().Where(n => n.Length == 4 && n.All(char.IsDigit)))
+        foreach (var sub in displayClass.GetSubKeyNames().Where(n => n.Length == 4 && n.All(char.IsDigit)))
         {
             try
             {
-                using var hwKey = class4d36.OpenSubKey(sub);
+                using var hwKey = displayClass.OpenSubKey(sub);
                 if (hwKey is null) continue;
                 // Only a QWORD, which reads back as long, is taken; a DWORD or binary value is
                 // ignored. With two adapters of the same description, the first key wins.

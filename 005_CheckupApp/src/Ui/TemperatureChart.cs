@@ -43,7 +43,7 @@ public sealed class TemperatureChart : Canvas
 
     public static readonly DependencyProperty AutostopMarginProperty =
         DependencyProperty.Register(nameof(AutostopMargin), typeof(double),
-            typeof(TemperatureChart), new PropertyMetadata(5.0, (d, _) => ((TemperatureChart)d).Redraw()));
+            typeof(TemperatureChart), new PropertyMetadata(AutostopGuard.DefaultMargin, (d, _) => ((TemperatureChart)d).Redraw()));
 
     public static readonly DependencyProperty LiveProperty =
         DependencyProperty.Register(nameof(Live), typeof(bool),
@@ -188,10 +188,10 @@ public sealed class TemperatureChart : Canvas
         if (compact) AddLine(padLeft, bottom, right, bottom, Palette.Line, 1);
 
         // Horizontal grid lines with degree labels.
-        double step = compact ? 40 : yMin;
+        double firstLine = compact ? 40 : yMin;
         // Compact mode draws 40, 60, 80, 100 and so on; otherwise a line every 10 from 30. The
         // +0.1 keeps the top line despite floating-point drift.
-        for (double t = step; t <= yMax + 0.1; t += (compact ? 20 : 10))
+        for (double t = firstLine; t <= yMax + 0.1; t += (compact ? 20 : 10))
         {
             AddLine(padLeft, Y(t), right, Y(t), Palette.Line, 1);
             AddText(t.ToString("0"), fontSize, FontWeights.Normal, Palette.Muted,
@@ -234,7 +234,7 @@ public sealed class TemperatureChart : Canvas
         // CPU is within 10 °C of Tjmax.
         bool hot = !Calm || (samples.Count > 0 &&
             samples[^1].CpuTemp is { } calmCpu && calmCpu >= TjMax - 10);
-        Brush quiet = hot ? Palette.Bad : Palette.Muted;
+        Brush labelBrush = hot ? Palette.Bad : Palette.Muted;
         // A higher temperature has a smaller Y, so the band from tjY down to stopY spans autostop
         // up to Tjmax. A negative margin gives a zero-height band, because AddRect clamps the
         // height.
@@ -248,10 +248,10 @@ public sealed class TemperatureChart : Canvas
         AddLine(padLeft, stopY, right, stopY, hot ? Palette.Bad : Palette.Line2, 1.5, [4, 4]);
         if (!compact)
         {
-            AddText(Loc.Format("Chart_Limit", TjMax), 12, FontWeights.Bold, quiet,
+            AddText(Loc.Format("Chart_Limit", TjMax), 12, FontWeights.Bold, labelBrush,
                 right - 4, tjY - 3, HAlign.Right, VAlign.Bottom);
             AddText(Loc.Format("Chart_Autostop", TjMax - AutostopMargin, AutostopMargin),
-                12, FontWeights.Bold, quiet,
+                12, FontWeights.Bold, labelBrush,
                 right - 4, stopY + 4, HAlign.Right, VAlign.Top);
         }
 
@@ -366,7 +366,7 @@ public sealed class TemperatureChart : Canvas
     private void AddPolyline(IEnumerable<Point> points, Brush brush, double thickness)
     {
         // Rounded joins and caps.
-        var pl = new Shapes.Polyline
+        Children.Add(new Shapes.Polyline
         {
             Points = new PointCollection(points),
             Stroke = brush,
@@ -374,8 +374,7 @@ public sealed class TemperatureChart : Canvas
             StrokeLineJoin = PenLineJoin.Round,
             StrokeStartLineCap = PenLineCap.Round,
             StrokeEndLineCap = PenLineCap.Round,
-        };
-        Children.Add(pl);
+        });
     }
 
     private enum HAlign { Left, Center, Right }

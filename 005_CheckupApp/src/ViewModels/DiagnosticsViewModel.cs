@@ -41,14 +41,14 @@ public sealed partial class DiagnosticsViewModel : ObservableObject
 
         Headline = Checkup.Core.Headline.ForAcceptance(result.Blocks)
             .Select(p => new HeadPartVm(p.Text, p.Accent, this)).ToList();
-        var a = result.Hardware ?? new[]
+        var hardware = result.Hardware ?? new[]
         {
             Loc.Get(result.DeviceKind == DeviceKind.Laptop ? "Device_Laptop" : "Device_Desktop") + " " + result.Model,
             result.Cpu, result.Ram, result.Windows,
         };
         // Scan time is rounded to whole seconds with Math.Round's default to-even rule, so 12.5 s
         // shows 12 and 12.6 s shows 13.
-        Subtitle = string.Join(" · ", a.Append(Loc.Format("Diagnostics_ScanTook",
+        Subtitle = string.Join(" · ", hardware.Append(Loc.Format("Diagnostics_ScanTook",
             (int)System.Math.Round(result.ScanTime.TotalSeconds))));
         // Null specs become an empty list, which makes HasSpecs false.
         Specs = (result.Specs ?? System.Array.Empty<Fact>()).Select(f => new FactVm(f.Label, f.Value, Palette.Text)).ToList();

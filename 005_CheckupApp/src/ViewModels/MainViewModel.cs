@@ -84,7 +84,7 @@ public sealed partial class MainViewModel : ObservableObject
     {
         _env = env;
         // Defaults used when no settings were loaded.
-        _settings = env.Settings ?? new AppSettings(5, 5, null);
+        _settings = env.Settings ?? new AppSettings(5, AutostopGuard.DefaultMargin, null);
         // A null store is how read-only mode is detected in ReadOnlyFlash, ReadTweak and TrySave.
         _store = env.CanWrite && !env.Demo ? new MachineStore(env.MachinesRoot) : null;
         if (env.Demo)
@@ -290,13 +290,13 @@ public sealed partial class MainViewModel : ObservableObject
         CurrentTab = tab;
         // The setup page is shown only on the stress tab with no test screen kept. Only then is it
         // refreshed and the live graph started.
-        var leavingRecord = tab == StressTab && _test == null && _memTest == null;
-        if (leavingRecord) RefreshSetup();
+        var showsSetup = tab == StressTab && _test == null && _memTest == null;
+        if (showsSetup) RefreshSetup();
         // The stress tab prefers the stress-test screen, then the memory-test screen, then setup.
         CurrentPage = tab == DiagnosticsTab ? _diagnostics! : (object?)_test ?? (object?)_memTest ?? _setup;
         RefreshTabs();
         // На экране настройка — пока она открыта, температура течёт в живой график.
-        if (leavingRecord) StartMonitor(); else _ = StopMonitorAsync();
+        if (showsSetup) StartMonitor(); else _ = StopMonitorAsync();
     }
 
     private bool TestRunning => _test?.IsRunning == true || _memTest?.IsRunning == true;
@@ -339,7 +339,7 @@ public sealed partial class MainViewModel : ObservableObject
                 // Cancelled while the source was opening: return still disposes it in finally.
                 if (cancel.IsCancellationRequested) return;
                 // 95 °C is used when the source reports no limit.
-                _setup.StartLive(sensors.TjMax ?? 95, _settings.AutostopMarginC);
+                _setup.StartLive(sensors.TjMax ?? StressRunner.DefaultTjMax, _settings.AutostopMarginC);
 
                 var watch = System.Diagnostics.Stopwatch.StartNew();
                 var source = sensors;   // локальная, чтобы замыкание не таскало «this»
@@ -383,8 +383,6 @@ public sealed partial class MainViewModel : ObservableObject
             return;
         }
 
-        // Used only in the log text below.
-        const double gpuThreshold = 90;
         var loadsCpu = source is TestSource.BuiltIn or TestSource.CpuGpu;
         var loadsGpu = source is TestSource.CpuGpu or TestSource.Gpu;
         if (loadsCpu && StressBlock() != null) return;
@@ -468,17 +466,17 @@ public sealed partial class MainViewModel : ObservableObject
                 outcome => OnTestFinished(outcome, source, minutes), NewTest,
                 CpuFamilies.RunsAtLimitByDesign(_snapshot?.Machine.Cpu),
                 () => RepeatTest(source, minutes));
-            string gpuNote = source switch
+            string loadNote = source switch
             {
                 TestSource.BuiltIn => "нагрузка процессора",
-                TestSource.CpuGpu => $"нагрузка процессора и видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
-                TestSource.Gpu => $"нагрузка видеокарты · автостоп видеокарты {gpuThreshold:0} °C",
+                TestSource.CpuGpu => $"нагрузка процессора и видеокарты · автостоп видеокарты {GpuVerdicts.StopAt:0} °C",
+                TestSource.Gpu => $"нагрузка видеокарты · автостоп видеокарты {GpuVerdicts.StopAt:0} °C",
                 _ => "только запись",
             };
             // Autostop is the limit minus the margin, e.g. a limit of 100 °C with a margin of 5
             // gives 95 °C. The limit is marked approximate when the source reports none or flags
             // it as approximate.
-            Log.Info($"Стресс-тест: старт · {minutes} мин · {gpuNote} · " +
+            Log.Info($"Стресс-тест: старт · {minutes} мин · {loadNote} · " +
                      $"предел {runner.TjMax:0} °C{(_sensors!.TjMax == null || _sensors.TjMaxApproximate ? " (примерно)" : "")} · " +
                      $"автостоп {runner.TjMax - _settings.AutostopMarginC:0} °C · " +
                      $"питание {(PowerPlan.OnBattery() is { } b ? (b ? "от батареи" : "от сети") : "батареи нет")}" +
@@ -663,7 +661,7 @@ public sealed partial class MainViewModel : ObservableObject
             Log.Error("Проверка памяти: не запустилась", ex);
             // The tester is disposed here only if it never reached the view model, which owns it
             // afterwards.
-            if (_memTest == null) (tester as IDisposable)?.Dispose();
+            if (_memTest == null) tester?.Dispose();
             _memTest = null;
             ShowMessage(Loc.Get("Stress_StartFailed"));
         }
@@ -919,13 +917,13 @@ public sealed partial class MainViewModel : ObservableObject
 
         // 1048576.0 bytes per MB, e.g. 524288000 bytes logs as 500.
         Log.Info($"Очистка: всего освобождено {freed / 1048576.0:0} МБ, пропущено {skipped}");
-        var done2 = skipped > 0
+        var doneText = skipped > 0
             ? Loc.Format("Cleanup_DoneSkipped", Names.Size(freed), Plural.Format(skipped, Loc.Get("Plural_File")))
             : Loc.Format("Cleanup_Done", Names.Size(freed));
         // Runs after _busy is cleared, otherwise it would return at once. The Done text is set
         // after it because the scan sets its own state.
         await ScanCleanupAsync();
-        _quickPanel.SetCleanup(CleanupState.Done, done2);
+        _quickPanel.SetCleanup(CleanupState.Done, doneText);
     }
 
     internal void OnSettingsClosed()

@@ -15,7 +15,7 @@ namespace Checkup.App.ViewModels;
 // startup app as an on/off switch in the startup page, and the junk in the cleanup page.
 public sealed partial class QuickSettingsViewModel : ObservableObject
 {
-    private readonly MainViewModel dz;
+    private readonly MainViewModel _main;
 
     [ObservableProperty, NotifyPropertyChangedFor(nameof(IsMain), nameof(IsStartup), nameof(IsCleanup))]
     private SettingsPage _page;
@@ -36,8 +36,8 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
 
     public QuickSettingsViewModel(MainViewModel main)
     {
-        dz = main;
-        Items = [.. QuickSettings.All.Select(t => new TweakViewModel(t, dz.ToggleTweak))];
+        _main = main;
+        Items = [.. QuickSettings.All.Select(t => new TweakViewModel(t, _main.ToggleTweak))];
         // One area per enum value, whether or not a scan has run.
         Areas = [.. System.Enum.GetValues<CleanupArea>().Select(a => new CleanupAreaViewModel(a))];
     }
@@ -81,7 +81,7 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
     // The Startup apps page.
     public void SetStartup(IReadOnlyList<StartupItem> items, int others)
     {
-        Startup = [.. items.Select(i => new StartupItemViewModel(i, dz.ToggleStartup))];
+        Startup = [.. items.Select(i => new StartupItemViewModel(i, _main.ToggleStartup))];
         int on = items.Count(i => i.Enabled);
         StartupSummary = items.Count == 0 ? Loc.Get("Startup_Empty") : Loc.Format("Startup_Count", on, items.Count);
         // An empty string hides the extra line through HasStartupOthers.
@@ -132,7 +132,7 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
     [RelayCommand]
     private void OpenStartup()
     {
-        dz.RefreshStartupList();
+        _main.RefreshStartupList();
         Page = SettingsPage.Startup;
     }
 
@@ -144,7 +144,7 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
         // with its current results or progress.
         if (CleanupState is CleanupState.Idle or CleanupState.Done)
         {
-            dz.ScanCleanupAsync();
+            _main.ScanCleanupAsync();
         }
     }
 
@@ -152,10 +152,10 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
     private void Back() => Page = SettingsPage.Main;
 
     [RelayCommand]
-    private Task Rescan() => dz.ScanCleanupAsync();
+    private Task Rescan() => _main.ScanCleanupAsync();
 
     [RelayCommand(CanExecute = nameof(CanClean))]
-    private void Clean() => dz.AskCleanup(
+    private void Clean() => _main.AskCleanup(
         Areas.Where(a => a.IsChecked && a.Bytes > 0).Select(a => a.Area).ToList(),
         Selected);
 }
@@ -164,11 +164,11 @@ public sealed partial class QuickSettingsViewModel : ObservableObject
 // is on or off.
 public sealed partial class TweakViewModel : ObservableObject
 {
-    private readonly System.Action<Tweak> ed;
+    private readonly System.Action<Tweak> _toggle;
 
     public TweakViewModel(Tweak tweak, System.Action<Tweak> toggle)
     {
-        ed = toggle;
+        _toggle = toggle;
         Tweak = tweak;
         Title = Loc.Get($"Tweak_{tweak}");
         Text = Loc.Get($"Tweak_{tweak}Text");
@@ -230,7 +230,7 @@ public sealed partial class TweakViewModel : ObservableObject
         // here and are ignored.
         if (CanToggle)
         {
-            ed(Tweak);
+            _toggle(Tweak);
         }
     }
 }
@@ -238,11 +238,11 @@ public sealed partial class TweakViewModel : ObservableObject
 // One app in the startup list, a toggle with the program behind it as small text.
 public sealed partial class StartupItemViewModel
 {
-    private readonly System.Action<StartupItem> ee;
+    private readonly System.Action<StartupItem> _toggle;
 
     public StartupItemViewModel(StartupItem item, System.Action<StartupItem> toggle)
     {
-        ee = toggle;
+        _toggle = toggle;
         Item = item;
     }
 
@@ -267,7 +267,7 @@ public sealed partial class StartupItemViewModel
     {
         if (CanToggle)
         {
-            ee(Item);
+            _toggle(Item);
         }
     }
 }

@@ -33,7 +33,7 @@ public sealed partial class StressSetupViewModel : ObservableObject
     /// <summary>How long a span of readings the live graphs keep.</summary>
     public static readonly TimeSpan LiveWindow = TimeSpan.FromMinutes(2);
 
-    [ObservableProperty] private double _liveTjMax = 95, _liveMargin = 5;
+    [ObservableProperty] private double _liveTjMax = StressRunner.DefaultTjMax, _liveMargin = AutostopGuard.DefaultMargin;
     [ObservableProperty] private string _nowCpu = Loc.Get("NA"), _nowGpu = Loc.Get("NA");
     [ObservableProperty] private bool _hasNowCpu, _hasNowGpu;
 

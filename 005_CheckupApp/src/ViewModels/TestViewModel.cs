@@ -282,7 +282,7 @@ public sealed partial class TestViewModel : ObservableObject
         var gpuLoad = last?.GpuLoad;
         // Below 20% load counts as idle. No sample also counts as idle.
         GpuIdle = (gpuLoad ?? 0) < 20;
-        var gpuHot = last is { GpuTemp: { } gt } && gt >= 85;
+        var gpuHot = last is { GpuTemp: { } gt } && gt >= GpuVerdicts.Hot;
         GpuStatus = Loc.Get(gpuHot ? "Test_GpuHot" : GpuIdle ? "Test_GpuIdle" : "Test_GpuLoaded");
         GpuBrush = gpuHot ? Palette.Bad : Palette.Muted;
         GpuValue = new Ui.Segment[]
