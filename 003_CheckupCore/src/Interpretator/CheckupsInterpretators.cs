@@ -123,8 +123,8 @@ namespace Checkup.Core.Interpretator
         static InterpretationModel ParticipantInterpretator(ParticipantModel participant, DoubleData data,
             string interpretationKey)
         {
-            // The cast throws InvalidOperationException when data.Value is null, so the null check
-            // in NumericalInterpretator is never reached from here.
+            // data.Value always boxes a double, so the cast cannot fail and the null check in
+            // NumericalInterpretator is never reached from here.
             var suggestion =
                 NumericalInterpretator(interpretationKey, (double) data.Value, participant.IdentityData.Gender);
             if (suggestion != null)
