@@ -76,10 +76,10 @@ namespace Checkup.Client.WPF.Services.Generators.Checkup
                         {
                             paragraph.AppendBreak(Syncfusion.DocIO.DLS.BreakType.LineBreak);
                             paragraph.AppendText(suggestion.Suggestion);
-                            // Only breaks after a suggestion are tracked, so a result with no
-                            // suggestion leaves no trailing break to remove.
-                            lastLineBreak = paragraph.AppendBreak(Syncfusion.DocIO.DLS.BreakType.LineBreak);
                         }
+                        // Every entry ends with a break, so the next result starts on its own
+                        // line; only the last entry's break is removed below.
+                        lastLineBreak = paragraph.AppendBreak(Syncfusion.DocIO.DLS.BreakType.LineBreak);
                     }
                 }
                 
