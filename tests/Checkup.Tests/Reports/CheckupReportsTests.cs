@@ -71,8 +71,9 @@ namespace Checkup.Tests.Reports
             var first = Participant("นาย หนึ่ง ทดสอบ",
                 new InterpretationModel { Result = "โลหิตจาง", Suggestion = "พบแพทย์", IsNormal = false },
                 new InterpretationModel { Result = "ไขมันปกติ", Suggestion = "ออกกำลังกาย", IsNormal = true },
-                new InterpretationModel { Result = "น้ำตาลสูง", Suggestion = "ลดหวาน", IsNormal = false });
-            first.HematologyData = new HematologyModel { Hb = new DoubleData(9.5) };
+                new InterpretationModel { Result = "น้ำตาลสูง", Suggestion = "ลดหวาน", IsNormal = false },
+                new InterpretationModel { Result = "ไขมันสูง", IsNormal = false });
+            first.HematologyData = new HematologyModel { Hb = new DoubleData(9.5), RBCMorphology = new StringData("Normochromic") };
             first.IdentityData.Age = 41.5;
             first.IdentityData.HospitalNumber = 6500011;
             first.ImagingData = new ImagingModel { ChestXray = "Findings: clear lungs\nImpression: Normal heart size" };
@@ -88,6 +89,7 @@ namespace Checkup.Tests.Reports
             Assert.Contains("นาย หนึ่ง ทดสอบ", text);
             Assert.Contains("นาง สอง ทดสอบ", text);
             Assert.Contains("Hb 9.5", text);
+            Assert.Contains("Normochromic", text);
             Assert.Contains("อายุ 41.5", text);
             Assert.Contains("HN 6500011", text);
             Assert.Contains("Normal heart size", text);
@@ -97,7 +99,7 @@ namespace Checkup.Tests.Reports
 
             var suggestions = body.Descendants<W.Paragraph>().Single(p => p.InnerText.Contains("โลหิตจาง"));
             var runs = suggestions.Elements<W.Run>().Select(r => r.GetFirstChild<W.Break>() != null ? "|" : r.InnerText).ToArray();
-            Assert.Equal(new[] { "โลหิตจาง", "|", "พบแพทย์", "|", "น้ำตาลสูง", "|", "ลดหวาน" }, runs);
+            Assert.Equal(new[] { "โลหิตจาง", "|", "พบแพทย์", "|", "น้ำตาลสูง", "|", "ลดหวาน", "|", "ไขมันสูง" }, runs);
             Assert.NotNull(suggestions.Elements<W.Run>().First().RunProperties?.Bold);
         }
     }

@@ -67,11 +67,11 @@ namespace Checkup.Core.Models.Excel
         public DoubleData WBCCount { get; set; }
 
         /// <summary>
-        /// Morphology is held as DoubleData, so the column must yield a number.
+        /// Morphology is a descriptive finding, so it is held as text.
         /// </summary>
         [ColumnName("RBC Morphology")]
         [WordField("RBCMorph")]
         [DataMember]
-        public DoubleData RBCMorphology { get; set; }
+        public StringData RBCMorphology { get; set; }
     }
 }
