@@ -55,11 +55,10 @@ namespace Checkup.Client.Core.Utilities
                     else
                     {
                         // A quoted field can span lines; the quote state and partial text carry
-                        // over, and a row is emitted only once its field count matches the header.
+                        // over, and a row is emitted once its field count reaches the header's.
+                        // A row with more fields than the header is emitted whole.
                         FieldParser(line, extractedField, ref _isInQuoteArea, ref _previousField);
-                        // Rows with more fields than the header never equal its length, so fields
-                        // keep accumulating and are never emitted.
-                        if (extractedField.Count == _header.Length)
+                        if (extractedField.Count >= _header.Length)
                         {
                             _everyRows.Add(extractedField.ToArray());
                             extractedField.Clear();

@@ -43,13 +43,14 @@ public class CsvTests
     [Fact]
     public void DelimitedFileParser_SkipsLinesBeforeTheDataAndJoinsQuotedLines()
     {
-        var text = "Report\nRules,,,,\nA,B,C\n1,\"two, \"\"2\"\"\",3\n4,\"five\nlines\",6\n7,8,\n";
+        var text = "Report\nRules,,,,\nA,B,C\n1,\"two, \"\"2\"\"\",3\n4,\"five\nlines\",6\n9,10,11,12\n7,8,\n";
         var (header, rows) = new DelimitedFileParser(',', "Rules,,,,").Parse(new MemoryStream(Encoding.UTF8.GetBytes(text)));
 
         Assert.Equal(new[] { "A", "B", "C" }, header);
         Assert.Equal(new[] { "1", "two, \"2\"", "3" }, rows[0]);
         Assert.Equal(new[] { "4", "five\r\nlines", "6" }, rows[1]);
-        Assert.Equal(new[] { "7", "8", "" }, rows[2]);
+        Assert.Equal(new[] { "9", "10", "11", "12" }, rows[2]);
+        Assert.Equal(new[] { "7", "8", "" }, rows[3]);
     }
 
     [Fact]
