@@ -161,10 +161,10 @@ namespace Checkup.Client.WPF.ViewModels
                 // Runs the refresh once on every activation so today's visitors load when the page
                 // opens. Later refreshes reach TodayCandidates through the same command.
                 this.RefreshVisitorCommand
-                    .Execute()
                     .ToPropertyEx(this, p => p.TodayCandidates)
                     .DisposeWith(cleanup)
                     .ThrownExceptions.Subscribe(ex => { this.ShowedMessage = "TodayCandidate: " + ex.Message; });
+                this.RefreshVisitorCommand.Execute().Subscribe(_ => { }, _ => { }).DisposeWith(cleanup);
                 
                 // Errors of every run of the refresh, including the one started on activation, are
                 // shown with a "TodayCandidate: " prefix.
@@ -277,6 +277,10 @@ namespace Checkup.Client.WPF.ViewModels
                         loadPreviousCheckUp.Execute(CurrentCandidate).Take(1).Subscribe();
                     }
                 });
+
+                this.DeleteCheckUpCommand.ThrownExceptions
+                    .Subscribe(this.DisplayError)
+                    .DisposeWith(cleanup);
 
                 #endregion
             });
