@@ -52,8 +52,8 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         public ViewModelActivator Activator { get; } = new ViewModelActivator();
 
         /// <summary>
-        /// Maps each normalised column name to the header cell found for it; keys are fixed at
-        /// construction and values are filled per file.
+        /// Maps each normalised column name to the header cell found for it; keys are built again
+        /// and values are filled for each file.
         /// </summary>
         Dictionary<string, IRange> _colunmRowDictionary = new Dictionary<string, IRange>();
         public ObservableCollectionExtended<ParticipantModel> Participants = new ObservableCollectionExtended<ParticipantModel>();
@@ -62,7 +62,7 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         public CheckupManagementViewModel()
         {
             _nav = Locator.Current.GetService<INavigationService>();
-            // Builds the key set once, so every file is matched against the same column names.
+            // Every file is matched against the same column names.
             GetColumnNameKeys();
             _bookletGenerator = new CheckUpBookletGenerator();
             _excelGenerator = new CheckupExcelGenerator();
@@ -157,10 +157,13 @@ namespace Checkup.Client.WPF.ViewModels.Checkups
         {
             //Clear data
             Participants.Clear();
+            // Every file starts from the full key set with no header cells.
+            _colunmRowDictionary.Clear();
+            GetColumnNameKeys();
             // Instantiate the spreadsheet creation engine.
             using ExcelEngine excelEngine = new ExcelEngine();
             excelEngine.Excel.DefaultVersion = ExcelVersion.Xlsx;
-            using FileStream readStream = new FileStream(filePath, FileMode.Open);
+            using FileStream readStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var excelDoc = excelEngine.Excel.Workbooks.Open(readStream);
             // The sheet must be named "Sheet1", and its header row is located by the text in
             // FindFirst.
