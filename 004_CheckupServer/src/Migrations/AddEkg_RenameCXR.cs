@@ -17,19 +17,18 @@ namespace Checkup.Server.Migrations
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // The rename must run before the AddColumn below: it keeps the existing text values in
-            // place under the new name, so rows previously holding chest X-ray findings now show
-            // them as EKG_Reading. A drop-and-add would lose that data.
+            // The rename keeps the existing chest X-ray findings in place under the new name. A
+            // drop-and-add would lose that data.
             migrationBuilder.RenameColumn(
                 name: "ChestRadiograph_Abnormality",
                 table: "PhysicalExamination",
-                newName: "EKG_Reading");
+                newName: "ChestRadiograph_Reading");
 
             // Added as nullable with no default, so existing rows get NULL here and no backfill is
-            // needed. After this migration every row has an empty chest X-ray reading until one is
+            // needed. After this migration every row has an empty EKG reading until one is
             // written.
             migrationBuilder.AddColumn<string>(
-                name: "ChestRadiograph_Reading",
+                name: "EKG_Reading",
                 table: "PhysicalExamination",
                 nullable: true, 
                 defaultValue: null,
@@ -37,22 +36,20 @@ namespace Checkup.Server.Migrations
         }
 
         /// <summary>
-        /// Undoes Up in reverse order. The drop must come first, so the rename back to
-        /// ChestRadiograph_Abnormality is the only column with that meaning. Any values written to
-        /// ChestRadiograph_Reading since Up ran are lost, while EKG_Reading values survive under
-        /// the old name.
+        /// Undoes Up in reverse order. Any values written to EKG_Reading since Up ran are lost,
+        /// while ChestRadiograph_Reading values survive under the old name.
         /// </summary>
         protected override void Down(MigrationBuilder migrationBuilder)
         {
             // Dropping the column discards its data permanently; rolling forward again recreates
             // it with NULL in every row.
             migrationBuilder.DropColumn(
-                name: "ChestRadiograph_Reading",
+                name: "EKG_Reading",
                 table: "PhysicalExamination");
 
             // Reverses the rename in Up, so the table returns to its earlier column set.
             migrationBuilder.RenameColumn(
-                name: "EKG_Reading",
+                name: "ChestRadiograph_Reading",
                 table: "PhysicalExamination",
                 newName: "ChestRadiograph_Abnormality");
         }
@@ -344,8 +341,8 @@ namespace Checkup.Server.Migrations
                     b.ToTable("PersonalInformation");
                 });
 
-            // Column list after this migration: ChestRadiograph_Reading is the new column from Up,
-            // and EKG_Reading is the renamed ChestRadiograph_Abnormality.
+            // Column list after this migration: EKG_Reading is the new column from Up, and
+            // ChestRadiograph_Reading is the renamed ChestRadiograph_Abnormality.
             modelBuilder.Entity("Checkup.Client.Core.Model.Testing.PhysicalExamination", b =>
                 {
                     b.Property<int>("Id")

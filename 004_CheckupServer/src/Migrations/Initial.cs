@@ -57,7 +57,7 @@ namespace Checkup.Server.Migrations
                     Age = table.Column<int>(nullable: false),
                     ContactNo = table.Column<string>(nullable: true),
                     Name = table.Column<string>(nullable: true),
-                    Sex = table.Column<DateTime>(nullable: false),
+                    Sex = table.Column<int>(nullable: false),
                     ConcurrencyToken = table.Column<byte[]>(rowVersion: true, nullable: true)
                 },
                 constraints: table =>
