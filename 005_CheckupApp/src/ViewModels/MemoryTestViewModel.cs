@@ -105,7 +105,8 @@ public sealed partial class MemoryTestViewModel : ObservableObject
         }
         catch (Exception exception)
         {
-            result = _last with { Errors = 1, Cause = MemoryStopCause.Overheat };
+            // The sweep ended early: what it found so far stands, with no error or cause added.
+            result = _last with { Stopped = true };
             StatusLine = Loc.Format("Mem_FailedNote");
             StatusDot = Palette.Bad;
             VerdictText = Loc.Get("Mem_Stopped") + " " + exception.Message;
