@@ -363,8 +363,8 @@ namespace Checkup.Client.Core.ViewModels.Operations
                     })
                     .DisposeWith(cleanup);
 
-                // The PDF reader is disposed when the view deactivates. The same field is still
-                // used by later activations and commands.
+                // The PDF reader is disposed when the view deactivates. Each visit of the page makes
+                // a new view model with its own reader, so the disposed one is not used again.
                 _spirometryPdfReader
                     .DisposeWith(cleanup);
             });
