@@ -162,8 +162,7 @@ namespace Checkup.Client.WPF.ViewModels
                 // opens. Later refreshes reach TodayCandidates through the same command.
                 this.RefreshVisitorCommand
                     .ToPropertyEx(this, p => p.TodayCandidates)
-                    .DisposeWith(cleanup)
-                    .ThrownExceptions.Subscribe(ex => { this.ShowedMessage = "TodayCandidate: " + ex.Message; });
+                    .DisposeWith(cleanup);
                 this.RefreshVisitorCommand.Execute().Subscribe(_ => { }, _ => { }).DisposeWith(cleanup);
                 
                 // Errors of every run of the refresh, including the one started on activation, are
